@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 using CocoCommon.GlobalCommon;
+using TallenorCommon.GlobalCommon;
 
 
 /// <summary>
@@ -22,7 +23,7 @@ public class GamePopupBase : MonoBehaviour
 	public OnPopupFinished onPopupFinished = null;
 
 	public GameObject mPopupObjectPrefabs = null;
-	private CocoUITransitionPlayer mPopupTransition = null;
+	private TallenorUITransitionPlayer mPopupTransition = null;
 	private GameObject mPopupObject = null;
 	
 	public bool PopupIsProcessing
@@ -61,9 +62,9 @@ public class GamePopupBase : MonoBehaviour
 				
 		//Add Popup again
 		pMainController.ShowScreenMask(true);
-		mPopupObject = CocoGlobalDefs.AddChild(pMainController.ScreenRootTrans.gameObject, mPopupObjectPrefabs);
+		mPopupObject = TallenorGlobalDefs.AddChild(pMainController.ScreenRootTrans.gameObject, mPopupObjectPrefabs);
 		
-		mPopupTransition = mPopupObject.GetComponent<CocoUITransitionPlayer>();
+		mPopupTransition = mPopupObject.GetComponent<TallenorUITransitionPlayer>();
 		mPopupTransition.onUIAppeared += OnPreviewPopupAppeared;
 		mPopupTransition.onUIDisappeared += OnPreviewPopupDisappeared;
 
@@ -119,12 +120,12 @@ public class GamePopupBase : MonoBehaviour
 	
 	
 	
-	protected virtual void OnPreviewPopupAppeared(CocoUITransitionPlayer pPanel)
+	protected virtual void OnPreviewPopupAppeared(TallenorUITransitionPlayer pPanel)
 	{
 		mPlayStatus = PlayStatus.PopupPlay;
 	}
 	
-	protected virtual void OnPreviewPopupDisappeared(CocoUITransitionPlayer pPanel)
+	protected virtual void OnPreviewPopupDisappeared(TallenorUITransitionPlayer pPanel)
 	{
 		PopupIsProcessing = false;
 	}	
@@ -142,7 +143,7 @@ public class GamePopupBase : MonoBehaviour
 			
 	}
 	
-	protected virtual void OnPopupButtonClicked(CocoUIWidget<CocoUISpriteButtonData> pItem)
+	protected virtual void OnPopupButtonClicked(TallenorUIWidget<TallenorUISpriteButtonData> pItem)
 	{
 		// Input is ignored until the appear transition has finished, and again after ClosePopup.
 		if (mPlayStatus != PlayStatus.PopupPlay)
@@ -159,7 +160,7 @@ public class GamePopupBase : MonoBehaviour
 		}
 	}
 	
-	protected virtual void OnPopupButtonPressed(CocoUIWidget<CocoUISpriteButtonData> pItem, bool pIsDown)
+	protected virtual void OnPopupButtonPressed(TallenorUIWidget<TallenorUISpriteButtonData> pItem, bool pIsDown)
 	{
 		if (mPlayStatus != PlayStatus.PopupPlay)
 		{

@@ -3,6 +3,7 @@ using System.Collections;
 using System;
 
 using CocoCommon.GlobalCommon;
+using TallenorCommon.GlobalCommon;
 
 /// <summary>
 /// Covers a locked scene with a mask, optional countdown and mini store, then destroys itself and
@@ -72,7 +73,7 @@ public class GameSceneLockMask : MonoBehaviour
 		{
 			Destroy(mLockMasktObj);	
 		}
-		mLockMasktObj = CocoGlobalDefs.AddChild(mMainController.ScreenRootTrans.gameObject, lockMaskObjectPrefab);
+		mLockMasktObj = TallenorGlobalDefs.AddChild(mMainController.ScreenRootTrans.gameObject, lockMaskObjectPrefab);
 		
 		GameUISpriteIDButton reaminingTimeIDButton = null;
 		
@@ -202,7 +203,7 @@ public class GameSceneLockMask : MonoBehaviour
         mSceneLockMaskIsProcessing = false;
     }
 	
-	private void OnSpriteButtonClicked(CocoUIWidget<CocoUISpriteButtonData> pItem)
+	private void OnSpriteButtonClicked(TallenorUIWidget<TallenorUISpriteButtonData> pItem)
 	{
       
         // Clicks are ignored while a store is open or opening so they cannot start a second store.
@@ -287,7 +288,7 @@ public class GameSceneLockMask : MonoBehaviour
         mLockMasktObj.SetActive(false);
     }
 	
-	private void OnSpriteButtonPressed(CocoUIWidget<CocoUISpriteButtonData> pItem, bool pIsDown)
+	private void OnSpriteButtonPressed(TallenorUIWidget<TallenorUISpriteButtonData> pItem, bool pIsDown)
 	{
 		if (!mSceneLockMaskIsProcessing)
 		{

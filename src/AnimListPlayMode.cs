@@ -1,0 +1,5 @@
+public enum AnimListPlayMode
+{
+	OneByOneCycle,
+	RandomList
+}

@@ -1,0 +1,5 @@
+public enum BathroomColliderType
+{
+	Body,
+	LeafType
+}

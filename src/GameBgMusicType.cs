@@ -1,0 +1,4 @@
+public enum GameBgMusicType
+{
+	Bedroom_Radio
+}

@@ -1,0 +1,26 @@
+public enum GameCharacterAnimType
+{
+	Bedroom_Cubs,
+	Bedroom_Lie,
+	Bedroom_LieBy,
+	Bedroom_LieToSleep,
+	Bedroom_Nipple,
+	Bedroom_Nipple01,
+	Bedroom_Sleep,
+	Bedroom_SleepToLie,
+	Bedroom_SleepToWake,
+	Clinic_EatMedicine,
+	Clinic_Happy_1,
+	Clinic_Happy_2,
+	Clinic_idle,
+	Clinic_pain_0,
+	Clinic_pain_1,
+	Clinic_TapPuppy,
+	Common_Idle,
+	FeedEatby,
+	Race_Fallover,
+	Race_Idle,
+	Race_Jump,
+	Race_Run,
+	Race_Win
+}

@@ -1,0 +1,11 @@
+public enum GameConsumeCategory
+{
+	Beef,
+	Cake,
+	DogFood,
+	Egg,
+	Icecream,
+	Milk,
+	Popsicle,
+	Sausage
+}

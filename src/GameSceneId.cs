@@ -1,0 +1,18 @@
+public enum GameSceneId
+{
+	Non,
+	Main,
+	Map,
+	Home,
+	Feed,
+	Bedroom,
+	Bathroom,
+	Clinic,
+	Park,
+	Race,
+	PaintGame,
+	Photo,
+	Dress,
+	Store,
+	NotEnterScene
+}

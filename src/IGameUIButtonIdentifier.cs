@@ -1,0 +1,7 @@
+/// <summary>
+/// A UI button that tells the scene which game button it is.
+/// </summary>
+public interface IGameUIButtonIdentifier
+{
+	GameButtonId ButtonId { get; }
+}

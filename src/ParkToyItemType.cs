@@ -1,0 +1,5 @@
+public enum ParkToyItemType
+{
+	Home_Balloon,
+	Home_Bottle
+}
