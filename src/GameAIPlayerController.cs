@@ -44,7 +44,6 @@ public class GameAIPlayerController : MonoBehaviour
 	private float mCurSpeed;
 	private float mTargetSpeed;
 	private float mNextSpeedChangeTime;
-	private bool mIsTouchingPuppy;
 
 	#region Race
 
@@ -171,7 +170,6 @@ public class GameAIPlayerController : MonoBehaviour
 			}
 			return;
 		}
-		CheckPuppyTouch();
 	}
 
 	private void SetRunClipSpeed(float pSpeed)
@@ -188,57 +186,20 @@ public class GameAIPlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The touch is tested from the colliders' world bounds (this root's capsule against the player puppy's),
-	/// once per contact.
+	/// The physics reports the player puppy's trigger collider touching this AI's collider during the race.
 	/// </summary>
-	private void CheckPuppyTouch()
+	private void OnTriggerEnter(Collider pOther)
 	{
-		bool tTouching = IsTouchingPuppy();
-		if (tTouching && !mIsTouchingPuppy)
+		Transform tPuppy = GameMainController.SharedController.SceneCharacterTrans;
+		if (!mIsRacing || (pOther.transform != tPuppy && !pOther.transform.IsChildOf(tPuppy)))
 		{
-			mIsTouchingPuppy = true;
-			Action<GameAIPlayerController> tHandler = onTriggerPuppy;
-			if (tHandler != null)
-			{
-				tHandler(this);
-			}
+			return;
 		}
-		else if (!tTouching)
+		Action<GameAIPlayerController> tHandler = onTriggerPuppy;
+		if (tHandler != null)
 		{
-			mIsTouchingPuppy = false;
+			tHandler(this);
 		}
-	}
-
-	private bool IsTouchingPuppy()
-	{
-		GameMainController tController = GameMainController.SharedController;
-		if (tController == null || tController.SceneCharacterTrans == null || !tController.SceneCharacterTrans.gameObject.activeInHierarchy)
-		{
-			return false;
-		}
-		Collider[] tPuppyColliders = tController.SceneCharacterTrans.GetComponents<Collider>();
-		foreach (Collider tOwn in GetComponents<Collider>())
-		{
-			if (!tOwn.enabled)
-			{
-				continue;
-			}
-			foreach (Collider tPuppy in tPuppyColliders)
-			{
-				if (tPuppy.enabled && BoundsOverlap(tOwn.bounds, tPuppy.bounds))
-				{
-					return true;
-				}
-			}
-		}
-		return false;
-	}
-
-	private static bool BoundsOverlap(Bounds pA, Bounds pB)
-	{
-		return pA.min.x <= pB.max.x && pA.max.x >= pB.min.x
-			&& pA.min.y <= pB.max.y && pA.max.y >= pB.min.y
-			&& pA.min.z <= pB.max.z && pA.max.z >= pB.min.z;
 	}
 
 	#endregion

@@ -21,24 +21,17 @@ public class GameRaceObstacle : MonoBehaviour
 	/// </summary>
 	public static event Action<GameRaceObstacleId> onTriggerPuppy;
 
-	private bool mIsTouchingPuppy;
-
 	#region Contact
 
 	/// <summary>
-	/// The contact is tested every frame from the colliders' world bounds, so it needs no physics message.
+	/// The physics reports the puppy's trigger collider coming into this obstacle's collider.
 	/// </summary>
-	private void Update()
+	private void OnTriggerEnter(Collider pOther)
 	{
-		bool tTouching = IsTouchingPuppy();
-		if (tTouching && !mIsTouchingPuppy)
+		Transform tPuppy = GameMainController.SharedController.SceneCharacterTrans;
+		if (pOther.transform == tPuppy || pOther.transform.IsChildOf(tPuppy))
 		{
-			mIsTouchingPuppy = true;
 			OnPuppyEntered();
-		}
-		else if (!tTouching)
-		{
-			mIsTouchingPuppy = false;
 		}
 	}
 
@@ -66,38 +59,6 @@ public class GameRaceObstacle : MonoBehaviour
 			return obstacleId == GameRaceObstacleId.Obstacle_Tutorial_01 || obstacleId == GameRaceObstacleId.Obstacle_Tutorial_02
 				|| obstacleId == GameRaceObstacleId.Obstacle_Tutorial_03 || obstacleId == GameRaceObstacleId.Obstacle_Tutorial_04;
 		}
-	}
-
-	private bool IsTouchingPuppy()
-	{
-		GameMainController tController = GameMainController.SharedController;
-		if (tController == null || tController.SceneCharacterTrans == null || !tController.SceneCharacterTrans.gameObject.activeInHierarchy)
-		{
-			return false;
-		}
-		Collider[] tPuppyColliders = tController.SceneCharacterTrans.GetComponents<Collider>();
-		foreach (Collider tOwn in GetComponentsInChildren<Collider>())
-		{
-			if (!tOwn.enabled)
-			{
-				continue;
-			}
-			foreach (Collider tPuppy in tPuppyColliders)
-			{
-				if (tPuppy.enabled && BoundsOverlap(tOwn.bounds, tPuppy.bounds))
-				{
-					return true;
-				}
-			}
-		}
-		return false;
-	}
-
-	private static bool BoundsOverlap(Bounds pA, Bounds pB)
-	{
-		return pA.min.x <= pB.max.x && pA.max.x >= pB.min.x
-			&& pA.min.y <= pB.max.y && pA.max.y >= pB.min.y
-			&& pA.min.z <= pB.max.z && pA.max.z >= pB.min.z;
 	}
 
 	#endregion

@@ -1,6 +1,6 @@
 // What the map looks up when it is entered, registered the way the engine hands it out: the map scene's
 // prefab with its UI (background, the map panel with its transition player and buttons, the invitation
-// panel), the puppy selection popup, and the Resources prefabs the map instantiates (the race invitation and
+// panel), the home popup, the puppy selection popup, and the Resources prefabs the map instantiates (the race invitation and
 // its ticket, the rate-us popup). No art: sprites are names only.
 using UnityEngine;
 using TallenorCommon.GlobalCommon;
@@ -26,8 +26,13 @@ public static class MapObjects
 		Child (tUi, "TextureInvitation");
 		Child (tUi, "Panel - Sprite Buttons");
 
-		GameObject tScene = Asset (GameMainController.SceneResourcePrefix + GameSceneId.Map);
-		tScene.AddComponent<GameMapSceneManager> ().uiRootObjectPrefab = tUi;
+		GameMapSceneManager tMap = Asset (GameMainController.SceneResourcePrefix + GameSceneId.Map).AddComponent<GameMapSceneManager> ();
+		tMap.uiRootObjectPrefab = tUi;
+		tMap.mHomePopupPrefabName = Asset ("Home Popup");
+		Child (tMap.mHomePopupPrefabName, "Popup - Sprite - Bathroom").AddComponent<UISprite> ();
+		Child (tMap.mHomePopupPrefabName, "bathroom_lock");
+		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Map_Feed, GameButtonId.Map_Bedroom, GameButtonId.Map_Bathroom, GameButtonId.Common_Popup_Close })
+			Button (tMap.mHomePopupPrefabName, tId);
 
 		GameObject tTicket = Asset ("InvatationPrefab");
 		Child (Child (tTicket, "Label_Invitation_Time").AddComponent<UILabel> ().gameObject, "Sprite");

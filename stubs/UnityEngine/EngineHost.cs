@@ -22,6 +22,7 @@ namespace UnityEngine
 		private static readonly Dictionary<string, Action> sLevels = new Dictionary<string, Action> ();
 		private static readonly Dictionary<string, MethodInfo> sMessageCache = new Dictionary<string, MethodInfo> ();
 		private static readonly HashSet<KeyCode> sKeysDown = new HashSet<KeyCode> ();
+		private static HashSet<long> sTouchingPairs = new HashSet<long> ();
 		private static string sPendingLevel;
 		private static bool sInEndOfFrame;
 		private static string sPersistentDataPath;
@@ -69,6 +70,7 @@ namespace UnityEngine
 			sResources.Clear ();
 			sLevels.Clear ();
 			sKeysDown.Clear ();
+			sTouchingPairs.Clear ();
 			sPendingLevel = null;
 			sFrame = 0;
 			sTime = sDeltaTime = sUnscaledTime = sUnscaledDeltaTime = 0f;
@@ -139,6 +141,7 @@ namespace UnityEngine
 				if (tBehaviour.mStarted && tBehaviour.isActiveAndEnabled)
 					Send (tBehaviour, "Update");
 			RunInvokes ();
+			RunTriggers ();
 			foreach (Coroutine tCoroutine in sCoroutines.ToArray ())
 				if (!tCoroutine.mDone && tCoroutine.mWaitFor == null && !tCoroutine.mWaitEndOfFrame
 				    && sFrame >= tCoroutine.mWaitFrame && sTime >= tCoroutine.mWaitUntilTime)
@@ -574,6 +577,62 @@ namespace UnityEngine
 				if (!tInvoke.mOwner.mDestroyed)
 					Send (tInvoke.mOwner, tInvoke.mMethodName);
 			}
+		}
+
+		#endregion
+
+		#region Triggers
+
+		/// <summary>
+		/// OnTriggerEnter/OnTriggerExit for colliders whose world boxes start or stop overlapping, where one of the two
+		/// is a trigger and one has a Rigidbody, as Unity's physics sends them.
+		/// </summary>
+		private static void RunTriggers ()
+		{
+			List<Collider> tColliders = new List<Collider> ();
+			foreach (Object tObject in EnumerateSceneObjects (typeof(Collider)))
+				if (((Collider)tObject).enabled)
+					tColliders.Add ((Collider)tObject);
+			HashSet<long> tNow = new HashSet<long> ();
+			for (int i = 0; i < tColliders.Count; i++)
+				for (int j = i + 1; j < tColliders.Count; j++) {
+					Collider a = tColliders [i], b = tColliders [j];
+					if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger)
+					    || (a.GetComponentInParent<Rigidbody> () == null && b.GetComponentInParent<Rigidbody> () == null)
+					    || !Overlap (a.bounds, b.bounds))
+						continue;
+					long tKey = PairKey (a, b);
+					tNow.Add (tKey);
+					if (!sTouchingPairs.Contains (tKey)) {
+						a.gameObject.SendMessage ("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
+						b.gameObject.SendMessage ("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
+					}
+				}
+			foreach (long tKey in sTouchingPairs)
+				if (!tNow.Contains (tKey)) {
+					Collider a = FindCollider (tColliders, (int)(tKey >> 32)), b = FindCollider (tColliders, (int)tKey);
+					if (a != null && b != null) {
+						a.gameObject.SendMessage ("OnTriggerExit", b, SendMessageOptions.DontRequireReceiver);
+						b.gameObject.SendMessage ("OnTriggerExit", a, SendMessageOptions.DontRequireReceiver);
+					}
+				}
+			sTouchingPairs = tNow;
+		}
+
+		private static long PairKey (Collider a, Collider b)
+		{
+			return ((long)a.GetInstanceID () << 32) | (uint)b.GetInstanceID ();
+		}
+
+		private static Collider FindCollider (List<Collider> pColliders, int pId)
+		{
+			return pColliders.Find (c => c.GetInstanceID () == pId);
+		}
+
+		private static bool Overlap (Bounds a, Bounds b)
+		{
+			return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y
+				&& a.min.z <= b.max.z && a.max.z >= b.min.z;
 		}
 
 		#endregion

@@ -1,0 +1,37 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests : GameTest
+{
+	[Fact]
+	public void TheProgramStartsAndEntersTheMap ()
+	{
+		StartGame ();
+
+		Assert.IsType<GameMapSceneManager> (Main.mCurrSceneManager);
+		Assert.True (Main.mCurrSceneManager.IsPlaying);
+		Assert.True (Logged ("[Analytics] Scene_Entry {From_Other: map, Session_Number: 1}"));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TheHomePopupTakesTheMapToTheKitchenThroughTheSceneLifecycle ()
+	{
+		SceneObjects.RegisterKitchen ();
+		StartGame ();
+		GameObject tMapUi = GameObject.Find ("Map Panel").transform.parent.gameObject;
+
+		Tap (GameButtonId.Map_Home);
+		Run (0.5f);
+		Tap (GameButtonId.Map_Feed);
+		RunUntilSceneReady (GameSceneId.Feed);
+
+		Assert.True (tMapUi == null, "the map's Clean destroyed its UI");
+		Assert.True (Logged ("[Analytics] Map_duration_unlocked end"), "the map's PlayEnd ended its timer");
+		Assert.Equal ("Kitchen", Application.loadedLevelName);
+		Assert.True (Button (GameButtonId.Common_Scene_Feed).GetComponent<GameUISlectSceneButton> ().Select, "the kitchen's InitUI ran");
+		Assert.True (Logged ("[Analytics] Scene_Entry {From_Map_Click: Kitchen_unlocked"), "the kitchen's PlayStart ran");
+		Assert.Equal (GameSceneId.Map, Main.PreSceneID);
+		AssertNoErrors ();
+	}
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using TallenorCommon.DressOrganization;
+using UnityEngine;
+
+/// <summary>
+/// Each test runs in a fresh world: the engine is reset, saved data lives in a new folder, the game's static state
+/// is cleared and the store stand-in answers unpaid. Log lines are collected.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected const float Frame = 1f / 30f;
+	protected readonly List<string> Log = new List<string> ();
+	private readonly string mDataPath = Path.Combine (Path.GetTempPath (), "game-tests", Guid.NewGuid ().ToString ("N"));
+
+	protected GameTest ()
+	{
+		EngineHost.Reset ();
+		EngineHost.PersistentDataPath = mDataPath;
+		SetStatic (typeof(GameData), "sSharedData", null);
+		SetStatic (typeof(TallenorDressAssetManager), "sSharedManager", null);
+		SetStatic (typeof(GameInvitationController), "HadShowInvitation", true);
+		SetStatic (typeof(GameMiniStoreManager), "MiniSoreShowProcessing", false);
+		NativeStoreKit.ResetForTest ();
+		Application.logMessageReceived += OnLog;
+	}
+
+	public void Dispose ()
+	{
+		Application.logMessageReceived -= OnLog;
+		EngineHost.Reset ();
+		if (Directory.Exists (mDataPath))
+			Directory.Delete (mDataPath, true);
+	}
+
+	private void OnLog (string pMessage, string pStack, LogType pType)
+	{
+		Log.Add (pType == LogType.Exception ? pMessage + "\n" + pStack : pMessage);
+	}
+
+	private static void SetStatic (Type pType, string pField, object pValue)
+	{
+		pType.GetField (pField, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue (null, pValue);
+	}
+
+	protected static GameMainController Main {
+		get { return GameMainController.SharedController; }
+	}
+
+	/// <summary>The program as the start runs it: the map's objects, GameMainController, frames until the map plays.</summary>
+	protected void StartGame (bool pFirstLaunch = false)
+	{
+		MapObjects.Register ();
+		GameData.SharedData.IsFirstOpenGame = pFirstLaunch;
+		new GameObject ("GameMainController").AddComponent<GameMainController> ();
+		RunUntilSceneReady (GameSceneId.Map);
+	}
+
+	protected void RunUntilSceneReady (GameSceneId pSceneId, float pMaxSeconds = 10f)
+	{
+		if (!EngineHost.RunUntil (() => Main.CurSceneId == pSceneId && Main.SceneSwitchTransitionFinished, pMaxSeconds, Frame))
+			throw new Exception ("Scene " + pSceneId + " not entered; in " + Main.CurSceneId + ". Log:\n" + string.Join ("\n", Log));
+	}
+
+	protected static void Run (float pSeconds)
+	{
+		EngineHost.Run (pSeconds, Frame);
+	}
+
+	protected static bool RunUntil (Func<bool> pCondition, float pMaxSeconds = 10f)
+	{
+		return EngineHost.RunUntil (pCondition, pMaxSeconds, Frame);
+	}
+
+	/// <summary>Taps the active button with that id through the UI toolkit's camera.</summary>
+	protected static void Tap (GameButtonId pId)
+	{
+		UICamera.Tap (Button (pId).gameObject);
+	}
+
+	protected static GameUISpriteIDButton Button (GameButtonId pId)
+	{
+		foreach (GameUISpriteIDButton tButton in UnityEngine.Object.FindObjectsOfType<GameUISpriteIDButton> ())
+			if (tButton.buttonId == pId)
+				return tButton;
+		throw new Exception ("No active button " + pId);
+	}
+
+	protected bool Logged (string pText)
+	{
+		return Log.Exists (l => l.Contains (pText));
+	}
+
+	protected void AssertNoErrors ()
+	{
+		List<string> tErrors = Log.FindAll (l => l.Contains ("Exception") || l.Contains ("Error"));
+		if (tErrors.Count > 0)
+			throw new Exception ("Errors logged:\n" + string.Join ("\n", tErrors));
+	}
+}
