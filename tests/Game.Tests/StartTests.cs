@@ -21,10 +21,7 @@ public class StartTests : GameTest
 		StartGame ();
 		GameObject tMapUi = GameObject.Find ("Map Panel").transform.parent.gameObject;
 
-		Tap (GameButtonId.Map_Home);
-		Run (0.5f);
-		Tap (GameButtonId.Map_Feed);
-		RunUntilSceneReady (GameSceneId.Feed);
+		EnterFromMap (GameSceneId.Feed);
 
 		Assert.True (tMapUi == null, "the map's Clean destroyed its UI");
 		Assert.True (Logged ("[Analytics] Map_duration_unlocked end"), "the map's PlayEnd ended its timer");

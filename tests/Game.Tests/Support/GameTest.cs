@@ -58,6 +58,24 @@ public abstract class GameTest : IDisposable
 		RunUntilSceneReady (GameSceneId.Map);
 	}
 
+	/// <summary>From the map, the way the player goes: a home room through the home popup, another scene by its building.</summary>
+	protected void EnterFromMap (GameSceneId pSceneId)
+	{
+		switch (pSceneId) {
+		case GameSceneId.Feed:
+		case GameSceneId.Bedroom:
+		case GameSceneId.Bathroom:
+			Tap (GameButtonId.Map_Home);
+			Run (0.5f);
+			Tap (pSceneId == GameSceneId.Feed ? GameButtonId.Map_Feed : pSceneId == GameSceneId.Bedroom ? GameButtonId.Map_Bedroom : GameButtonId.Map_Bathroom);
+			break;
+		default:
+			Tap ((GameButtonId)Enum.Parse (typeof(GameButtonId), "Map_" + pSceneId));
+			break;
+		}
+		RunUntilSceneReady (pSceneId);
+	}
+
 	protected void RunUntilSceneReady (GameSceneId pSceneId, float pMaxSeconds = 10f)
 	{
 		if (!EngineHost.RunUntil (() => Main.CurSceneId == pSceneId && Main.SceneSwitchTransitionFinished, pMaxSeconds, Frame))
