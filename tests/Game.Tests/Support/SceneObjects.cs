@@ -52,4 +52,34 @@ public static class SceneObjects
 			new GameObject ("FinishedParticle").AddComponent<ParticleSystem> ();
 		});
 	}
+
+	/// <summary>The mini store (Resources "common_mini_store"): its popup with the close, map, home and shop buttons, the
+	/// unlock-all and single product buttons, and the purchase step (no preview popup: it buys at once).</summary>
+	public static void RegisterMiniStore ()
+	{
+		GameObject tPopup = MapObjects.Asset ("Mini Store Popup");
+		tPopup.AddComponent<UIPanel> ();
+		tPopup.AddComponent<TallenorUITransitionPlayer> ();
+		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Store_Close, GameButtonId.Common_Map, GameButtonId.Map_Home, GameButtonId.Store_Shop })
+			MapObjects.Button (tPopup, tId);
+		foreach (string tName in new string[] { "Product - unlockfull", "Product - unlocksingle" }) {
+			GameObject tProduct = MapObjects.Child (tPopup, tName);
+			tProduct.AddComponent<UISprite> ();
+			tProduct.AddComponent<GameUIStoreProductSpriteButton> ().priceLabel = MapObjects.Child (tProduct, "Price").AddComponent<UILabel> ();
+		}
+		GameMiniStoreManager tStore = MapObjects.Asset ("common_mini_store").AddComponent<GameMiniStoreManager> ();
+		tStore.uiMiniStoreObjectPrefab = tPopup;
+		tStore.storeProductPurchaseObjectPrefab = MapObjects.Asset ("Store Product Purchase");
+		tStore.storeProductPurchaseObjectPrefab.AddComponent<GameStoreProductPurchase> ();
+	}
+
+	/// <summary>The lock mask of a locked scene (Resources "common_scene_lock_mask") with its map, home, store and countdown buttons.</summary>
+	public static void RegisterLockMask ()
+	{
+		GameObject tMask = MapObjects.Asset ("Scene Lock Mask");
+		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Common_Map, GameButtonId.Map_Home, GameButtonId.Common_Store, GameButtonId.SceneLock_LeftTime })
+			MapObjects.Button (tMask, tId);
+		MapObjects.Child (tMask.transform.Find (GameButtonId.SceneLock_LeftTime.ToString ()).gameObject, "Time").AddComponent<UILabel> ();
+		MapObjects.Asset ("common_scene_lock_mask").AddComponent<GameSceneLockMask> ().lockMaskObjectPrefab = tMask;
+	}
 }
