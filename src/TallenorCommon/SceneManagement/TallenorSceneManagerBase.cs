@@ -93,6 +93,8 @@ namespace TallenorCommon.SceneManagement
 				InitUI ();
 			}
 			ProcessWhenSceneInited ();
+			// As after a transition in Unity: the scene's new objects have had their Start when it plays.
+			yield return null;
 			mIsPlaying = true;
 			PlayStart ();
 		}
