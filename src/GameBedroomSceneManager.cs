@@ -875,7 +875,8 @@ public class GameBedroomSceneManager : GameStatusSceneManagerBase
 
 	/// <summary>
 	/// A locked item still grows on press but shows no tip; on release, unless a drop sequence is
-	/// running, the size resets and isButtonEnable runs the unlock flow.
+	/// running, the size resets and isButtonEnable runs the unlock flow, unless a drag start has
+	/// already begun it (IsCanMove false).
 	/// </summary>
 	protected void OnItemPressed(GameObject pObj, bool pIsPress)
 	{
@@ -923,7 +924,10 @@ public class GameBedroomSceneManager : GameStatusSceneManagerBase
 			if (!mIsDrag)
 			{
 				pItem.transform.localScale = Vector3.one;
-				isButtonEnable(pItem);
+				if (pItem.IsCanMove)
+				{
+					isButtonEnable(pItem);
+				}
 			}
 			mTipController.StopTipEffect();
 		}
