@@ -256,16 +256,15 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>As in Unity, a trigger is a bool parameter that stays set until reset (ResetTrigger or SetBool false); no state machine consumes it here.</summary>
 	public class Animator : Behaviour
 	{
 		private Dictionary<string, bool> mBools = new Dictionary<string, bool> ();
-		private HashSet<string> mTriggers = new HashSet<string> ();
 
 		internal override Component CloneEngineComponent ()
 		{
 			Animator tCopy = (Animator)base.CloneEngineComponent ();
 			tCopy.mBools = new Dictionary<string, bool> (mBools);
-			tCopy.mTriggers = new HashSet<string> (mTriggers);
 			return tCopy;
 		}
 
@@ -282,12 +281,12 @@ namespace UnityEngine
 
 		public void SetTrigger (string name)
 		{
-			mTriggers.Add (name);
+			mBools [name] = true;
 		}
 
 		public void ResetTrigger (string name)
 		{
-			mTriggers.Remove (name);
+			mBools [name] = false;
 		}
 	}
 
