@@ -192,10 +192,11 @@ public class GamePaintGameSceneManager : GameSceneManagerBase
         if (mGameScreenshotCapture != null)
         {
             mGameScreenshotCapture.ProcessBackEvent();
+            return true;
         }
         GameManager gm = GameObject.FindObjectOfType(typeof(GameManager)) as GameManager;
-		// Runs after the screenshot capture has had the back event, whatever it returned; if the
-		// game manager consumes it, the scene stays open.
+		// Reached only while no photo is being taken; if the game manager consumes it, the scene
+		// stays open.
 		if(gm != null && gm.ProcessBackEvent())
 		{
 			return true;

@@ -209,7 +209,7 @@ public class GameUISelectFaceButton : GameUISpriteIDButton {
           parameters.Add("Puppy", lPuppyName);
           TallenorAdRewardController.SharedController.ActivitiesNumberCount("Puppy_Unlocked_Clicked", parameters);
           // Clicking the puppy already selected stops here, so no reload is started.
-          if ((UnityEngine.Object)tSelectPuppySpriteButton == (pButton as GameUISpriteIDButton))
+          if (mCurSelectUISpriteIDButton == (pButton as GameUISpriteIDButton))
             break;
           GameUISelectPuppySpriteButton tCurSelectGameUISelectPuppySpriteButton = mCurSelectUISpriteIDButton.gameObject.GetComponent<GameUISelectPuppySpriteButton>();
           // Clears the old highlight before moving the selection, keeping exactly one puppy marked
