@@ -49,6 +49,7 @@ public class PaintTests : GameTest
 		Run (0.1f);
 	}
 
+	/// <summary>The paint kit's camera button: the scene takes a photo of the painting, and its preview opens.</summary>
 	void TakePhoto ()
 	{
 		GamePaintGameSceneManager.SharedController.ProcessScreenShortCapture (Main.SceneMainCamera);
@@ -149,7 +150,7 @@ public class PaintTests : GameTest
 		Assert.True (tRed.getFreeImage.activeSelf && !tRed.LockImage.activeSelf);
 		Assert.True (Logged ("[Analytics] Rewarded_Videos {Video_Item_Available_Impression: Paint_Red}"));
 
-		tRed.OnItemClick ();
+		tRed.OnItemClick (); // what the tool's uGUI button calls
 		Run (0.1f);
 		Assert.True (Logged ("[Analytics] Video_Item_Available_Clicked {PaintGame: Paint_Red}"));
 		Assert.True (tRed.mIsUnlocked && GameData.SharedData.HasRvRewardItem ("Paint_Red"));
@@ -179,7 +180,7 @@ public class PaintTests : GameTest
 		Assert.False (tPuppy.lockUI.activeSelf || tPuppy.getfreeUI.activeSelf);
 		Assert.True (tCat.getfreeUI.activeSelf && !tCat.lockUI.activeSelf);
 
-		tDialog.Show ();
+		tDialog.Show (); // the paint kit's characters button
 		Run (0.5f);
 		Assert.True (tDialog.visible);
 		Assert.Equal (Vector3.one, tDialog.scaleUIParent.transform.localScale);
