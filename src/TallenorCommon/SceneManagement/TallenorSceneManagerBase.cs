@@ -93,6 +93,8 @@ namespace TallenorCommon.SceneManagement
 				InitUI ();
 			}
 			ProcessWhenSceneInited ();
+			// The scene's new objects start (their Start runs) before PlayStart reads them.
+			yield return null;
 			mIsPlaying = true;
 			PlayStart ();
 		}

@@ -1,0 +1,154 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The kitchen as a player meets it, on top of SceneObjects.RegisterKitchen: the eight food buttons on their two pages
+/// (each with its count, lock and free sprites, new flag, shake tween and unlock controller), the food props, the star,
+/// the idle bubble, the home popup, the gift, the fireworks and the tip dialog; the level puts the bowl and the
+/// puppy apart in front of the camera. The UI lies on the UI layer, its buttons in a row along the top.
+/// </summary>
+public static class KitchenObjects
+{
+	public static readonly GameItemId[] Foods = { GameItemId.Feed_DogFood, GameItemId.Feed_Milk, GameItemId.Feed_Egg, GameItemId.Feed_Beef,
+		GameItemId.Feed_Sausage, GameItemId.Feed_Cake, GameItemId.Feed_IceCream, GameItemId.Feed_Popsicle };
+
+	public static readonly Vector3 BowlPosition = new Vector3 (-0.8f, 0f, 0.3f);
+
+	public static GameFeedSceneManager Register ()
+	{
+		SceneObjects.RegisterKitchen ();
+		GameFeedSceneManager tKitchen = ((GameObject)Resources.Load (GameMainController.SceneResourcePrefix + GameSceneId.Feed)).GetComponent<GameFeedSceneManager> ();
+		GameObject tUi = tKitchen.uiRootObjectPrefab;
+		tUi.transform.Find (GameButtonId.Feed_Gift.ToString ()).name = "UI - Sprite Button - Gift";
+		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Common_Effect, GameButtonId.Common_Scene_Down, GameButtonId.Map_PaintGame })
+			MapObjects.Button (tUi, tId);
+		GameUISpriteIDButton[] tButtons = tUi.GetComponentsInChildren<GameUISpriteIDButton> ();
+		for (int i = 0; i < tButtons.Length; i++)
+			tButtons [i].transform.localPosition = new Vector3 (-600f + 80f * i, 340f);
+		tUi.GetComponentInChildren<UISlider> ().value = 0f;
+		MapObjects.Child (tUi, "Stars").tag = "Scene_Feed_StatusValueObjs";
+		MapObjects.Child (tUi, "Anchor (Center)");
+		GameTipController tTip = tUi.GetComponentInChildren<GameTipController> ();
+		tTip.Tip = tTip.gameObject;
+		tTip.arrowTip = MapObjects.Child (tTip.gameObject, "Arrow");
+		tTip.fingerObj = MapObjects.Child (tTip.gameObject, "Finger");
+		Transform tFoods = tUi.transform.Find ("UI - Obj - Foods");
+		for (int i = 0; i < Foods.Length; i++)
+			AddFood (tKitchen, tFoods.gameObject, Foods [i], i);
+		SetLayer (tUi.transform, LayerMask.NameToLayer ("UI"));
+
+		tKitchen.StatusItemObjName = Star ();
+		tKitchen.BubblePromptPrefab = MapObjects.Asset ("Prompt Bubble");
+		GamePrompt tPrompt = tKitchen.BubblePromptPrefab.AddComponent<GamePrompt> ();
+		tPrompt.categorySprite = MapObjects.Child (tPrompt.gameObject, "Category").AddComponent<UISprite> ();
+		MapObjects.Child (tPrompt.categorySprite.gameObject, "Sprite").AddComponent<UISprite> ();
+		MapObjects.Button (tPrompt.gameObject, GameButtonId.Feed_Prompt);
+		tKitchen.mHomePopupPrefabName = HomePopup ();
+		tKitchen.mGetGiftPrefab = Gift ();
+		tKitchen.mFireWorkPrefab = MapObjects.Asset ("Fire Work");
+		TipDialog ();
+
+		EngineHost.RegisterLevel ("Kitchen", () => {
+			GameObject tBowl = new GameObject ("feed_bowl_001");
+			tBowl.transform.position = BowlPosition;
+			tBowl.AddComponent<BoxCollider> ().size = new Vector3 (0.3f, 0.2f, 0.3f);
+			new GameObject ("FinishedParticle").AddComponent<ParticleSystem> ();
+			GameObject tLight = new GameObject ("LightEffect");
+			MapObjects.Child (tLight, "Light").SetActive (false);
+		});
+		return tKitchen;
+	}
+
+	/// <summary>A food button "UI - Sprite Button (Id) - Feed - X" on its page, and its container and food props.</summary>
+	static void AddFood (GameFeedSceneManager pKitchen, GameObject pFoods, GameItemId pId, int pIndex)
+	{
+		string tFood = pId.ToString ().Substring ("Feed_".Length);
+		GameObject tButton = MapObjects.Child (pFoods, "UI - Sprite Button (Id) - Feed - " + tFood);
+		tButton.transform.localPosition = new Vector3 (-450f + 120f * pIndex, -300f);
+		tButton.AddComponent<UISprite> ().spriteName = "puppy_feed_btn_" + tFood.ToLower ();
+		tButton.AddComponent<GameUIDragDropItem> ().mItemId = pId;
+		tButton.AddComponent<TweenRotation> ().enabled = false;
+		GameFeedButtonData tData = tButton.AddComponent<GameFeedButtonData> ();
+		tData.mConsumeID = Category (pId);
+		tData.mLabelNum = MapObjects.Child (tButton, "Count").AddComponent<UILabel> ();
+		tData.mSpriteLock = MapObjects.Child (tButton, "Lock").AddComponent<UISprite> ();
+		tData.mSpriteGetFree = MapObjects.Child (tButton, "Free").AddComponent<UISprite> ();
+		tButton.AddComponent<GameUnlockItemController> ();
+		tButton.AddComponent<GameNewFlagButton> ();
+		MapObjects.Child (tButton, "NewFlag");
+		foreach (string tPart in new string[] { "Container", "Item" }) {
+			GameObject tProp = MapObjects.Asset (tFood + " " + tPart);
+			tProp.AddComponent<Animation> ();
+			typeof(GameFeedSceneManager).GetField ("mFeed" + tFood + tPart + "Obj", BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase).SetValue (pKitchen, tProp);
+		}
+	}
+
+	public static GameConsumeCategory Category (GameItemId pId)
+	{
+		return (GameConsumeCategory)Enum.Parse (typeof(GameConsumeCategory), pId.ToString ().Substring ("Feed_".Length), true);
+	}
+
+	/// <summary>The "+N" label that a star and a gift leave.</summary>
+	static GameObject PlusLabel (string pName)
+	{
+		GameObject tPlus = MapObjects.Asset (pName);
+		tPlus.AddComponent<GameStrengthStarEffect> ().pLabel = MapObjects.Child (tPlus, "Label");
+		tPlus.GetComponent<GameStrengthStarEffect> ().pLabel.AddComponent<UILabel> ();
+		return tPlus;
+	}
+
+	static GameObject Star ()
+	{
+		GameObject tStar = MapObjects.Asset ("Status Star");
+		GameUIStatusValueButton tButton = tStar.AddComponent<GameUIStatusValueButton> ();
+		tButton.shineParticle = MapObjects.Child (tStar, "Shine").AddComponent<ParticleSystem> ();
+		tButton.mStatusValueSpr = MapObjects.Child (tStar, "Star");
+		tButton.mPath = MapObjects.Asset ("Star Path");
+		tButton.mStrengthStarEffectPerfab = PlusLabel ("Star Plus");
+		return tStar;
+	}
+
+	static GameObject HomePopup ()
+	{
+		GameObject tPopup = MapObjects.Asset ("Popup - Obj - SelectScene");
+		MapObjects.Child (tPopup, "Popup - Sprite - Bathroom").AddComponent<UISprite> ();
+		MapObjects.Child (tPopup, "bathroom_lock");
+		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Map_Feed, GameButtonId.Map_Bedroom, GameButtonId.Map_Bathroom, GameButtonId.Common_Popup_Close })
+			MapObjects.Button (tPopup, tId);
+		MapObjects.Child (tPopup.transform.Find ("Map_Feed").gameObject.AddComponent<GameNewFlagButton> ().gameObject, "NewFlag");
+		return tPopup;
+	}
+
+	/// <summary>The gift that opens on the screen and flies to its food; its whole face is a button (Common_Close).</summary>
+	static GameObject Gift ()
+	{
+		GameObject tGift = MapObjects.Asset ("Get Gift");
+		GameGiftEffect tEffect = tGift.AddComponent<GameGiftEffect> ();
+		tEffect.label = MapObjects.Child (tGift, "Label").AddComponent<UILabel> ();
+		tEffect.foodIconTrans = MapObjects.Child (tGift, "Food").AddComponent<UISprite> ().transform;
+		tEffect.giftIconTrans = MapObjects.Child (tGift, "Gift").transform;
+		tEffect.background1Trans = MapObjects.Child (tGift, "Light 1").transform;
+		tEffect.background2Trans = MapObjects.Child (tGift, "Light 2").transform;
+		tEffect.grayTexture = MapObjects.Child (tGift, "Gray");
+		tEffect.mStrengthStarEffectPerfab = PlusLabel ("Gift Plus");
+		MapObjects.Button (tGift, GameButtonId.Common_Close);
+		return tGift;
+	}
+
+	static void TipDialog ()
+	{
+		GameDialogController tDialog = MapObjects.Asset ("common_tip_dialog").AddComponent<GameDialogController> ();
+		tDialog.buttonOkObj = MapObjects.Child (tDialog.gameObject, "Go");
+		tDialog.buttonCancleObj = MapObjects.Child (tDialog.gameObject, "Close");
+		tDialog.targetPuppySprite = MapObjects.Child (tDialog.gameObject, "Puppy").AddComponent<UISprite> ();
+		tDialog.targetTipLabel = MapObjects.Child (tDialog.gameObject, "Tip").AddComponent<UILabel> ();
+	}
+
+	static void SetLayer (Transform pTrans, int pLayer)
+	{
+		pTrans.gameObject.layer = pLayer;
+		foreach (Transform tChild in pTrans)
+			SetLayer (tChild, pLayer);
+	}
+}
