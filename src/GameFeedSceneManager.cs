@@ -642,8 +642,8 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
 
     int MilkValue = 17;
     /// <summary>
-    /// Resets only the budget for the given item's food. PlayStar passes mCurSelectItem, which is
-    /// still the fed item because a new feed cannot start while mIsDrag is set.
+    /// Resets only the budget for the given item's food. PlayStar passes the item it paid for: another
+    /// feed may start (mCurSelectItem changes) while its stars still come.
     /// </summary>
     private void initStarCount(GameUIDragDropItem pItem) {
         switch (pItem.mItemId) {
@@ -750,13 +750,14 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
     /// example, a beef budget of 32 might split into 10, 12 and 10.
     /// </summary>
     IEnumerator PlayStar(GameItemId pItem) {
+        GameUIDragDropItem tFedItem = mCurSelectItem;
         int itemCount = GetStarCount(pItem);
         while (itemCount > 0) {
             StartCoroutine(ItemStatusSingleFinished(new Vector3(0, 300), GameObject.FindWithTag("Scene_StatusIcon").transform.position, itemCount));
             itemCount = GetStarCount(pItem);
             yield return new WaitForSeconds(0.4F);
         }
-        initStarCount(mCurSelectItem);
+        initStarCount(tFedItem);
     }
 
     void UpdateGiftCount() {

@@ -98,6 +98,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 
 		mSceneContentRootTrans = AddObject ("Scene Content", transform, 0).transform;
 		GameObject tCharacterRoot = AddObject ("Character Root", transform, 0);
+		tCharacterRoot.tag = "Scene_Character_Root";
 		tCharacterRoot.AddComponent<CapsuleCollider> ();
 		mCharacterRootTrans = tCharacterRoot.transform;
 		GameObject tCharacter = AddObject ("Character", mCharacterRootTrans, 0);
@@ -334,6 +335,8 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 				yield break;
 			}
 			mTipDialog = TallenorGlobalDefs.AddChild (mScreenRootTrans.gameObject, tPrefab);
+			// The dialog starts (its Start takes the game data) before it is filled.
+			yield return null;
 			mDialogController = mTipDialog.GetComponentInChildren<GameDialogController> ();
 			mDialogController.SetTargetDataBySceneId (tipLabel);
 			IsTipShow = true;

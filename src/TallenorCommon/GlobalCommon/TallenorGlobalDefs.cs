@@ -18,7 +18,8 @@ namespace TallenorCommon.GlobalCommon
 
 		/// <summary>
 		/// A copy of prefab under parent at local zero, with no rotation and unit scale, the whole copy on the
-		/// parent's layer; named name, or as the prefab when name is null. Null when there is no prefab.
+		/// parent's layer; named name, or as the engine names a copy ("&lt;prefab&gt;(Clone)", which the scenes look
+		/// up) when name is null. Null when there is no prefab.
 		/// </summary>
 		public static GameObject AddChild (GameObject parent, string name, GameObject prefab)
 		{
@@ -27,7 +28,8 @@ namespace TallenorCommon.GlobalCommon
 				return null;
 			}
 			GameObject tChild = (GameObject)Object.Instantiate (prefab);
-			tChild.name = name ?? prefab.name;
+			if (name != null)
+				tChild.name = name;
 			if (parent != null) {
 				Transform tTrans = tChild.transform;
 				tTrans.SetParent (parent.transform, false);

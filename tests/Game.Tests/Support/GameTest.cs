@@ -23,6 +23,12 @@ public abstract class GameTest : IDisposable
 		SetStatic (typeof(TallenorDressAssetManager), "sSharedManager", null);
 		SetStatic (typeof(GameInvitationController), "HadShowInvitation", true);
 		SetStatic (typeof(GameMiniStoreManager), "MiniSoreShowProcessing", false);
+		// Static events and services outlive a world: a scene the last test left behind must not answer here.
+		SetStatic (typeof(GameUIStatusValueButton), "sendStatusValue", null);
+		SetStatic (typeof(FingerGestures), "OnGestureEvent", null);
+		SetStatic (typeof(FingerGestures), "OnFingerEvent", null);
+		SetStatic (typeof(TallenorAdRewardController), "sSharedController", null);
+		SetStatic (typeof(TabTale.Plugins.PSDK.PSDKMgr), "sInstance", null);
 		NativeStoreKit.ResetForTest ();
 		Application.logMessageReceived += OnLog;
 	}

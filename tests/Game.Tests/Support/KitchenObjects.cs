@@ -74,6 +74,8 @@ public static class KitchenObjects
 		tData.mLabelNum = MapObjects.Child (tButton, "Count").AddComponent<UILabel> ();
 		tData.mSpriteLock = MapObjects.Child (tButton, "Lock").AddComponent<UISprite> ();
 		tData.mSpriteGetFree = MapObjects.Child (tButton, "Free").AddComponent<UISprite> ();
+		tData.mSpriteLock.gameObject.SetActive (false);
+		tData.mSpriteGetFree.gameObject.SetActive (false);
 		tButton.AddComponent<GameUnlockItemController> ();
 		tButton.AddComponent<GameNewFlagButton> ();
 		MapObjects.Child (tButton, "NewFlag");
