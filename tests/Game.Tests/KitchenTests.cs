@@ -288,6 +288,18 @@ public class KitchenTests : GameTest
 		AssertNoErrors ();
 	}
 
+	[Fact]
+	public void ThePaintButtonTakesTheKitchenToThePainting ()
+	{
+		EnterKitchen ();
+		Tap (GameButtonId.Map_PaintGame);
+
+		Assert.True (Logged ("[Analytics] Kitchen_Click_Painting {Click: Click}"));
+		Assert.Equal (GameSceneId.Feed, GameData.SharedData.targetSceneIdToPainting);
+		AssertNoErrors ();
+		Assert.True (RunUntil (() => Main.CurSceneId == GameSceneId.PaintGame), "the painting is entered");
+	}
+
 	#endregion
 
 	#region Rules
@@ -341,6 +353,49 @@ public class KitchenTests : GameTest
 		Tap (GameButtonId.Common_Popup_Close);
 		Run (1.5f);
 		Assert.True (Main.IsTipShow);
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TheBubbleGoesAfterEightSecondsAndStaysAwayWhileTheHomePopupIsOpen ()
+	{
+		EnterKitchen ();
+		Run (8.5f);
+		Assert.NotNull (UnityEngine.Object.FindObjectOfType<GamePrompt> ());
+		Run (8f);
+		Assert.Null (UnityEngine.Object.FindObjectOfType<GamePrompt> ());
+		Tap (GameButtonId.Map_Home);
+		Run (10f);
+		Assert.Null (UnityEngine.Object.FindObjectOfType<GamePrompt> ());
+
+		Tap (GameButtonId.Common_Popup_Close);
+		Run (9.5f);
+		Assert.NotNull (UnityEngine.Object.FindObjectOfType<GamePrompt> ());
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void AGiftOpenedOverAnotherGrantsBothAndWithoutAGiftNothingOpens ()
+	{
+		GameData.SharedData.GiftAdd (2);
+		EnterKitchen ();
+		int tBefore = KitchenObjects.Foods.Sum (f => Portions (f));
+		Tap (GameButtonId.Feed_Gift);
+		Run (1.5f);
+		GameGiftEffect tFirst = UnityEngine.Object.FindObjectOfType<GameGiftEffect> ();
+		int tCount = int.Parse (tFirst.label.text.TrimStart ('X'));
+		Tap (GameButtonId.Feed_Gift);
+		Run (1.5f);
+		GameGiftEffect tSecond = UnityEngine.Object.FindObjectOfType<GameGiftEffect> ();
+		tCount += int.Parse (tSecond.label.text.TrimStart ('X'));
+		UICamera.Tap (tSecond.GetComponentInChildren<GameUISpriteIDButton> ().gameObject);
+		Run (1.5f);
+
+		Assert.True (tFirst == null && tSecond == null, "both gifts went, the second on its tap");
+		Assert.Equal (tBefore + tCount, KitchenObjects.Foods.Sum (f => Portions (f)));
+		Tap (GameButtonId.Feed_Gift);
+		Run (0.5f);
+		Assert.Null (UnityEngine.Object.FindObjectOfType<GameGiftEffect> ());
 		AssertNoErrors ();
 	}
 
