@@ -93,7 +93,7 @@ namespace TallenorCommon.SceneManagement
 				InitUI ();
 			}
 			ProcessWhenSceneInited ();
-			// As after a transition in Unity: the scene's new objects have had their Start when it plays.
+			// The scene's new objects start (their Start runs) before PlayStart reads them.
 			yield return null;
 			mIsPlaying = true;
 			PlayStart ();
