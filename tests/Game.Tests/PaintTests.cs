@@ -37,7 +37,7 @@ public class PaintTests : GameTest
 	/// <summary>Waits for the mini store, checks the product it sells, then closes it or buys it (paid by the test).</summary>
 	void InMiniStore (GameStoreProductId pProductId, bool pBuy)
 	{
-		Assert.True (RunUntil (() => MiniStore != null && Shown ("Mini Store Popup")));
+		Assert.True (RunUntil (() => MiniStore != null && Shown ("Mini Store Popup(Clone)")));
 		Assert.Equal (pProductId, MiniStore.singleStoreProductId);
 		Run (0.5f);
 		if (pBuy) {
@@ -53,7 +53,7 @@ public class PaintTests : GameTest
 	void TakePhoto ()
 	{
 		GamePaintGameSceneManager.SharedController.ProcessScreenShortCapture (Main.SceneMainCamera);
-		Assert.True (RunUntil (() => Shown ("Photo Preview Popup")));
+		Assert.True (RunUntil (() => Shown ("Photo Preview Popup(Clone)")));
 		Run (0.5f);
 	}
 
@@ -108,14 +108,14 @@ public class PaintTests : GameTest
 		Assert.Equal (768, Find<UISprite> ("mLineLeft").height);
 		Assert.True (Main.ScreenPopupIsShowing && Main.MainScreenMask.ColliderEnabled);
 		Tap (GameButtonId.Photo_Save);
-		Assert.True (RunUntil (() => !Shown ("Photo Preview Popup")));
+		Assert.True (RunUntil (() => !Shown ("Photo Preview Popup(Clone)")));
 		Assert.True (File.Exists (Path.Combine (Application.persistentDataPath, "PhotoAlbum", "screenshot.png")));
 		Assert.True (Logged ("[NativePhotoAlbum] SaveImage " + Main.ScreenshotPath + ": saved"));
 		Assert.False (Main.ScreenPopupIsShowing || Main.MainScreenMask.ColliderEnabled);
 
 		TakePhoto ();
 		Tap (GameButtonId.Common_Close);
-		Assert.True (RunUntil (() => !Shown ("Photo Preview Popup")));
+		Assert.True (RunUntil (() => !Shown ("Photo Preview Popup(Clone)")));
 		Assert.Single (Log.FindAll (l => l.StartsWith ("[NativePhotoAlbum] SaveImage")));
 		Assert.False (Main.ScreenPopupIsShowing || Main.MainScreenMask.ColliderEnabled);
 		Assert.Equal (GameSceneId.PaintGame, Main.CurSceneId);
@@ -129,7 +129,7 @@ public class PaintTests : GameTest
 		TakePhoto ();
 
 		EngineHost.PressKey (KeyCode.Escape);
-		Assert.True (RunUntil (() => !Shown ("Photo Preview Popup")));
+		Assert.True (RunUntil (() => !Shown ("Photo Preview Popup(Clone)")));
 		Run (0.5f);
 		Assert.Equal (GameSceneId.PaintGame, Main.CurSceneId);
 		Assert.True (Main.mCurrSceneManager.IsPlaying);
@@ -245,7 +245,7 @@ public class PaintTests : GameTest
 		Assert.True (Button (GameButtonId.Map_Select_Puppy3).GetComponent<GameUISelectPuppySpriteButton> ().mLockGameObject.activeSelf);
 		Assert.False (Button (GameButtonId.Map_Select_Puppy2).GetComponent<GameUISelectPuppySpriteButton> ().mLockGameObject.activeSelf);
 		Tap (GameButtonId.Map_Select_Puppy2);
-		Assert.True (RunUntil (() => !Shown ("Popup Select Face")));
+		Assert.True (RunUntil (() => !Shown ("Popup Select Face(Clone)")));
 		Assert.True (Logged ("[Analytics] Puppy_Unlocked_Clicked {Puppy: Puppy2}"));
 		Assert.Equal (GamePuppyId.PuppyId_Puppy2, GameData.SharedData.CurSelectPuppy);
 		Assert.Equal ("common_btn_puppy2", Button (GameButtonId.Common_SelectPuppy).GetComponent<UISprite> ().spriteName);
@@ -257,7 +257,7 @@ public class PaintTests : GameTest
 		Tap (GameButtonId.Map_Select_Puppy3);
 		Assert.True (Logged ("[Analytics] Puppy_Locked_Clicked {Puppy: Puppy3}"));
 		InMiniStore (GameStoreProductId.Unlock_Puppies, false);
-		Assert.False (Shown ("Popup Select Face"));
+		Assert.False (Shown ("Popup Select Face(Clone)"));
 		Assert.Equal (GamePuppyId.PuppyId_Puppy2, GameData.SharedData.CurSelectPuppy);
 		AssertNoErrors ();
 	}
@@ -266,12 +266,12 @@ public class PaintTests : GameTest
 	public void OnTheFirstLaunchTheMapOpensThePuppyChoiceWhichBackCloses ()
 	{
 		StartGame (true);
-		Assert.True (RunUntil (() => Shown ("Popup Select Face")));
+		Assert.True (RunUntil (() => Shown ("Popup Select Face(Clone)")));
 		Assert.False (GameData.SharedData.IsFirstOpenGame);
 		Run (0.5f);
 
 		EngineHost.PressKey (KeyCode.Escape);
-		Assert.True (RunUntil (() => !Shown ("Popup Select Face")));
+		Assert.True (RunUntil (() => !Shown ("Popup Select Face(Clone)")));
 		Run (0.5f);
 		Assert.Equal (GameSceneId.Map, Main.CurSceneId);
 		Assert.False (Main.MainScreenMask.ColliderEnabled);
@@ -292,7 +292,7 @@ public class PaintTests : GameTest
 		Run (0.5f);
 		Assert.False (Button (GameButtonId.Map_Select_Puppy3).GetComponent<GameUISelectPuppySpriteButton> ().mLockGameObject.activeSelf);
 		Tap (GameButtonId.Map_Select_Puppy3);
-		Assert.True (RunUntil (() => !Shown ("Popup Select Face")));
+		Assert.True (RunUntil (() => !Shown ("Popup Select Face(Clone)")));
 		Assert.Equal (GamePuppyId.PuppyId_Puppy3, GameData.SharedData.CurSelectPuppy);
 		AssertNoErrors ();
 	}
@@ -311,7 +311,7 @@ public class PaintTests : GameTest
 		Tap (GameButtonId.Map_Select_Puppy1);
 		Run (1f);
 		Assert.NotNull (Main.SceneCharacterTrans.Find ("Dress_Hat"));
-		Assert.True (Shown ("Popup Select Face"));
+		Assert.True (Shown ("Popup Select Face(Clone)"));
 		AssertNoErrors ();
 	}
 
