@@ -131,7 +131,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
         mMainCamera.transform.localPosition = new Vector3(0.01f, 0.37f, 1.267f);
         // The character root's collider is off during the clinic and is turned back on in
         // CleanContent.
-        mCharacterRootTrans.GetComponent<BoxCollider>().enabled = false;
+        mCharacterRootTrans.GetComponent<Collider>().enabled = false;
         mFinishedParitlce = GameObject.Find("FinishedParticle").GetComponent<ParticleSystem>();
     }
 
@@ -145,7 +145,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
         GameObject.Destroy(mCharacterAnimPlayerController.gameObject);
         mCharacterTrans.gameObject.SetActive(true);
         mCharacterTrans.localEulerAngles = Vector3.zero;
-        mCharacterRootTrans.GetComponent<BoxCollider>().enabled = true;
+        mCharacterRootTrans.GetComponent<Collider>().enabled = true;
 
         mClinicToolsParentObj = null;
         mClinicToolsShieldObj = null;

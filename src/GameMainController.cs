@@ -78,8 +78,9 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		int tUILayer = LayerMask.NameToLayer ("UI");
 		GameObject tScreenRoot = AddObject ("UI Root", transform, tUILayer);
 		tScreenRoot.AddComponent<UIRoot> ();
-		mScreenRootTrans = tScreenRoot.transform;
-		GameObject tUICamera = AddObject ("Camera", mScreenRootTrans, tUILayer);
+		// As NGUI lays it out: the scenes' UI goes under the UI camera (the clinic and park find it as their parent).
+		GameObject tUICamera = AddObject ("Camera", tScreenRoot.transform, tUILayer);
+		mScreenRootTrans = tUICamera.transform;
 		Camera tCamera = tUICamera.AddComponent<Camera> ();
 		tCamera.orthographic = true;
 		tCamera.orthographicSize = 384f;
