@@ -97,6 +97,82 @@ public class ClinicTests : GameTest
 		get { return GameObject.Find ("Label-StarValue").GetComponent<UILabel> ().text; }
 	}
 
+	private static GameObject ActiveOf (string pPrefix)
+	{
+		for (int i = 0; i < 3; i++)
+			if (GameObject.Find (pPrefix + i) != null)
+				return GameObject.Find (pPrefix + i);
+		return null;
+	}
+
+	private static GameClinicSceneManager Clinic {
+		get { return GameClinicSceneManager.ClinicSharedController; }
+	}
+
+	private static Animation Doll {
+		get { return UnityEngine.Object.FindObjectOfType<GameAnimPlayerController> ().GetComponent<Animation> (); }
+	}
+
+	/// <summary>Whether the doll was made to play the clip (a played clip's state keeps the wrap mode it was played with;
+	/// clips are placeholders of length 0 here).</summary>
+	private static bool Played (string pClip)
+	{
+		return Doll [pClip].wrapMode != WrapMode.Default;
+	}
+
+	/// <summary>The magnifier on the bug spot the visit shows, until the bug popup opens.</summary>
+	private static GameObject FindBugs ()
+	{
+		UseOn (GameItemId.Clinic_Magnifier, ActiveOf ("Sprite_Magcheck_").name);
+		Run (1.5f);
+		return GameObject.Find ("magnigier_Bugs_parent");
+	}
+
+	/// <summary>The bugs in the popup are killed (the popup's bugs, missing here, report each to the clinic).</summary>
+	private static void KillBugs (GameObject pBugs)
+	{
+		foreach (Transform tBug in pBugs.transform)
+			Clinic.MagnifierKillBugsProgress (tBug.gameObject);
+		Run (2f);
+	}
+
+	/// <summary>The X-ray on the broken bone; the splice game (missing here) reports the bone set.</summary>
+	private static void SetTheBone ()
+	{
+		UseOn (GameItemId.Clinic_XrayMachine, ActiveOf ("Sprite_BreakBone_").name);
+		Run (1.2f);
+		Clinic.xRayCompleteCompleteNum = 3;
+		Clinic.XRayMessionCompleteEvent ();
+		Run (2f);
+	}
+
+	/// <summary>Each thorn is picked with the clips and dropped on the plate.</summary>
+	private static void PullThorns ()
+	{
+		for (int i = 1; i <= 3; i++) {
+			GameUIDragDropItem tClips = Press (GameItemId.Clinic_Clips);
+			DragOver (tClips, GameObject.Find ("Thorn " + i));
+			Run (0.4f);
+			DragOver (tClips, GameObject.Find ("Sprite_Plate"));
+			UICamera.Release (null);
+			Run (0.5f);
+		}
+		Run (1.5f);
+	}
+
+	/// <summary>The spray is held on each scar until it fades away.</summary>
+	private static void SprayScars ()
+	{
+		GameUIDragDropItem tSpray = Press (GameItemId.Clinic_DrugSpray);
+		for (int i = 1; i <= 3; i++) {
+			GameObject tScar = GameObject.Find ("Scar " + i);
+			for (int j = 0; j < 60 && tScar.activeSelf; j++)
+				DragOver (tSpray, tScar);
+		}
+		UICamera.Release (null);
+		Run (1.5f);
+	}
+
 	#endregion
 
 	#region Jobs
@@ -116,6 +192,199 @@ public class ClinicTests : GameTest
 		Assert.False (GameObject.Find ("Thermometer Spot").GetComponent<Collider> ().enabled);
 		Run (10f);
 		Assert.Equal ("8/100", StarLabel);
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TheSyringeGivesTheInjection ()
+	{
+		EnterClinic ();
+
+		GameUIDragDropItem tSyringe = UseOn (GameItemId.Clinic_Syringes, "Syringe Spot");
+		Run (4f);
+
+		Assert.True (Played ("Clinic_pain_0"));
+		Assert.Equal (0.1f, tSyringe.SelfUISlider.value, 3);
+		Assert.True (tSyringe.IsCompleted);
+		Assert.True (Checked (GameItemId.Clinic_Syringes));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TheStethoscopeListensToTheHeart ()
+	{
+		EnterClinic ();
+
+		GameUIDragDropItem tStethoscope = Press (GameItemId.Clinic_Heartbeat);
+		Assert.Equal (string.Empty, tStethoscope.SelfUISprite.spriteName);
+		Assert.True (tStethoscope.childEffectObj.activeSelf, "dragged in its working form");
+		DragOver (tStethoscope, GameObject.Find ("Heart Spot"));
+		UICamera.Release (null);
+		Run (4f);
+
+		Assert.Equal ("puppy_clinic_btn_stethoscope", tStethoscope.SelfUISprite.spriteName);
+		Assert.False (tStethoscope.childEffectObj.activeSelf);
+		Assert.Equal (Vector3.zero, tStethoscope.transform.localPosition);
+		Assert.True (Checked (GameItemId.Clinic_Heartbeat));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TheMedicineIsGiven ()
+	{
+		EnterClinic ();
+
+		GameUIDragDropItem tMedicine = UseOn (GameItemId.Clinic_Medication, "Medicine Spot");
+		Run (3f);
+
+		Assert.True (Played ("Clinic_EatMedicine"));
+		Assert.Equal (Color.clear, tMedicine.SelfUISprite.color);
+		Assert.True (Checked (GameItemId.Clinic_Medication));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TheClipsPullThreeThornsToThePlate ()
+	{
+		EnterClinic ();
+
+		PullThorns ();
+
+		Transform tPlate = GameObject.Find ("Sprite_Plate").transform;
+		for (int i = 1; i <= 3; i++) {
+			Transform tThorn = GameObject.Find ("Thorn " + i).transform;
+			Assert.Equal (tPlate.parent, tThorn.parent);
+			Assert.Equal (new Vector3 (-150, 190, 0), tThorn.localPosition);
+		}
+		Assert.Equal (new Vector3 (-150, 190, 0), tPlate.localPosition);
+		Assert.True (Tool (GameItemId.Clinic_Clips).IsCompleted);
+		Assert.True (Checked (GameItemId.Clinic_Clips));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TheSprayHealsThreeScars ()
+	{
+		EnterClinic ();
+
+		SprayScars ();
+
+		for (int i = 1; i <= 3; i++)
+			Assert.Null (GameObject.Find ("Scar " + i));
+		GameUIDragDropItem tSpray = Tool (GameItemId.Clinic_DrugSpray);
+		Assert.False (tSpray.SelfParticleSystem.isPlaying);
+		Assert.Equal (325f, tSpray.transform.localEulerAngles.z, 3);
+		Assert.True (Checked (GameItemId.Clinic_DrugSpray));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TheMagnifierFindsTheBugs ()
+	{
+		EnterClinic ();
+		GameObject tSpot = ActiveOf ("Sprite_Magcheck_");
+
+		GameObject tBugs = FindBugs ();
+		Assert.True (tBugs != null, "the bug popup opened");
+		KillBugs (tBugs);
+
+		Assert.False (tBugs.activeSelf);
+		Assert.False (tSpot.activeSelf);
+		Assert.Equal ("puppy_clinic_btn_magnifier", Tool (GameItemId.Clinic_Magnifier).SelfUISprite.spriteName);
+		Assert.True (Checked (GameItemId.Clinic_Magnifier));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TheXRayFindsTheBrokenBoneAndTheSpliceGameSetsIt ()
+	{
+		EnterClinic ();
+		GameObject tBone = ActiveOf ("Sprite_BreakBone_");
+		GameObject tSpliceGame = GameObject.Find ("Anchor (Center)").transform.GetChild (0).gameObject;
+
+		UseOn (GameItemId.Clinic_XrayMachine, tBone.name);
+		Run (1.2f);
+		Assert.True (tSpliceGame.activeSelf, "the splice game opened");
+		Clinic.xRayCompleteCompleteNum = 3;
+		Clinic.XRayMessionCompleteEvent ();
+		Run (2f);
+
+		Assert.False (tSpliceGame.activeSelf);
+		Assert.False (tBone.activeSelf);
+		Assert.Equal ("puppy_clinic_btn_xray", Tool (GameItemId.Clinic_XrayMachine).SelfUISprite.spriteName);
+		Assert.True (Checked (GameItemId.Clinic_XrayMachine));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TheCureListOpensAndClosesAndTheArrowsSlideTheToolBar ()
+	{
+		EnterClinic ();
+
+		Tap (GameButtonId.Main_Start);
+		Run (0.5f);
+		Assert.True (CureList.IsCheckListShow && CureList.cureListObj.activeSelf);
+		Tap (GameButtonId.Common_Close);
+		Run (0.5f);
+		Assert.False (CureList.IsCheckListShow || CureList.cureListObj.activeSelf);
+
+		Transform tBar = GameObject.Find ("UI - Obj - Foods").transform;
+		Tap (GameButtonId.Common_Effect);
+		Run (0.5f);
+		Assert.Equal (768f, tBar.localPosition.y, 3);
+		Tap (GameButtonId.Common_Scene_Down);
+		Run (0.5f);
+		Assert.Equal (0f, tBar.localPosition.y, 3);
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TappingThePuppyMakesItReact ()
+	{
+		EnterClinic ();
+		GameObject tDoll = Doll.gameObject;
+		Vector2 tOnScreen = Main.SceneMainCamera.WorldToScreenPoint (tDoll.GetComponent<Collider> ().bounds.center);
+
+		UICamera.Press (tDoll, tOnScreen);
+		Run (Frame);
+		UICamera.Release (null);
+
+		Assert.True (Played ("Clinic_TapPuppy"));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void AllEightTasksEndTheCureWithAGiftAndTheMap ()
+	{
+		EnterClinic ();
+		Transform tBar = GameObject.Find ("UI - Obj - Foods").transform;
+
+		UseOn (GameItemId.Clinic_Syringes, "Syringe Spot");
+		Run (4f);
+		UseOn (GameItemId.Clinic_Heartbeat, "Heart Spot");
+		Run (4f);
+		UseOn (GameItemId.Clinic_Medication, "Medicine Spot");
+		Run (3f);
+		KillBugs (FindBugs ());
+		Run (0.5f);
+		Assert.Equal (768f, tBar.localPosition.y, 3);
+		UseOn (GameItemId.Clinic_Thermometer, "Thermometer Spot");
+		Run (4f);
+		PullThorns ();
+		SprayScars ();
+		Run (10f);
+		Assert.Equal ("80/100", StarLabel);
+		SetTheBone ();
+		Assert.True (RunUntil (() => GameObject.Find ("Clinic Gift") != null, 15f), "the gift came");
+
+		Assert.Equal ("100/100", StarLabel);
+		Assert.Equal (1f, CureList.cureProgressBar.value);
+		Assert.NotNull (GameObject.Find ("Panel_Center_gift/Clinic Firework"));
+		Assert.False (Logged ("[Analytics] Clinic_Completed"));
+		Tap (GameButtonId.Feed_Gift);
+		RunUntilSceneReady (GameSceneId.Map);
+		Assert.True (Logged ("[Analytics] Clinic_Completed {Completed: Completed}"));
+		Assert.Equal (1, GameData.SharedData.GiftCount);
 		AssertNoErrors ();
 	}
 

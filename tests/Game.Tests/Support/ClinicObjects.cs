@@ -111,7 +111,7 @@ public static class ClinicObjects
 	/// form and the spray's particles where the tool has them.</summary>
 	static void Tool (GameObject pSlot, GameItemId pId)
 	{
-		GameObject tTool = MapObjects.Child (pSlot, pId.ToString ());
+		GameObject tTool = Place (MapObjects.Child (pSlot, pId.ToString ()), 0, 0);
 		tTool.AddComponent<UISprite> ().spriteName = pId.ToString ();
 		tTool.AddComponent<BoxCollider> ().size = new Vector3 (80, 80, 1);
 		GameUIDragDropItem tItem = tTool.AddComponent<GameUIDragDropItem> ();
