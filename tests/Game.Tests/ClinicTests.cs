@@ -376,6 +376,7 @@ public class ClinicTests : GameTest
 		Assert.Equal ("80/100", StarLabel);
 		SetTheBone ();
 		Assert.True (RunUntil (() => GameObject.Find ("Clinic Gift") != null, 15f), "the gift came");
+		Run (1f);
 
 		Assert.Equal ("100/100", StarLabel);
 		Assert.Equal (1f, CureList.cureProgressBar.value);
