@@ -53,7 +53,7 @@ public class ClinicTests : GameTest
 
 	private static Vector2 OnScreen (Vector3 pWorld)
 	{
-		return Main.ScreenRootTrans.GetComponent<Camera> ().WorldToScreenPoint (pWorld);
+		return NGUITools.FindCameraForLayer (LayerMask.NameToLayer ("UI")).WorldToScreenPoint (pWorld);
 	}
 
 	/// <summary>A finger goes down on the tool and starts to drag it.</summary>
@@ -128,11 +128,12 @@ public class ClinicTests : GameTest
 		return GameObject.Find ("magnigier_Bugs_parent");
 	}
 
-	/// <summary>The bugs in the popup are killed (the popup's bugs, missing here, report each to the clinic).</summary>
+	/// <summary>The bugs still alive in the popup are killed (the popup's bugs, missing here, report each to the clinic).</summary>
 	private static void KillBugs (GameObject pBugs)
 	{
 		foreach (Transform tBug in pBugs.transform)
-			Clinic.MagnifierKillBugsProgress (tBug.gameObject);
+			if (tBug.GetComponent<Collider> ().enabled)
+				Clinic.MagnifierKillBugsProgress (tBug.gameObject);
 		Run (2f);
 	}
 
@@ -386,6 +387,114 @@ public class ClinicTests : GameTest
 		RunUntilSceneReady (GameSceneId.Map);
 		Assert.True (Logged ("[Analytics] Clinic_Completed {Completed: Completed}"));
 		Assert.Equal (1, GameData.SharedData.GiftCount);
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void ThePaintButtonLeavesForThePaintGame ()
+	{
+		EnterClinic ();
+
+		Tap (GameButtonId.Map_PaintGame);
+
+		Assert.True (Logged ("[Analytics] Clinic_Click_Painting {Click: Click}"));
+		Assert.Equal (GameSceneId.Clinic, GameData.SharedData.targetSceneIdToPainting);
+		Assert.True (RunUntil (() => Main.CurSceneId == GameSceneId.PaintGame));
+	}
+
+	#endregion
+
+	#region Rules
+
+	[Fact]
+	public void TheClipsHoldOneThornAtATimeAndLettingGoPutsItBack ()
+	{
+		EnterClinic ();
+		GameObject tPlate = GameObject.Find ("Sprite_Plate"), tThorn = GameObject.Find ("Thorn 2"), tOther = GameObject.Find ("Thorn 3");
+
+		GameUIDragDropItem tClips = Press (GameItemId.Clinic_Clips);
+		DragOver (tClips, tPlate);
+		Assert.Equal (0, tClips.SelfMessionStatus);
+		DragOver (tClips, tThorn);
+		Assert.Equal (1, tClips.SelfMessionStatus);
+		Assert.Equal ("puppy_clinic_btn_clip_02", tClips.SelfUISprite.spriteName);
+		Assert.False (tThorn.activeSelf);
+		Run (0.4f);
+		Assert.Equal (new Vector3 (150, 190, 0), tPlate.transform.localPosition);
+		DragOver (tClips, tOther);
+		Assert.True (tOther.activeSelf, "a second thorn is not taken");
+		UICamera.Release (null);
+		Run (0.4f);
+
+		Assert.Equal (0, tClips.SelfMessionStatus);
+		Assert.Equal ("puppy_clinic_btn_clip", tClips.SelfUISprite.spriteName);
+		Assert.True (tThorn.activeSelf && tThorn.GetComponent<Collider> ().enabled, "the thorn is back on the puppy");
+		Assert.Equal (new Vector3 (-150, 190, 0), tPlate.transform.localPosition);
+		Assert.False (Checked (GameItemId.Clinic_Clips));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void BackClosesTheListThenTheBugPopupWhoseHuntGoesOnAtTheNextTryThenLeaves ()
+	{
+		EnterClinic ();
+		GameObject tSpot = ActiveOf ("Sprite_Magcheck_");
+		Tap (GameButtonId.Main_Start);
+		Run (0.5f);
+
+		EngineHost.PressKey (KeyCode.Escape);
+		Run (0.5f);
+		Assert.False (CureList.IsCheckListShow);
+		GameObject tBugs = FindBugs ();
+		for (int i = 0; i < 2; i++)
+			Clinic.MagnifierKillBugsProgress (tBugs.transform.GetChild (i).gameObject);
+		EngineHost.PressKey (KeyCode.Escape);
+		Run (0.5f);
+		Assert.False (tBugs.activeSelf);
+		Assert.True (tSpot.GetComponent<Collider> ().enabled, "the spot can be checked again");
+		Assert.Equal (0, Tool (GameItemId.Clinic_Magnifier).SelfMessionStatus);
+		Assert.False (Checked (GameItemId.Clinic_Magnifier));
+		KillBugs (FindBugs ());
+		Assert.True (Checked (GameItemId.Clinic_Magnifier), "the three bugs left end the hunt");
+		EngineHost.PressKey (KeyCode.Escape);
+
+		RunUntilSceneReady (GameSceneId.Map);
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void AnUnboughtClinicIsLockedAndItsToolsDoNothing ()
+	{
+		SceneObjects.RegisterLockMask ();
+		SceneObjects.RegisterMiniStore ();
+		EnterClinic (false);
+		Run (1f);
+
+		GameUIDragDropItem tThermometer = UseOn (GameItemId.Clinic_Thermometer, "Thermometer Spot");
+		Run (5f);
+
+		Assert.True (Logged ("[Analytics] Scene_Entry {From_Map_Click: Clinic_locked"));
+		Assert.True (Clinic.mGameSceneLockMask != null && Clinic.mGameSceneLockMask.SceneLockMaskIsProcessing, "the lock mask covers the clinic");
+		Assert.Equal (0f, tThermometer.SelfUISlider.value);
+		Assert.False (Checked (GameItemId.Clinic_Thermometer));
+		AssertNoErrors ();
+	}
+
+	/// <summary>Issue 3: the clinic asks for no gesture type, so a tap gesture over the puppy does not reach its
+	/// ProcessSceneTapAfterBase (whose first act is a log line) and the puppy does not react.</summary>
+	[Fact]
+	public void ATapGestureTheClinicDidNotAskForIsNotDispatchedToIt ()
+	{
+		EnterClinic ();
+		GameObject tDoll = Doll.gameObject, tSelection = null;
+		FingerGestures.OnGestureEvent += g => tSelection = g.Selection;
+
+		FingerGestures.RaiseTap (Main.SceneMainCamera.WorldToScreenPoint (tDoll.GetComponent<Collider> ().bounds.center));
+		Run (1f);
+
+		Assert.Equal (tDoll, tSelection);
+		Assert.False (Logged ("aaaa"));
+		Assert.False (Played ("Clinic_TapPuppy"));
 		AssertNoErrors ();
 	}
 
