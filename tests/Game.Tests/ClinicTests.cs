@@ -376,10 +376,14 @@ public class ClinicTests : GameTest
 		Run (10f);
 		Assert.Equal ("80/100", StarLabel);
 		SetTheBone ();
-		Assert.True (RunUntil (() => GameObject.Find ("Clinic Gift") != null, 15f), "the gift came");
+		Tap (GameButtonId.Main_Start);
+		Run (12f);
+		Assert.Equal ("100/100", StarLabel);
+		Assert.True (GameObject.Find ("Clinic Gift") == null, "the ending waits for the cure list to close");
+		Tap (GameButtonId.Common_Close);
+		Assert.True (RunUntil (() => GameObject.Find ("Clinic Gift") != null, 5f), "the gift came");
 		Run (1f);
 
-		Assert.Equal ("100/100", StarLabel);
 		Assert.Equal (1f, CureList.cureProgressBar.value);
 		Assert.NotNull (GameObject.Find ("Panel_Center_gift/Clinic Firework"));
 		Assert.False (Logged ("[Analytics] Clinic_Completed"));
