@@ -56,10 +56,15 @@ public class ClinicTests : GameTest
 		return NGUITools.FindCameraForLayer (LayerMask.NameToLayer ("UI")).WorldToScreenPoint (pWorld);
 	}
 
-	/// <summary>A finger goes down on the tool and starts to drag it.</summary>
+	/// <summary>A finger goes down on the tool and starts to drag it; first the tool bar's arrow brings the tool's group in
+	/// when it is off the screen.</summary>
 	private static GameUIDragDropItem Press (GameItemId pId)
 	{
 		GameUIDragDropItem tTool = Tool (pId);
+		if (OnScreen (tTool.transform.position).y < 0 || OnScreen (tTool.transform.position).y > Screen.height) {
+			Tap (OnScreen (tTool.transform.position).y < 0 ? GameButtonId.Common_Effect : GameButtonId.Common_Scene_Down);
+			Run (0.5f);
+		}
 		Vector2 tPos = OnScreen (tTool.transform.position);
 		UICamera.Press (tTool.gameObject, tPos);
 		UICamera.Drag (tPos + Vector2.one);
