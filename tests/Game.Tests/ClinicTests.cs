@@ -384,13 +384,13 @@ public class ClinicTests : GameTest
 		Tap (GameButtonId.Main_Start);
 		Run (12f);
 		Assert.Equal ("100/100", StarLabel);
-		Assert.True (GameObject.Find ("Clinic Gift") == null, "the ending waits for the cure list to close");
+		Assert.True (UnityEngine.Object.FindObjectOfType<GameGiftEffect> () == null, "the ending waits for the cure list to close");
 		Tap (GameButtonId.Common_Close);
-		Assert.True (RunUntil (() => GameObject.Find ("Clinic Gift") != null, 5f), "the gift came");
+		Assert.True (RunUntil (() => UnityEngine.Object.FindObjectOfType<GameGiftEffect> () != null, 5f), "the gift came");
 		Run (1f);
 
 		Assert.Equal (1f, CureList.cureProgressBar.value);
-		Assert.NotNull (GameObject.Find ("Panel_Center_gift/Clinic Firework"));
+		Assert.NotNull (GameObject.Find ("Panel_Center_gift/Clinic Firework(Clone)"));
 		Assert.False (Logged ("[Analytics] Clinic_Completed"));
 		Tap (GameButtonId.Feed_Gift);
 		RunUntilSceneReady (GameSceneId.Map);
