@@ -104,6 +104,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		tCharacter.AddComponent<Animation> ();
 		tCharacter.AddComponent<TallenorRoleIdleAnimationPlayer> ();
 		mCharacterTrans = tCharacter.transform;
+		AddObject ("Shadow", mCharacterTrans, 0).AddComponent<TallenorSceneObjectShadow> ();
 		tCharacterRoot.SetActive (false);
 	}
 

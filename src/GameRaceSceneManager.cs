@@ -989,7 +989,8 @@ public class GameRaceSceneManager : GameSceneManagerBase
 		
 		mValidGestureTypes |= TallenorCommon.SceneManagement.TallenorGestureType.Tap
 				| TallenorCommon.SceneManagement.TallenorGestureType.Down
-				| TallenorCommon.SceneManagement.TallenorGestureType.Up;
+				| TallenorCommon.SceneManagement.TallenorGestureType.Up
+				| TallenorCommon.SceneManagement.TallenorGestureType.Drag;
 	}
 	
 	//定义游戏可用手势关系

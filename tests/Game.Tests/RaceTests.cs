@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class RaceTests : GameTest
+{
+	#region Helpers
+
+	static GameRaceSceneManager Race {
+		get { return (GameRaceSceneManager)Main.mCurrSceneManager; }
+	}
+
+	static Transform PuppyRoot {
+		get { return Main.SceneCharacterRootTrans; }
+	}
+
+	static GameObject Find (string pName)
+	{
+		return GameObject.Find (pName);
+	}
+
+	static string Order {
+		get { return Find ("UI - Sprite - Puppy - Order").GetComponent<UISprite> ().spriteName; }
+	}
+
+	/// <summary>From a started game with a full feed bar (as the kitchen leaves it) into the race, until it plays.</summary>
+	void EnterRace (bool pFirstRace = false)
+	{
+		StartGame ();
+		GameData.SharedData.mFeedStarCount = 100;
+		GameData.SharedData.IsFristEnterRace = pFirstRace ? 1 : 0;
+		EnterFromMap (GameSceneId.Race);
+		Assert.True (RunUntil (() => Find ("UI - Sprite - Puppy - Order") != null), "the race plays");
+	}
+
+	static void Swipe (float pX, float pY)
+	{
+		Vector2 tStart = new Vector2 (500f, 300f), tEnd = tStart + new Vector2 (pX, pY);
+		FingerGestures.RaiseDrag (ContinuousGesturePhase.Started, tStart, tStart, Vector2.zero);
+		FingerGestures.RaiseDrag (ContinuousGesturePhase.Updated, tStart, tEnd, tEnd - tStart);
+		FingerGestures.RaiseDrag (ContinuousGesturePhase.Ended, tStart, tEnd, Vector2.zero);
+	}
+
+	static void Bones (int pCount, float pZ)
+	{
+		for (int i = 0; i < pCount; i++)
+			RaceObjects.Obstacle (GameRaceObstacleId.Obstacle_Bone, pZ);
+	}
+
+	#endregion
+
+	[Fact]
+	public void TheRaceCountsDownRunsAgainstTwoAIPuppiesAndOkAtTheFinishGivesTheGifts ()
+	{
+		RaceObjects.Register (() => {
+			Bones (60, 3f);
+			RaceObjects.Obstacle (GameRaceObstacleId.Obstacle_Finished, 12f, 0f, 3f);
+		});
+		StartGame ();
+		GameData.SharedData.mFeedStarCount = 100;
+		GameData.SharedData.IsFristEnterRace = 0;
+		EnterFromMap (GameSceneId.Race);
+
+		List<string> tCount = new List<string> ();
+		RunUntil (() => {
+			GameUIRaceReadyGO tReady = Object.FindObjectOfType<GameUIRaceReadyGO> ();
+			if (tReady != null && !tCount.Contains (tReady.mNumberSprObj.spriteName))
+				tCount.Add (tReady.mNumberSprObj.spriteName);
+			return tCount.Count == 4 && tReady == null;
+		});
+		Assert.Equal (new string[] { "puppy_race_time_3", "puppy_race_time_2", "puppy_race_time_1", "puppy_race_time_go" }, tCount);
+		GameAIPlayerController[] tAIs = Object.FindObjectsOfType<GameAIPlayerController> ();
+		Assert.Equal (2, tAIs.Length);
+		Assert.All (tAIs, a => Assert.True (a.transform.localPosition.z > 1f, "the AI puppies run"));
+		Assert.Equal ("60", GameObject.FindWithTag ("Race_Play_BoneNum").GetComponent<UILabel> ().text);
+
+		Assert.True (RunUntil (() => Find ("Popup - Obj - RaceFinish") != null, 15f), "the finish popup shows");
+		Assert.Equal ("puppy_race_number_1", Order);
+		GameUIRaceFinishePopup tPopup = Find ("Popup - Obj - RaceFinish").GetComponent<GameUIRaceFinishePopup> ();
+		Assert.Equal (2, tPopup.mGifeNum);
+		Assert.True (tPopup.winTitleObj.activeSelf);
+		Assert.NotNull (Find ("Anchor (Center)").transform.Find ("Race Firework"));
+		Assert.NotNull (Find ("Anchor (Top)").transform.Find ("Race Congratulation(Clone)"));
+
+		Tap (GameButtonId.Race_Finish_OK);
+		RunUntilSceneReady (GameSceneId.Map);
+		Assert.Equal (2, GameData.SharedData.GiftCount);
+		Assert.Equal (0, GameData.SharedData.mFeedStarCount);
+		Assert.True (Main.IsEnterRace);
+		Assert.True (Logged ("[Analytics] Scene_Entry {From_Map_Click: Race_unlocked"));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void LeftAndRightSwipesChangeLaneAndAnUpSwipeJumpsAHurdle ()
+	{
+		RaceObjects.Register (() => RaceObjects.Obstacle (GameRaceObstacleId.Obstacle_Hurdles, 20f, 0.75f));
+		EnterRace ();
+		RunUntil (() => PuppyRoot.localPosition.z > 4f);
+
+		foreach (float tSwipe in new float[] { -1f, -1f, 1f, 1f }) {
+			Swipe (tSwipe * 100f, 20f);
+			Run (0.5f);
+		}
+		Run (0.5f);
+		Assert.InRange (PuppyRoot.localPosition.x, 0.7f, 0.75f);
+		Assert.True (RunUntil (() => PuppyRoot.localPosition.z > 18.5f));
+		Swipe (10f, 100f);
+		Run (0.2f);
+		Assert.True (Main.SceneCharacterTrans.localPosition.y > 0.4f, "the puppy jumps");
+		Run (1f);
+		Assert.True (PuppyRoot.localPosition.z > 21f && Race.mRealSpeed > 4f, "over the hurdle at full speed");
+		AssertNoErrors ();
+	}
+}
