@@ -117,10 +117,18 @@ namespace UnityEngine
 				Guard (() => tHandler.OnPointerClick (tData));
 		}
 
-		/// <summary>The application gains or loses focus: OnApplicationFocus on every script in the scene.</summary>
+		/// <summary>
+		/// The application gains or loses focus (comes back from or goes to the background), on every script in the
+		/// scene as on a device: OnApplicationPause(false) then OnApplicationFocus(true), or OnApplicationFocus(false)
+		/// then OnApplicationPause(true).
+		/// </summary>
 		public static void SetApplicationFocus (bool focus)
 		{
+			if (focus)
+				Broadcast ("OnApplicationPause", false);
 			Broadcast ("OnApplicationFocus", focus);
+			if (!focus)
+				Broadcast ("OnApplicationPause", true);
 		}
 
 		/// <summary>One frame: time advances by deltaTime (scaled by Time.timeScale) and the player loop runs once.</summary>

@@ -112,4 +112,49 @@ public class RaceTests : GameTest
 		Assert.True (PuppyRoot.localPosition.z > 21f && Race.mRealSpeed > 4f, "over the hurdle at full speed");
 		AssertNoErrors ();
 	}
+
+	[Fact]
+	public void PauseByButtonBackKeyOrReturnToTheAppResumeAfterACountdownOrQuitToTheMap ()
+	{
+		RaceObjects.Register (() => {});
+		EnterRace ();
+		Run (1f);
+
+		Tap (GameButtonId.Race_Pause);
+		Run (1f);
+		float tZ = PuppyRoot.localPosition.z;
+		Run (1f);
+		Assert.NotNull (Find ("Race Pause Popup"));
+		Assert.Equal (0f, Time.timeScale);
+		Assert.True (Main.MainScreenMask.ColliderEnabled);
+		Assert.Null (Object.FindObjectOfType<GameUIRaceReadyGO> ());
+		Assert.Equal (tZ, PuppyRoot.localPosition.z);
+
+		Tap (GameButtonId.Race_Pause_Continue);
+		Run (1f);
+		Assert.Null (Find ("Race Pause Popup"));
+		Assert.NotNull (Object.FindObjectOfType<GameUIRaceReadyGO> ());
+		Assert.False (Main.MainScreenMask.ColliderEnabled);
+		Assert.True (RunUntil (() => Time.timeScale == 1f), "the countdown ends the pause");
+		Assert.Null (Object.FindObjectOfType<GameUIRaceReadyGO> ());
+		Run (0.5f);
+		Assert.True (PuppyRoot.localPosition.z > tZ + 1f, "the race runs on");
+
+		EngineHost.PressKey (KeyCode.Escape);
+		Run (1f);
+		Assert.NotNull (Find ("Race Pause Popup"));
+		EngineHost.PressKey (KeyCode.Escape);
+		Assert.True (RunUntil (() => Time.timeScale == 1f), "back resumes");
+
+		EngineHost.SetApplicationFocus (false);
+		EngineHost.SetApplicationFocus (true);
+		Run (1f);
+		Assert.NotNull (Find ("Race Pause Popup"));
+		Assert.Equal (0f, Time.timeScale);
+		Tap (GameButtonId.Race_Pause_Map);
+		RunUntilSceneReady (GameSceneId.Map);
+		Assert.Equal (1f, Time.timeScale);
+		Assert.Equal (0, GameData.SharedData.mFeedStarCount);
+		AssertNoErrors ();
+	}
 }
