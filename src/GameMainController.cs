@@ -188,6 +188,8 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		if (mCurrSceneManager != null) {
 			mCurrSceneManager.EndScene ();
 			Destroy (mCurrSceneManager.gameObject);
+			// Destroy takes effect at the end of the frame: the next scene starts once this one is gone.
+			yield return null;
 		}
 		PreSceneID = CurSceneId;
 		CurSceneId = mNextSceneId;
@@ -336,6 +338,8 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			}
 			mTipDialog = TallenorGlobalDefs.AddChild (mScreenRootTrans.gameObject, tPrefab);
 			mDialogController = mTipDialog.GetComponentInChildren<GameDialogController> ();
+			// The dialog takes the game data in its Start, which runs before the next frame.
+			yield return null;
 			mDialogController.SetTargetDataBySceneId (tipLabel);
 			IsTipShow = true;
 			ShowScreenMask (true);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using TabTale.Plugins.PSDK;
 using Xunit;
 
 public class RaceTests : GameTest
@@ -155,6 +156,51 @@ public class RaceTests : GameTest
 		RunUntilSceneReady (GameSceneId.Map);
 		Assert.Equal (1f, Time.timeScale);
 		Assert.Equal (0, GameData.SharedData.mFeedStarCount);
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void BelowAHundredFeedStarsTheRaceButtonSendsToTheKitchenThroughTheTip ()
+	{
+		RaceObjects.Register (() => {});
+		RaceObjects.TipDialog ();
+		SceneObjects.RegisterKitchen ();
+		StartGame ();
+		GameData.SharedData.mFeedStarCount = 99;
+
+		Tap (GameButtonId.Map_Race);
+		Run (2f);
+		Assert.Equal (GameSceneId.Map, Main.CurSceneId);
+		Assert.True (Main.IsTipShow);
+		Assert.Equal ("txt_tip_goFeed", Main.Controller.targetTipLabel.text);
+		Assert.True (Logged ("[Analytics] Popup_RaceClick_to_Feeding {Clicks: Popup_Opened}"));
+		UICamera.Tap (Main.Controller.buttonOkObj);
+		RunUntilSceneReady (GameSceneId.Feed);
+		Assert.True (Logged ("[Analytics] Popup_RaceClick_to_Feeding {Clicks: Go}"));
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void TheFinishScreenReplaysAfterAWatchedVideoAndGoesToPainting ()
+	{
+		RaceObjects.Register (() => RaceObjects.Obstacle (GameRaceObstacleId.Obstacle_Finished, 3f, 0f, 3f));
+		EnterRace ();
+		PSDKMgr.Instance.GetRewardedAdsService ().MakeAdReadyForTest ();
+		Assert.True (RunUntil (() => Find ("Popup - Obj - RaceFinish") != null));
+		Tap (GameButtonId.Race_Finish_Reset);
+		Assert.True (RunUntil (() => Main.PreSceneID == GameSceneId.Race), "the race starts again");
+		RunUntilSceneReady (GameSceneId.Race);
+		Assert.True (Logged ("[Analytics] Video_Item_Available_Clicked {Race: Race_Reset}"));
+
+		Assert.True (RunUntil (() => Find ("Popup - Obj - RaceFinish") != null));
+		Tap (GameButtonId.Race_Finish_Reset);
+		Run (1f);
+		Assert.True (Logged ("[Analytics] Video_Item_Not_Available_Clicked {Race: Race_Reset}"));
+		Assert.NotNull (Find ("Popup - Obj - RaceFinish"));
+		Tap (GameButtonId.Map_PaintGame);
+		RunUntilSceneReady (GameSceneId.PaintGame);
+		Assert.True (Logged ("[Analytics] Race_Click_Painting {Click: Click}"));
+		Assert.Equal (GameSceneId.Race, GameData.SharedData.targetSceneIdToPainting);
 		AssertNoErrors ();
 	}
 }
