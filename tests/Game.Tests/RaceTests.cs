@@ -203,4 +203,42 @@ public class RaceTests : GameTest
 		Assert.Equal (GameSceneId.Race, GameData.SharedData.targetSceneIdToPainting);
 		AssertNoErrors ();
 	}
+
+	[Fact]
+	public void TheFirstRaceStopsAtEachTutorialTipUntilItsGestureAndThenSavesThatItIsDone ()
+	{
+		RaceObjects.Register (() => {
+			for (int i = 0; i < 4; i++)
+				RaceObjects.Obstacle (GameRaceObstacleId.Obstacle_Tutorial_01 + i, 8f + 4f * i, 0f, 3f);
+		});
+		EnterRace (true);
+		RunUntil (() => PuppyRoot.localPosition.z > 4f);
+		Swipe (-100f, 0f);
+		Run (0.5f);
+		Assert.Equal (0f, PuppyRoot.localPosition.x);
+
+		string[] tTips = { "LeftTip - Obj", "RightTip - Obj", "TopTip - Obj" };
+		Vector2[] tSwipes = { new Vector2 (-100f, 0f), new Vector2 (100f, 0f), new Vector2 (0f, 100f) };
+		for (int i = 0; i < 3; i++) {
+			Assert.True (RunUntil (() => Find (tTips [i]) != null), tTips [i]);
+			float tZ = PuppyRoot.localPosition.z;
+			Swipe (tSwipes [(i + 1) % 3].x, tSwipes [(i + 1) % 3].y);
+			Run (1f);
+			Assert.True (Find (tTips [i]) != null && PuppyRoot.localPosition.z == tZ, "held at " + tTips [i] + " until its own swipe");
+			Swipe (tSwipes [i].x, tSwipes [i].y);
+			Run (0.1f);
+			Assert.Null (Find (tTips [i]));
+			Assert.True (PuppyRoot.localPosition.z > tZ);
+		}
+		Assert.True (Main.SceneCharacterTrans.localPosition.y > 0.3f, "the up swipe jumps");
+		Assert.True (RunUntil (() => Find ("BottomTip - Obj") != null));
+		FingerGestures.RaiseFingerDown (new Vector2 (500f, 300f));
+		Assert.Null (Find ("BottomTip - Obj"));
+		Assert.Equal (0, PlayerPrefs.GetInt ("GameData_FirstEnterRace", 1));
+		Run (1f);
+		Swipe (100f, 0f);
+		Run (1f);
+		Assert.InRange (PuppyRoot.localPosition.x, 0.7f, 0.75f);
+		AssertNoErrors ();
+	}
 }
