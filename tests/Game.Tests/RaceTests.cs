@@ -241,4 +241,37 @@ public class RaceTests : GameTest
 		Assert.InRange (PuppyRoot.localPosition.x, 0.7f, 0.75f);
 		AssertNoErrors ();
 	}
+
+	[Fact]
+	public void ThePlaceFollowsTheDistanceAndAPuppyBehindGetsAGiftPerFiftyBones ()
+	{
+		RaceObjects.Register (() => {
+			Bones (60, 3f);
+			RaceObjects.Obstacle (GameRaceObstacleId.Obstacle_Tutorial_01, 25f, 0f, 3f);
+			RaceObjects.Obstacle (GameRaceObstacleId.Obstacle_Finished, 29f, 0f, 3f);
+		});
+		Random.InitState (1);
+		EnterRace (true);
+		Assert.True (RunUntil (() => Find ("LeftTip - Obj") != null));
+		Assert.Equal ("puppy_race_number_1", Order);
+		Assert.True (RunUntil (() => Order == "puppy_race_number_2"));
+		Assert.Single (Object.FindObjectsOfType<GameAIPlayerController> (), a => a.transform.localPosition.z > PuppyRoot.localPosition.z);
+		Assert.True (RunUntil (() => Order == "puppy_race_number_3"));
+		Run (2f);
+		Swipe (-100f, 0f);
+
+		Assert.True (RunUntil (() => Find ("Popup - Obj - RaceFinish") != null));
+		GameUIRaceFinishePopup tPopup = Find ("Popup - Obj - RaceFinish").GetComponent<GameUIRaceFinishePopup> ();
+		Assert.Equal ("puppy_race_number_3", Order);
+		Assert.Equal (1, tPopup.mGifeNum);
+		Assert.True (tPopup.loseTitleObj.activeSelf && !tPopup.winTitleObj.activeSelf);
+		Assert.Equal (0, Find ("Anchor (Center)").transform.childCount);
+		EngineHost.PressKey (KeyCode.Escape);
+		Run (1f);
+		Assert.NotNull (Find ("Popup - Obj - RaceFinish"));
+		Tap (GameButtonId.Race_Finish_Close);
+		RunUntilSceneReady (GameSceneId.Map);
+		Assert.Equal (1, GameData.SharedData.GiftCount);
+		AssertNoErrors ();
+	}
 }
