@@ -1164,7 +1164,18 @@ public class GameRaceSceneManager : GameSceneManagerBase
 							//桥到桥外，桥到桥，换道
 							case ChangeLinType.BridgeToGround:
 							case ChangeLinType.BridgeToBridge:
+							case ChangeLinType.LowBridgeToGround:
+							case ChangeLinType.LowBridgeToLowBridge:
+							case ChangeLinType.BridgeToLowBridge:
 								ChangeLine (OperatDir.Left);
+								break;
+							//桥外到桥低，桥低到桥，需要跳起高度高于0.3才换道
+							case ChangeLinType.GroundToLowBridge:
+							case ChangeLinType.LowBridgeToBridge:
+								if (mIsJumping && mCharacterTrans.localPosition.y >= 0.3f)
+									ChangeLine (OperatDir.Left);
+								else
+									StartCoroutine (BounceBack (OperatDir.Left));
 								break;
 							}
 						}

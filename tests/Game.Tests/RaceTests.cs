@@ -274,4 +274,40 @@ public class RaceTests : GameTest
 		Assert.Equal (1, GameData.SharedData.GiftCount);
 		AssertNoErrors ();
 	}
+
+	[Fact]
+	public void ALowBridgeBesideTakesALaneChangeOnlyFromAJumpAHighOneNever ()
+	{
+		RaceObjects.Register (() => {
+			RaceObjects.Bridge ("race_bridge_002", -0.75f, 3f, 57f, 0.25f);
+			RaceObjects.Bridge ("race_bridge_002", 0.75f, 3f, 57f, 0.25f);
+			RaceObjects.Bridge ("race_bridge_001", -0.75f, 62f, 40f, 0.6f);
+		});
+		EnterRace ();
+		RunUntil (() => PuppyRoot.localPosition.z > 5f);
+		foreach (float tSide in new float[] { -1f, 1f }) {
+			Swipe (tSide * 100f, 0f);
+			Run (0.1f);
+			Assert.True (Mathf.Abs (Main.SceneCharacterTrans.localPosition.x) > 0.1f, "the puppy bounces");
+			Run (0.5f);
+			Assert.Equal (0f, PuppyRoot.localPosition.x, 2);
+			Swipe (0f, 100f);
+			Run (0.15f);
+			Swipe (tSide * 100f, 0f);
+			Run (1.5f);
+			Assert.Equal (tSide * 0.75f, PuppyRoot.localPosition.x, 2);
+			Assert.Equal (0.26f, PuppyRoot.localPosition.y, 2);
+			Swipe (-tSide * 100f, 0f);
+			Run (1f);
+			Assert.Equal (0f, PuppyRoot.localPosition.x, 2);
+			Assert.Equal (0f, PuppyRoot.localPosition.y, 2);
+		}
+		Assert.True (RunUntil (() => PuppyRoot.localPosition.z > 64f));
+		Swipe (0f, 100f);
+		Run (0.15f);
+		Swipe (-100f, 0f);
+		Run (1f);
+		Assert.Equal (0f, PuppyRoot.localPosition.x, 2);
+		AssertNoErrors ();
+	}
 }
