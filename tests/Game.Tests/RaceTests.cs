@@ -57,11 +57,7 @@ public class RaceTests : GameTest
 			Bones (60, 3f);
 			RaceObjects.Obstacle (GameRaceObstacleId.Obstacle_Finished, 12f, 0f, 3f);
 		});
-		StartGame ();
-		GameData.SharedData.mFeedStarCount = 100;
-		GameData.SharedData.IsFristEnterRace = 0;
-		EnterFromMap (GameSceneId.Race);
-
+		EnterRace ();
 		List<string> tCount = new List<string> ();
 		RunUntil (() => {
 			GameUIRaceReadyGO tReady = Object.FindObjectOfType<GameUIRaceReadyGO> ();
