@@ -106,6 +106,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		tCharacter.AddComponent<Animation> ();
 		tCharacter.AddComponent<TallenorRoleIdleAnimationPlayer> ();
 		mCharacterTrans = tCharacter.transform;
+		AddObject ("Shadow", mCharacterTrans, 0).AddComponent<TallenorSceneObjectShadow> ();
 		tCharacterRoot.SetActive (false);
 	}
 
@@ -189,6 +190,8 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		if (mCurrSceneManager != null) {
 			mCurrSceneManager.EndScene ();
 			Destroy (mCurrSceneManager.gameObject);
+			// Destroy takes effect at the end of the frame: the next scene starts once this one is gone.
+			yield return null;
 		}
 		PreSceneID = CurSceneId;
 		CurSceneId = mNextSceneId;

@@ -29,6 +29,7 @@ public abstract class GameTest : IDisposable
 		SetStatic (typeof(FingerGestures), "OnFingerEvent", null);
 		SetStatic (typeof(TallenorAdRewardController), "sSharedController", null);
 		SetStatic (typeof(TabTale.Plugins.PSDK.PSDKMgr), "sInstance", null);
+		SetStatic (typeof(GameRaceObstacle), "onTriggerPuppy", null);
 		NativeStoreKit.ResetForTest ();
 		Application.logMessageReceived += OnLog;
 	}
