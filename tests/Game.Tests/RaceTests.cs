@@ -76,7 +76,7 @@ public class RaceTests : GameTest
 		GameUIRaceFinishePopup tPopup = Find ("Popup - Obj - RaceFinish").GetComponent<GameUIRaceFinishePopup> ();
 		Assert.Equal (2, tPopup.mGifeNum);
 		Assert.True (tPopup.winTitleObj.activeSelf);
-		Assert.NotNull (Find ("Anchor (Center)").transform.Find ("Race Firework"));
+		Assert.NotNull (Find ("Anchor (Center)").transform.Find ("Race Firework(Clone)"));
 		Assert.NotNull (Find ("Anchor (Top)").transform.Find ("Race Congratulation(Clone)"));
 
 		Tap (GameButtonId.Race_Finish_OK);
@@ -121,7 +121,7 @@ public class RaceTests : GameTest
 		Run (1f);
 		float tZ = PuppyRoot.localPosition.z;
 		Run (1f);
-		Assert.NotNull (Find ("Race Pause Popup"));
+		Assert.NotNull (Find ("Race Pause Popup(Clone)"));
 		Assert.Equal (0f, Time.timeScale);
 		Assert.True (Main.MainScreenMask.ColliderEnabled);
 		Assert.Null (Object.FindObjectOfType<GameUIRaceReadyGO> ());
@@ -129,7 +129,7 @@ public class RaceTests : GameTest
 
 		Tap (GameButtonId.Race_Pause_Continue);
 		Run (1f);
-		Assert.Null (Find ("Race Pause Popup"));
+		Assert.Null (Find ("Race Pause Popup(Clone)"));
 		Assert.NotNull (Object.FindObjectOfType<GameUIRaceReadyGO> ());
 		Assert.False (Main.MainScreenMask.ColliderEnabled);
 		Assert.True (RunUntil (() => Time.timeScale == 1f), "the countdown ends the pause");
@@ -139,14 +139,14 @@ public class RaceTests : GameTest
 
 		EngineHost.PressKey (KeyCode.Escape);
 		Run (1f);
-		Assert.NotNull (Find ("Race Pause Popup"));
+		Assert.NotNull (Find ("Race Pause Popup(Clone)"));
 		EngineHost.PressKey (KeyCode.Escape);
 		Assert.True (RunUntil (() => Time.timeScale == 1f), "back resumes");
 
 		EngineHost.SetApplicationFocus (false);
 		EngineHost.SetApplicationFocus (true);
 		Run (1f);
-		Assert.NotNull (Find ("Race Pause Popup"));
+		Assert.NotNull (Find ("Race Pause Popup(Clone)"));
 		Assert.Equal (0f, Time.timeScale);
 		Tap (GameButtonId.Race_Pause_Map);
 		RunUntilSceneReady (GameSceneId.Map);
