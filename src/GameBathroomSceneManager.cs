@@ -364,6 +364,7 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
         mCharacterAnimPlayerController = mTempPuppyRole.gameObject.AddComponent<GameAnimPlayerController>();
         mCharacterAnimPlayerController.InitAnimationCompoment(mTempPuppyRole.transform);
         mCharacterAnimPlayerController.PlayCharacterAnimLoop(GameCharacterAnimType.Common_Idle);
+        mCurAnimName = mData.mCharaterStandby.AnimName;
     }
     
     protected override void PlayStart()
@@ -1153,9 +1154,9 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
                     return;
                 }
                     Color pTempStainColor = mStainMaterial.color;
-                    // This only acts after the sponge has brought the stain to 0.5 or below. Each
-                    // step then removes 0.15: 0.5, 0.35, 0.2, 0.05, 0.
-                    if (pTempStainColor.a <= 0.5f)
+                    // This only acts after the sponge is done, which leaves the stain at 0.5 to 0.85.
+                    // Each step then removes 0.15, down to 0.
+                    if (pTempStainColor.a > 0f)
                     {
                         pTempStainColor.a -= 0.15f;
                         pTempStainColor.a = Mathf.Clamp(pTempStainColor.a, 0, 1);

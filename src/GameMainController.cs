@@ -80,6 +80,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		tScreenRoot.AddComponent<UIRoot> ();
 		mScreenRootTrans = tScreenRoot.transform;
 		GameObject tUICamera = AddObject ("Camera", mScreenRootTrans, tUILayer);
+		tUICamera.tag = "UI_Root";
 		Camera tCamera = tUICamera.AddComponent<Camera> ();
 		tCamera.orthographic = true;
 		tCamera.orthographicSize = 384f;
