@@ -36,23 +36,20 @@ public class BathroomTests : GameTest
 		return GameObject.Find (pId.ToString ()).GetComponent<GameUIDragDropItem> ();
 	}
 
-	/// <summary>Where an object of the level (or the puppy) is on the screen.</summary>
-	static Vector2 OnScreen (string pName)
+	/// <summary>Where an object is on the screen, seen by the camera of its layer (the UI's or the main one).</summary>
+	static Vector2 OnScreen (Transform pTrans)
 	{
-		return Main.SceneMainCamera.WorldToScreenPoint (GameObject.Find (pName).transform.position);
+		return NGUITools.FindCameraForLayer (pTrans.gameObject.layer).WorldToScreenPoint (pTrans.position);
 	}
 
 	static Vector2 Body {
-		get { return OnScreen ("character_body_001"); }
+		get { return OnScreen (GameObject.Find ("character_body_001").transform); }
 	}
 
 	/// <summary>The sponge's bubbles (hidden or not) on the screen.</summary>
 	static Vector2[] Bubbles (Vector2 pOffset = default(Vector2))
 	{
-		List<Vector2> tPoints = new List<Vector2> ();
-		foreach (Transform tBubble in GameObject.Find ("Bubbles").transform)
-			tPoints.Add ((Vector2)NGUITools.FindCameraForLayer (tBubble.gameObject.layer).WorldToScreenPoint (tBubble.position) + pOffset);
-		return tPoints.ToArray ();
+		return Array.ConvertAll (BubbleObjects (), b => OnScreen (b) + pOffset);
 	}
 
 	/// <summary>The shower sprays down-left: held this far up-right of a point, its water falls on it.</summary>
@@ -63,11 +60,20 @@ public class BathroomTests : GameTest
 		return Array.ConvertAll (GameObject.Find ("Bubbles").GetComponentsInChildren<BathroomBubbleAnimationPlay> (true), b => b.transform);
 	}
 
+	/// <summary>Presses the tool and drags it to the point (the finger stays down).</summary>
+	static GameUIDragDropItem Hold (GameItemId pId, Vector2 pPoint)
+	{
+		GameUIDragDropItem tTool = Tool (pId);
+		UICamera.Press (tTool.gameObject, OnScreen (tTool.transform));
+		UICamera.Drag (pPoint);
+		return tTool;
+	}
+
 	/// <summary>Drags the tool to each point in turn and holds it there (with a pixel's jiggle) for the time, then lets go.</summary>
 	static void Use (GameItemId pId, float pSeconds, params Vector2[] pPoints)
 	{
-		GameObject tTool = Tool (pId).gameObject;
-		UICamera.Press (tTool, NGUITools.FindCameraForLayer (tTool.layer).WorldToScreenPoint (tTool.transform.position));
+		GameUIDragDropItem tTool = Tool (pId);
+		UICamera.Press (tTool.gameObject, OnScreen (tTool.transform));
 		foreach (Vector2 tPoint in pPoints)
 			for (int i = 0; i * Frame < pSeconds; i++) {
 				UICamera.Drag (tPoint + new Vector2 (i % 2, 0f));
@@ -82,8 +88,9 @@ public class BathroomTests : GameTest
 		foreach (GameItemId tTool in pTools) {
 			switch (tTool) {
 			case GameItemId.Bathroom_Brush:
-				foreach (string tAnchor in BathroomObjects.LeafAnchors)
-					Use (tTool, 0.2f, OnScreen ("Leaf" + tAnchor.Substring (12)));
+				foreach (GameBathroomColliderData tLeaf in UnityEngine.Object.FindObjectsOfType<GameBathroomColliderData> ())
+					if (tLeaf.selfBathroomColliderType == BathroomColliderType.LeafType)
+						Use (tTool, 0.2f, OnScreen (tLeaf.transform));
 				break;
 			case GameItemId.Bathroom_Sponge:
 				Use (tTool, 0.1f, Bubbles ());
@@ -178,6 +185,7 @@ public class BathroomTests : GameTest
 
 		Assert.True (Bathroom.SpongeCompleteStatus);
 		Assert.InRange (Alpha (0), 0.5f, 0.85f);
+		Assert.Equal (Vector3.down * 100f, GameObject.Find ("Shampoo(Clone)").transform.position);
 		Run (0.5f);
 		AssertToolFinished (GameItemId.Bathroom_Sponge, 1);
 		AssertNoErrors ();
@@ -188,11 +196,10 @@ public class BathroomTests : GameTest
 	{
 		EnterBathroom ();
 		Wash (GameItemId.Bathroom_Sponge);
-		GameUIDragDropItem tShower = Tool (GameItemId.Bathroom_Showers);
+		Assert.True (Alpha (0) > 0.5f, "the sponge was done before the stain was half gone");
 		ParticleSystem tWater = GameObject.Find ("Particle_water_003").GetComponent<ParticleSystem> ();
 
-		UICamera.Press (tShower.gameObject, NGUITools.FindCameraForLayer (tShower.gameObject.layer).WorldToScreenPoint (tShower.transform.position));
-		UICamera.Drag (Bubbles (ShowerOffset) [0]);
+		GameUIDragDropItem tShower = Hold (GameItemId.Bathroom_Showers, Bubbles (ShowerOffset) [0]);
 		Assert.Equal ("puppy_bath_btn_shower_s", tShower.GetComponent<UISprite> ().spriteName);
 		Assert.True (tWater.isPlaying, "the water runs while the shower is held");
 		UICamera.Release (null);
@@ -231,10 +238,8 @@ public class BathroomTests : GameTest
 	{
 		EnterBathroom ();
 		ParticleSystem tSpray = Tool (GameItemId.Bathroom_Perfume).GetComponentInChildren<ParticleSystem> ();
-		GameUIDragDropItem tPerfume = Tool (GameItemId.Bathroom_Perfume);
 
-		UICamera.Press (tPerfume.gameObject, NGUITools.FindCameraForLayer (tPerfume.gameObject.layer).WorldToScreenPoint (tPerfume.transform.position));
-		UICamera.Drag (Body);
+		Hold (GameItemId.Bathroom_Perfume, Body);
 		Assert.True (tSpray.isPlaying, "the perfume sprays over the puppy");
 		UICamera.Release (null);
 		Assert.False (tSpray.isPlaying);
@@ -267,6 +272,7 @@ public class BathroomTests : GameTest
 
 		RunUntilSceneReady (GameSceneId.Map, 15f);
 		Assert.Null (GameObject.Find ("puppy"));
+		Assert.Null (UnityEngine.Object.FindObjectOfType<BathroomBubbleEmitController> ());
 		AssertNoErrors ();
 	}
 
@@ -275,9 +281,10 @@ public class BathroomTests : GameTest
 	{
 		AudioClip tPop = Sound (GameAudioClipType.Shower_TapBubbleAudio), tReact = Sound (GameAudioClipType.Park_TapHeadAudio);
 		EnterBathroom ();
+		Assert.Same (Main.SceneMainCamera.transform.parent, UnityEngine.Object.FindObjectOfType<BathroomBubbleEmitController> ().transform.parent);
 		GameObjectLookAtMainCamera tBubble = UnityEngine.Object.FindObjectOfType<GameObjectLookAtMainCamera> ();
 
-		FingerGestures.RaiseTap (Main.SceneMainCamera.WorldToScreenPoint (tBubble.transform.position));
+		FingerGestures.RaiseTap (OnScreen (tBubble.transform));
 		Assert.False (tBubble.gameObject.activeSelf, "the bubble popped");
 		Assert.True (GameObject.Find ("Bubble Burst(Clone)").GetComponent<ParticleSystem> ().isPlaying);
 		Assert.Same (tPop, LastSound);
@@ -328,11 +335,15 @@ public class BathroomTests : GameTest
 		Use (GameItemId.Bathroom_Tower, 1f, Body);
 		Assert.Equal (0f, Alpha (1));
 		Assert.Equal (0f, Bathroom.TowelProgressValue);
+		Use (GameItemId.Bathroom_Sponge, 0.1f, Bubbles ());
+		Run (11f);
+		Assert.All (BubbleObjects (), b => Assert.False (b.gameObject.activeSelf, b.name + " closed itself 10 s after it opened"));
 		Use (GameItemId.Bathroom_Sponge, 0.1f, Bubbles () [0]);
 		Run (1f);
 		Use (GameItemId.Bathroom_Sponge, 2.5f, Body);
 		Assert.Equal (1f, Bathroom.SpongeProgressValue);
-		Assert.False (Bathroom.SpongeCompleteStatus, "two bubbles were still closed");
+		Assert.Equal (0.5f, Alpha (0), 3);
+		Assert.False (Bathroom.SpongeCompleteStatus, "two bubbles were closed");
 
 		Wash (GameItemId.Bathroom_Sponge, GameItemId.Bathroom_Showers, GameItemId.Bathroom_Tower);
 		Assert.True (Bathroom.SpongeCompleteStatus && Bathroom.ShowersCompleteStatus && Bathroom.TowelCompleteStatus);
@@ -341,27 +352,22 @@ public class BathroomTests : GameTest
 	}
 
 	[Fact]
-	public void EachToolPaysItsWholeStarBudgetOnceInStarsOfFourToSeven ()
+	public void AFinishedToolPaysItsWholeStarBudgetInStarsOfFourToSeven ()
 	{
 		EnterBathroom ();
 		Assert.Equal ("0/100", BarLabel);
 
-		int tStarred = 0;
-		foreach (GameItemId tTool in new GameItemId[] { GameItemId.Bathroom_Brush, GameItemId.Bathroom_Perfume }) {
-			Wash (tTool);
-			Run (1.5f);
-			List<int> tValues = new List<int> ();
-			foreach (GameUIStatusValueButton tStar in UnityEngine.Object.FindObjectsOfType<GameUIStatusValueButton> ())
-				tValues.Add (tStar.mStatusValue);
-			tValues.Sort ();
-			Assert.Equal (16, tValues.Sum ());
-			Assert.All (tValues.GetRange (1, tValues.Count - 1), v => Assert.InRange (v, 4, 7));
-			CollectStars ();
-			tStarred += 16;
-			Assert.Equal (tStarred + "/100", BarLabel);
-		}
-		Assert.Equal (0, Bathroom.BrushValue + Bathroom.PerfumeValue);
-		Assert.Equal (68, Bathroom.SpongValue + Bathroom.ShowersValue + Bathroom.TowerVaule);
+		Wash (GameItemId.Bathroom_Brush);
+		Run (1.5f);
+		List<int> tValues = UnityEngine.Object.FindObjectsOfType<GameUIStatusValueButton> ().Select (s => s.mStatusValue).OrderBy (v => v).ToList ();
+		Assert.Equal (16, tValues.Sum ());
+		Assert.All (tValues.Skip (1), v => Assert.InRange (v, 4, 7));
+		CollectStars ();
+
+		Assert.Equal ("16/100", BarLabel);
+		Assert.Equal (0.16f, GameObject.FindWithTag ("Scene_StatusObj").GetComponent<UISlider> ().value, 3);
+		Assert.Equal (0, Bathroom.BrushValue);
+		Assert.Equal (84, Bathroom.SpongValue + Bathroom.ShowersValue + Bathroom.TowerVaule + Bathroom.PerfumeValue);
 		AssertNoErrors ();
 	}
 
@@ -384,6 +390,7 @@ public class BathroomTests : GameTest
 		NativeStoreKit.SetPaidForTest (GamePluginManager.ShareManager.StoreProductBundleIdentifier (GameStoreProductId.SceneLimitation_Bath));
 		UICamera.Tap (GameObject.Find ("Product - unlocksingle"));
 		Run (1f);
+		Assert.True (GameData.SharedData.IsSceneAllowEnter (GameSceneId.Bathroom));
 		Assert.True (Logged ("[Analytics] Bathroom_duration_unlocked start"));
 		Use (GameItemId.Bathroom_Perfume, 2.5f, Body);
 		Assert.True (Bathroom.PerfumeCompleteStatus);

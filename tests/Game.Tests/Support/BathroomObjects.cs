@@ -11,15 +11,16 @@ public static class BathroomObjects
 	public static readonly GameItemId[] Tools = {
 		GameItemId.Bathroom_Brush, GameItemId.Bathroom_Sponge, GameItemId.Bathroom_Showers, GameItemId.Bathroom_Tower, GameItemId.Bathroom_Perfume
 	};
-	public static readonly string[] LeafAnchors = { "Leaf_Parent_Ribcage", "Leaf_Parent_Pelvis", "Leaf_Parent_Head", "Leaf_Parent_Back" };
-	public static readonly string[] Bones = { "puppy Head", "puppy R UpperArm", "puppy Neck1", "bizi" };
+	static readonly string[] LeafAnchors = { "Leaf_Parent_Ribcage", "Leaf_Parent_Pelvis", "Leaf_Parent_Head", "Leaf_Parent_Back" };
+	static readonly string[] Bones = { "puppy Head", "puppy R UpperArm", "puppy Neck1", "bizi" };
 	/// <summary>The sponge's bubbles, in UI pixels, over the puppy's middle on screen.</summary>
-	public static readonly Vector3[] BubblePositions = { new Vector3 (-80f, -40f), new Vector3 (0f, -40f), new Vector3 (80f, -40f) };
+	static readonly Vector3[] BubblePositions = { new Vector3 (-80f, -40f), new Vector3 (0f, -40f), new Vector3 (80f, -40f) };
 
 	public static void Register ()
 	{
 		GameObject tUi = SceneObjects.RoomUI ("Bathroom UI");
 		tUi.transform.Find (GameButtonId.Map_Home.ToString ()).name = "UI - Sprite Button (Id) - Home";
+		tUi.GetComponentInChildren<UISlider> ().value = 0f;
 		int tY = 330;
 		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Common_Scene_Feed, GameButtonId.Common_Scene_Bedroom, GameButtonId.Common_Scene_Bathroom })
 			SceneObjects.SceneTab (tUi, tId);
@@ -71,7 +72,7 @@ public static class BathroomObjects
 	static void Level ()
 	{
 		foreach (string tAnchor in LeafAnchors) {
-			GameObject tLeaf = MapObjects.Child (new GameObject (tAnchor), "Leaf" + tAnchor.Substring (12));
+			GameObject tLeaf = MapObjects.Child (new GameObject (tAnchor), "Leaf" + tAnchor.Substring ("Leaf_Parent_".Length));
 			tLeaf.AddComponent<BoxCollider> ().size = Vector3.one * 0.2f;
 			tLeaf.AddComponent<GameBathroomColliderData> ().selfBathroomColliderType = BathroomColliderType.LeafType;
 			new GameObject ("tip" + tLeaf.name);
