@@ -81,6 +81,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		// As NGUI lays it out: the scenes' UI goes under the UI camera (the clinic and park find it as their parent).
 		GameObject tUICamera = AddObject ("Camera", tScreenRoot.transform, tUILayer);
 		mScreenRootTrans = tUICamera.transform;
+		tUICamera.tag = "UI_Root";
 		Camera tCamera = tUICamera.AddComponent<Camera> ();
 		tCamera.orthographic = true;
 		tCamera.orthographicSize = 384f;
