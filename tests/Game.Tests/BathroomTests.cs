@@ -264,7 +264,7 @@ public class BathroomTests : GameTest
 		Assert.True (Logged ("[Analytics] Bathroom_Completed {Completed: Completed}"));
 		Run (0.5f);
 		Transform tCenter = GameObject.Find ("Center").transform;
-		Assert.NotNull (tCenter.Find ("FireWork"));
+		Assert.NotNull (tCenter.Find ("FireWork(Clone)"));
 		Assert.Equal (0, GameData.SharedData.GiftCount);
 		Run (4.5f);
 		Assert.Equal (1, GameData.SharedData.GiftCount);
