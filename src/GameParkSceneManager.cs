@@ -723,11 +723,15 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
         else
         {
             // A release that ended a drag or started a toy animation keeps the enlarged button;
-            // the release and animation handlers restore the scale instead.
+            // the release and animation handlers restore the scale instead. A locked toy whose drag
+            // start already ran the unlock flow (IsCanMove false) does not run it again.
             if (!pIsProgressing && !pIsDraged)
             {
                 pItem.transform.localScale          = Vector3.one;
-                isButtonEnable(pItem);
+                if (pItem.IsCanMove)
+                {
+                    isButtonEnable(pItem);
+                }
             }
 
             if (pItem.SelfToolTipController != null && pItem.SelfToolTipController.enabled)
@@ -962,8 +966,8 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
     /// Restores an item's star budget to its starting value so the next play can award stars again;
     /// the numbers match the field initialisers.
     /// </summary>
-    private void initStarCount(GameUIDragDropItem pItem) {
-        switch (pItem.mItemId)
+    private void initStarCount(GameItemId pItem) {
+        switch (pItem)
         {
             case GameItemId.Park_WaterGun: {
                     WaterGunVaule = 16;
@@ -1658,9 +1662,8 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
             itemCount = GetStarCount(pItem);
             yield return new WaitForSeconds(0.4f);
         }
-        // Resets the budget of the last item dropped on the puppy, not necessarily pItem; for the
-        // water gun, mCurSelectItem is whatever item was last dragged.
-        initStarCount(mCurSelectItem);
+        // Resets the budget of the item that was played, also when another toy was dragged since.
+        initStarCount(pItem);
     }
     /// <summary>
     /// Refreshes every toolbar item's lock state and re-enables dragging; runs on scene start,
@@ -1694,7 +1697,7 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
             if (pFeedData.isGetFreeState)
             {
                 Dictionary<string, object> pDict = new Dictionary<string, object>();
-                pDict.Add(mData.mSceneName[GameSceneId.Bedroom], pFeedData.name);
+                pDict.Add(mData.mSceneName[SceneId], pFeedData.name);
                 TallenorAdRewardController.SharedController.ActivitiesNumberCount("Video_Item_Available_Clicked", pDict);
 
                 GameUnlockItemController pController = pItem.GetComponent<GameUnlockItemController>();
@@ -1712,7 +1715,7 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
             else if (pFeedData.isLcokState)
             {
                 Dictionary<string, object> pDict = new Dictionary<string, object>();
-                pDict.Add(mData.mSceneName[GameSceneId.Bedroom], pFeedData.name);
+                pDict.Add(mData.mSceneName[SceneId], pFeedData.name);
                 TallenorAdRewardController.SharedController.ActivitiesNumberCount("Video_Item_Not_Available_Clicked", pDict);
 
                 StartCoroutine(UpdateProductInfosAndShowMiniStore(GameStoreProductId.SceneLimitation_Park));
