@@ -218,8 +218,8 @@ public class ParkTests : GameTest
 			CollectStars ();
 		}
 		Assert.Equal ("100/100", Meter);
-		Assert.True (RunUntil (() => GameObject.Find ("Park Firework") != null, 5f), "fireworks");
-		Assert.True (RunUntil (() => GameObject.Find ("Park Gift") != null, 3f), "the gift");
+		Assert.True (RunUntil (() => GameObject.Find ("Park Firework(Clone)") != null, 5f), "fireworks");
+		Assert.True (RunUntil (() => GameObject.Find ("Park Gift(Clone)") != null, 3f), "the gift");
 		Assert.True (PuppyAnim.IsPlaying ("Race_Idle"), "the puppy cheers");
 		Run (1.5f);
 		Tap (GameButtonId.Feed_Gift);
@@ -261,14 +261,14 @@ public class ParkTests : GameTest
 		GameFeedButtonData tData = Toy (GameItemId.Park_BigBall).GetComponent<GameFeedButtonData> ();
 		Assert.True (tData.isLcokState);
 		DropOnPuppy (GameItemId.Park_BigBall);
-		Assert.True (RunUntil (() => GameObject.Find ("Mini Store Popup") != null, 2f), "the mini store opens");
+		Assert.True (RunUntil (() => GameObject.Find ("Mini Store Popup(Clone)") != null, 2f), "the mini store opens");
 		Assert.True (Logged ("[Analytics] Video_Item_Not_Available_Clicked {Park: Park_BigBall}"));
 		Assert.Single (Log, l => l.Contains ("Got_to_Store {Source: Park_Park_BigBall}"));
 		Run (1f);
 
 		NativeStoreKit.SetPaidForTest (GamePluginManager.ShareManager.StoreProductBundleIdentifier (GameStoreProductId.SceneLimitation_Park));
 		UICamera.Tap (GameObject.Find ("Product - unlocksingle"));
-		Assert.True (RunUntil (() => GameObject.Find ("Mini Store Popup") == null, 3f), "the mini store closes");
+		Assert.True (RunUntil (() => GameObject.Find ("Mini Store Popup(Clone)") == null, 3f), "the mini store closes");
 		Run (0.1f);
 		Assert.False (tData.isLock);
 		Assert.True (GameData.SharedData.IsSceneReleasedAllowEnter (GameSceneId.Park));
@@ -326,7 +326,7 @@ public class ParkTests : GameTest
 		Assert.Equal (0, GameData.SharedData.InvitationRemainingTimes);
 		Run (2f);
 		EnterFromMap (GameSceneId.Park);
-		Assert.True (RunUntil (() => GameObject.Find ("Scene Lock Mask") != null, 2f), "the park is locked now");
+		Assert.True (RunUntil (() => GameObject.Find ("Scene Lock Mask(Clone)") != null, 2f), "the park is locked now");
 		FingerGestures.RaiseTap (Puppy (0.45f));
 		Run (0.1f);
 		Assert.False (Plays ("interaction01"), "the locked park takes no touch");
@@ -359,10 +359,10 @@ public class ParkTests : GameTest
 		CollectStars ();
 		Assert.Equal ("100/100", Meter);
 		Assert.True (Plays ("play04"));
-		Assert.Null (GameObject.Find ("Park Firework"));
+		Assert.Null (GameObject.Find ("Park Firework(Clone)"));
 
 		Assert.True (RunUntil (() => !tShield.enabled, 5f), "the shield is lifted when the kiss ends");
-		Assert.True (RunUntil (() => GameObject.Find ("Park Firework") != null, 5f), "then the fireworks");
+		Assert.True (RunUntil (() => GameObject.Find ("Park Firework(Clone)") != null, 5f), "then the fireworks");
 		AssertNoErrors ();
 	}
 

@@ -1,12 +1,11 @@
 using UnityEngine;
-using TallenorCommon.GlobalCommon;
 
 /// <summary>
 /// The park as the engine hands it out: its scene prefab with the UI (the toy bar with the eight toys, each on a
 /// consumable, the tools shield, the hint, the gift panel, the stars), the level (the toys' 3D objects with the
-/// catch cameras, the balloon, the finish particle), the star, gift and firework prefabs, and the puppy's bones
-/// the park reads. UI coordinates are world units (pixels from the screen centre); nothing with a collider sits
-/// near the origin, where the main camera looks at the puppy.
+/// catch cameras, the balloon, the finish particle), the star, gift and firework prefabs, and the puppy's pelvis.
+/// UI coordinates are world units (pixels from the screen centre); nothing with a collider sits near the origin,
+/// where the main camera looks at the puppy.
 /// </summary>
 public static class ParkObjects
 {
@@ -58,12 +57,10 @@ public static class ParkObjects
 		EngineHost.RegisterLevel ("Park", () => Level (tBalloon.transform.parent.gameObject));
 	}
 
-	/// <summary>The bones of the puppy the park reads (its pelvis: standing above 0.15) and its shadow.</summary>
+	/// <summary>The bone of the puppy the park reads: its pelvis (standing above 0.15).</summary>
 	public static Transform AddPuppyBones (Transform pPuppy)
 	{
-		Transform tPelvis = Place (MapObjects.Child (MapObjects.Child (pPuppy.gameObject, "puppy"), "puppy Pelvis"), 0, 0.2f).transform;
-		MapObjects.Child (pPuppy.gameObject, "Shadow").AddComponent<TallenorSceneObjectShadow> ();
-		return tPelvis;
+		return Place (MapObjects.Child (MapObjects.Child (pPuppy.gameObject, "puppy"), "puppy Pelvis"), 0, 0.2f).transform;
 	}
 
 	#region Parts
