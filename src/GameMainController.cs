@@ -335,6 +335,8 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			}
 			mTipDialog = TallenorGlobalDefs.AddChild (mScreenRootTrans.gameObject, tPrefab);
 			mDialogController = mTipDialog.GetComponentInChildren<GameDialogController> ();
+			// The dialog reads its data in Start: it is filled in the next frame.
+			yield return null;
 			mDialogController.SetTargetDataBySceneId (tipLabel);
 			IsTipShow = true;
 			ShowScreenMask (true);

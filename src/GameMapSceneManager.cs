@@ -540,10 +540,12 @@ public class GameMapSceneManager : GameSceneManagerBase {
 			StartCoroutine (TransitionEnterScene(GameSceneId.PaintGame, pButton, new Vector3(3f, 3f, 3f)));
 			
 			break;
+		default:
+			handled = false;
+			break;
 		}
 		
-		// handled is set to true and never cleared, so the base handler is never reached from
-		// here.
+		// Other buttons (the music toggle) go to the base handler.
 		if (!handled)
 		{
 			handled = base.ProcessButtonClick(pButton);

@@ -1,5 +1,5 @@
 // What the map looks up when it is entered, registered the way the engine hands it out: the map scene's
-// prefab with its UI (background, the map panel with its transition player and buttons, the invitation
+// prefab with its UI on the UI layer (background, the map panel with its transition player and buttons, the invitation
 // panel), the home popup, the puppy selection popup, and the Resources prefabs the map instantiates (the race invitation and
 // its ticket, the rate-us popup). No art: sprites are names only.
 using UnityEngine;
@@ -25,6 +25,8 @@ public static class MapObjects
 		tSelectPuppy.PopupSelectFace = SelectPuppyPopup ();
 		Child (tUi, "TextureInvitation");
 		Child (tUi, "Panel - Sprite Buttons");
+		foreach (Transform tChild in tUi.GetComponentsInChildren<Transform> (true))
+			tChild.gameObject.layer = LayerMask.NameToLayer ("UI");
 
 		GameMapSceneManager tMap = Asset (GameMainController.SceneResourcePrefix + GameSceneId.Map).AddComponent<GameMapSceneManager> ();
 		tMap.uiRootObjectPrefab = tUi;

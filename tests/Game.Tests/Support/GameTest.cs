@@ -23,6 +23,10 @@ public abstract class GameTest : IDisposable
 		SetStatic (typeof(TallenorDressAssetManager), "sSharedManager", null);
 		SetStatic (typeof(GameInvitationController), "HadShowInvitation", true);
 		SetStatic (typeof(GameMiniStoreManager), "MiniSoreShowProcessing", false);
+		SetStatic (typeof(TallenorAdRewardController), "sSharedController", null);
+		SetStatic (typeof(TabTale.Plugins.PSDK.PSDKMgr), "sInstance", null);
+		SetStatic (typeof(FingerGestures), "OnGestureEvent", null);
+		SetStatic (typeof(FingerGestures), "OnFingerEvent", null);
 		NativeStoreKit.ResetForTest ();
 		Application.logMessageReceived += OnLog;
 	}
