@@ -813,10 +813,6 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
     mGameMainController.ShowScreenMask(true);
 
     bool canEntered = false;
-      // canEntered is set true before the limit check runs, so the callback can only confirm it
-      // and the full store opens even when the check reports false; the failure branch below is
-      // then never reached.
-      canEntered = true;
       yield return StartCoroutine(GameSceneLockMask.CheckStoreLimit(delegate(bool pResult) { if (pResult) canEntered = true; }));
     mUiTouchBlocked = false;
 
@@ -843,6 +839,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
 
       Destroy(storeManagerObj);
       mStoreManager = null;
+      mGameMainController.ScreenPopupIsShowing = false;
     }
     else
     {

@@ -250,14 +250,14 @@ public class GameStoreSceneManager : GameSceneManagerBase
             {
                 if (S_MidGrid != null)
                 {
-                    tempProductBtnObj = TallenorGlobalDefs.AddChild(S_UpGrid.gameObject, uiDressStoreProductBigItemObjectPrefab);
+                    tempProductBtnObj = TallenorGlobalDefs.AddChild(S_MidGrid.gameObject, uiDressStoreProductBigItemObjectPrefab);
                 }
             }
             else if (BundleId == id2 || BundleId == id3 || BundleId == id4)
             {
                 if (S_UpGrid != null)
                 {
-                    tempProductBtnObj = TallenorGlobalDefs.AddChild(S_MidGrid.gameObject, uiDressStoreProductSmallItemObjectPrefab);
+                    tempProductBtnObj = TallenorGlobalDefs.AddChild(S_UpGrid.gameObject, uiDressStoreProductSmallItemObjectPrefab);
                 }
             }
             else if (BundleId == id5 || BundleId == id6 || BundleId == id7)

@@ -8,9 +8,10 @@ using UnityEngine;
 public static class NativeStoreKit
 {
 	private static readonly List<string> sPaid = new List<string> ();
+	private static bool sSupported = true;
 
 	public static bool IsSupported {
-		get { return true; }
+		get { return sSupported; }
 	}
 
 	public static bool CanRestore {
@@ -50,9 +51,16 @@ public static class NativeStoreKit
 			sPaid.Add (bundleId);
 	}
 
-	/// <summary>For tests only: no product counts as paid.</summary>
+	/// <summary>For tests only: the device has (or has not) a store.</summary>
+	public static void SetSupportedForTest (bool supported)
+	{
+		sSupported = supported;
+	}
+
+	/// <summary>For tests only: no product counts as paid, and the store is supported.</summary>
 	public static void ResetForTest ()
 	{
 		sPaid.Clear ();
+		sSupported = true;
 	}
 }

@@ -13,6 +13,11 @@ public class MapTests : GameTest
 		get { return (GameMapSceneManager)Main.mCurrSceneManager; }
 	}
 
+	static bool IsNew (GameButtonId pId)
+	{
+		return Button (pId).transform.Find ("NewFlag").gameObject.activeSelf;
+	}
+
 	/// <summary>Goes to the kitchen and back, so that the map is entered from a room (the invitation then shows at once).</summary>
 	void ReturnFromKitchen ()
 	{
@@ -53,10 +58,9 @@ public class MapTests : GameTest
 		Tap (GameButtonId.Map_Photo);
 		Run (2f);
 
-		Assert.True (Logged ("[Analytics] Map_Scene_Clicks {Scene_Name: Dress_Up_locked}"));
-		Assert.True (Logged ("there is no scene Dress here; staying in Map"));
-		Assert.True (Logged ("[Analytics] Map_Scene_Clicks {Scene_Name: Photo_locked}"));
-		Assert.True (Logged ("there is no scene Photo here; staying in Map"));
+		foreach (string tLine in new string[] { "Map_Scene_Clicks {Scene_Name: Dress_Up_locked}", "there is no scene Dress here; staying in Map",
+			"Map_Scene_Clicks {Scene_Name: Photo_locked}", "there is no scene Photo here; staying in Map" })
+			Assert.True (Logged (tLine), tLine);
 		Assert.Equal (GameSceneId.Map, Main.CurSceneId);
 		Assert.True (Map.IsPlaying);
 		AssertNoErrors ();
@@ -68,15 +72,15 @@ public class MapTests : GameTest
 		SceneObjects.RegisterKitchen ();
 		StartGame ();
 		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Map_Home, GameButtonId.Map_PaintGame, GameButtonId.Map_Dressup })
-			Assert.True (Button (tId).transform.Find ("NewFlag").gameObject.activeSelf, tId + " is new");
+			Assert.True (IsNew (tId), tId + " is new");
 
 		Tap (GameButtonId.Map_Dressup);
 		Run (2f);
 		ReturnFromKitchen ();
 
-		Assert.False (Button (GameButtonId.Map_Home).transform.Find ("NewFlag").gameObject.activeSelf);
-		Assert.False (Button (GameButtonId.Map_Dressup).transform.Find ("NewFlag").gameObject.activeSelf);
-		Assert.True (Button (GameButtonId.Map_PaintGame).transform.Find ("NewFlag").gameObject.activeSelf);
+		Assert.False (IsNew (GameButtonId.Map_Home));
+		Assert.False (IsNew (GameButtonId.Map_Dressup));
+		Assert.True (IsNew (GameButtonId.Map_PaintGame));
 		Assert.Equal (0, PlayerPrefs.GetInt ("NewFlag_Map_Feed", 1));
 		AssertNoErrors ();
 	}
@@ -162,6 +166,11 @@ public class MapTests : GameTest
 		Assert.True (Logged ("[Analytics] Animation_Scene {PopUp_Clicks: Later}"));
 		Assert.Matches ("Popup_RaceEnd_to_(Shower|BedRoom|Doctor) {Clicks: Popup_Opened}", string.Join ("\n", Log));
 		Assert.False (Main.IsEnterRace);
+		UICamera.Tap (GameObject.Find ("Close"));
+		Run (0.5f);
+		Assert.False (Main.IsTipShow);
+		Assert.Null (GameObject.Find ("common_tip_dialog"));
+		Assert.Matches ("Popup_RaceEnd_to_(Shower|BedRoom|Doctor) {Clicks: Close}", string.Join ("\n", Log));
 		AssertNoErrors ();
 	}
 
@@ -195,9 +204,16 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
-	public void BackClosesTheHomePopupAndOtherwiseTheMapStays ()
+	public void BackClosesTheTipAndTheHomePopupAndOtherwiseTheMapStays ()
 	{
+		StoresObjects.RegisterTipDialog ();
 		StartGame ();
+		Tap (GameButtonId.Map_Race);
+		Run (0.5f);
+		EngineHost.PressKey (KeyCode.Escape);
+		Run (0.5f);
+		Assert.False (Main.IsTipShow);
+		Assert.True (Logged ("[Analytics] Popup_RaceClick_to_Feeding {Clicks: Close}"));
 		Tap (GameButtonId.Map_Home);
 		Run (1f);
 		Assert.NotNull (GameObject.Find ("Home Popup"));
@@ -250,29 +266,6 @@ public class MapTests : GameTest
 		Assert.True (Logged ("[Analytics] Popup_RaceClick_to_Feeding {Clicks: Popup_Opened}"));
 		Assert.True (Logged ("[Analytics] Popup_RaceClick_to_Feeding {Clicks: Go}"));
 		Assert.Null (GameObject.Find ("common_tip_dialog"));
-		AssertNoErrors ();
-	}
-
-	[Fact]
-	public void TheTipClosesWithItsCloseButtonOrBack ()
-	{
-		StoresObjects.RegisterTipDialog ();
-		StartGame ();
-
-		Tap (GameButtonId.Map_Race);
-		Run (0.5f);
-		UICamera.Tap (GameObject.Find ("Close"));
-		Run (0.5f);
-		Assert.False (Main.IsTipShow);
-		Tap (GameButtonId.Map_Race);
-		Run (0.5f);
-		EngineHost.PressKey (KeyCode.Escape);
-		Run (0.5f);
-
-		Assert.False (Main.IsTipShow);
-		Assert.Null (GameObject.Find ("common_tip_dialog"));
-		Assert.Equal (2, Log.FindAll (l => l.Contains ("Popup_RaceClick_to_Feeding {Clicks: Close}")).Count);
-		Assert.Equal (GameSceneId.Map, Main.CurSceneId);
 		AssertNoErrors ();
 	}
 }

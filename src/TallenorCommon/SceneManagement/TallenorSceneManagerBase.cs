@@ -93,6 +93,8 @@ namespace TallenorCommon.SceneManagement
 				InitUI ();
 			}
 			ProcessWhenSceneInited ();
+			// What the init made gets its Start before the scene plays.
+			yield return null;
 			mIsPlaying = true;
 			PlayStart ();
 		}

@@ -2,9 +2,8 @@ using UnityEngine;
 using TallenorCommon.GlobalCommon;
 
 /// <summary>
-/// What the map's jobs, the stores and the paywall look up beyond the map itself: the tip dialog, the full store
-/// (Resources "common_store"), the store scene, a minimal park (a paid scene with the invitation countdown) and a
-/// locked kitchen food. Built from the game's own components; no art.
+/// What the map's jobs, the stores and the paywall look up beyond the map: the tip dialog, the full store, the store
+/// scene, a minimal park (a paid scene with the invitation countdown), a room's home popup and a kitchen food.
 /// </summary>
 public static class StoresObjects
 {
@@ -19,15 +18,13 @@ public static class StoresObjects
 		tController.targetTipLabel = MapObjects.Child (tDialog, "Tip").AddComponent<UILabel> ();
 	}
 
-	/// <summary>The full store: its popup with the close, restore, map, back and debug buttons, the remove-ads
-	/// item, the three grids, the item prefabs and the purchase step (no preview: the store holds the popup slot).</summary>
+	/// <summary>The full store ("common_store"); its purchase step has no preview (the store holds the popup slot).</summary>
 	public static void RegisterStore ()
 	{
 		GameStoreManager tStore = MapObjects.Asset ("common_store").AddComponent<GameStoreManager> ();
 		tStore.uiRootObjectPrefab = StoreUI ("Store Popup");
 		tStore.uiRootObjectPrefab.AddComponent<TallenorUITransitionPlayer> ();
-		tStore.uiDressStoreProductBigItemObjectPrefab = ProductItem (null, "Store Big Item");
-		tStore.uiDressStoreProductSmallItemObjectPrefab = ProductItem (null, "Store Small Item");
+		tStore.uiDressStoreProductBigItemObjectPrefab = tStore.uiDressStoreProductSmallItemObjectPrefab = ProductItem (null, "Store Item");
 		tStore.storeProductPurchaseObjectPrefab = Purchase ("Store Purchase", null);
 	}
 
@@ -36,8 +33,7 @@ public static class StoresObjects
 	{
 		GameStoreSceneManager tScene = MapObjects.Asset (GameMainController.SceneResourcePrefix + GameSceneId.Store).AddComponent<GameStoreSceneManager> ();
 		tScene.uiRootObjectPrefab = StoreUI ("Store Scene UI");
-		tScene.uiDressStoreProductBigItemObjectPrefab = ProductItem (null, "Store Scene Big Item");
-		tScene.uiDressStoreProductSmallItemObjectPrefab = ProductItem (null, "Store Scene Small Item");
+		tScene.uiDressStoreProductBigItemObjectPrefab = tScene.uiDressStoreProductSmallItemObjectPrefab = ProductItem (null, "Store Item");
 		GameObject tPreview = MapObjects.Asset ("Store Preview Popup");
 		tPreview.AddComponent<UIPanel> ();
 		tPreview.AddComponent<TallenorUITransitionPlayer> ();
@@ -46,6 +42,7 @@ public static class StoresObjects
 		tScene.storeProductPurchaseObjectPrefab = Purchase ("Store Scene Purchase", tPreview);
 	}
 
+	/// <summary>A store's UI: close, restore, map, back and debug buttons, the remove-ads item and the three grids.</summary>
 	static GameObject StoreUI (string pName)
 	{
 		GameObject tUi = MapObjects.Asset (pName);
@@ -63,7 +60,6 @@ public static class StoresObjects
 	{
 		GameObject tItem = pParent != null ? MapObjects.Child (pParent, pName) : MapObjects.Asset (pName);
 		tItem.AddComponent<UISprite> ();
-		tItem.AddComponent<BoxCollider> ();
 		tItem.AddComponent<GameUIStoreProductSpriteButton> ().priceLabel = MapObjects.Child (tItem, "Price").AddComponent<UILabel> ();
 		return tItem;
 	}
@@ -75,8 +71,7 @@ public static class StoresObjects
 		return tPurchase;
 	}
 
-	/// <summary>The park, as little as it looks up: its UI (the room's parts, the tool bar and its shield) and its
-	/// level (the puppy's pelvis, the finish particles, a shadow on the character).</summary>
+	/// <summary>The park, as little as it looks up: its UI (a room's, the tool bar and its shield) and its level.</summary>
 	public static void RegisterPark ()
 	{
 		GameObject tUi = SceneObjects.RoomUI ("Park UI");
@@ -94,14 +89,28 @@ public static class StoresObjects
 		});
 	}
 
-	/// <summary>A food of the kitchen's tool bar (its count, lock and free marks, its video unlock), added to the
-	/// registered kitchen UI; SceneObjects.RegisterKitchen first.</summary>
+	/// <summary>A room's home popup, set on the registered scene prefab.</summary>
+	public static void SetRoomHomePopup (GameSceneId pSceneId)
+	{
+		GameObject tPopup = MapObjects.Asset ("Room Home Popup");
+		MapObjects.Child (tPopup, "Popup - Sprite - Bathroom").AddComponent<UISprite> ();
+		MapObjects.Child (tPopup, "bathroom_lock");
+		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Map_Feed, GameButtonId.Map_Bedroom, GameButtonId.Map_Bathroom, GameButtonId.Common_Popup_Close })
+			MapObjects.Button (tPopup, tId);
+		((GameObject)Resources.Load (GameMainController.SceneResourcePrefix + pSceneId)).GetComponent<GameStatusSceneManagerBase> ().mHomePopupPrefabName = tPopup;
+	}
+
+	/// <summary>A food of the kitchen's tool bar (count, lock and free marks, video unlock) and the tip's finger and
+	/// arrow, added to the registered kitchen UI.</summary>
 	public static GameObject AddKitchenFood (GameConsumeCategory pCategory)
 	{
-		GameObject tFoods = ((GameObject)Resources.Load ("Kitchen UI")).transform.Find ("UI - Obj - Foods").gameObject;
+		Transform tUi = ((GameObject)Resources.Load ("Kitchen UI")).transform;
+		GameTipController tTip = tUi.GetComponentInChildren<GameTipController> ();
+		tTip.fingerObj = MapObjects.Child (tTip.gameObject, "Finger");
+		tTip.arrowTip = MapObjects.Child (tTip.gameObject, "Arrow");
+		GameObject tFoods = tUi.Find ("UI - Obj - Foods").gameObject;
 		GameObject tFood = MapObjects.Child (tFoods, pCategory.ToString ());
 		tFood.AddComponent<UISprite> ();
-		tFood.AddComponent<BoxCollider> ();
 		tFood.AddComponent<GameUIDragDropItem> ();
 		GameFeedButtonData tData = tFood.AddComponent<GameFeedButtonData> ();
 		tData.mConsumeID = pCategory;
