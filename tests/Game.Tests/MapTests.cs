@@ -112,15 +112,17 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
-	public void TheFirstLaunchOffersThePuppiesThenTheInvitation ()
+	public void TheFirstLaunchLetsThePlayerPickAPuppyThenOffersTheInvitation ()
 	{
 		StartGame (true);
 		Run (0.5f);
 		Assert.NotNull (GameObject.Find ("Popup Select Face"));
 
-		Tap (GameButtonId.Map_Select_Close);
+		Tap (GameButtonId.Map_Select_Puppy2);
 		Run (1f);
 		Assert.Null (GameObject.Find ("Popup Select Face"));
+		Assert.Equal (GamePuppyId.PuppyId_Puppy2, GameData.SharedData.CurSelectPuppy);
+		Assert.Equal ("common_btn_puppy2", Button (GameButtonId.Common_SelectPuppy).GetComponent<UISprite> ().spriteName);
 		Assert.False (GameData.SharedData.IsFirstOpenGame);
 		Assert.Null (GameObject.Find ("common_retaus(Clone)"));
 		Run (28f);
