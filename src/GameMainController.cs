@@ -343,8 +343,6 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			// The dialog starts (its Start takes the game data) before it is filled.
 			yield return null;
 			mDialogController = mTipDialog.GetComponentInChildren<GameDialogController> ();
-			// The dialog reads its data in Start: it is filled in the next frame.
-			yield return null;
 			mDialogController.SetTargetDataBySceneId (tipLabel);
 			IsTipShow = true;
 			ShowScreenMask (true);

@@ -116,19 +116,19 @@ public class MapTests : GameTest
 	{
 		StartGame (true);
 		Run (0.5f);
-		Assert.NotNull (GameObject.Find ("Popup Select Face"));
+		Assert.NotNull (GameObject.Find ("Popup Select Face(Clone)"));
 
 		Tap (GameButtonId.Map_Select_Puppy2);
 		Run (1f);
-		Assert.Null (GameObject.Find ("Popup Select Face"));
+		Assert.Null (GameObject.Find ("Popup Select Face(Clone)"));
 		Assert.Equal (GamePuppyId.PuppyId_Puppy2, GameData.SharedData.CurSelectPuppy);
 		Assert.Equal ("common_btn_puppy2", Button (GameButtonId.Common_SelectPuppy).GetComponent<UISprite> ().spriteName);
 		Assert.False (GameData.SharedData.IsFirstOpenGame);
 		Assert.Null (GameObject.Find ("common_retaus(Clone)"));
 		Run (28f);
-		Assert.Null (GameObject.Find ("Race Invitation Popup"));
+		Assert.Null (GameObject.Find ("Race Invitation Popup(Clone)"));
 		Run (2f);
-		Assert.NotNull (GameObject.Find ("Race Invitation Popup"));
+		Assert.NotNull (GameObject.Find ("Race Invitation Popup(Clone)"));
 		AssertNoErrors ();
 	}
 
@@ -159,7 +159,7 @@ public class MapTests : GameTest
 		Main.IsEnterRace = true;
 		Tap (GameButtonId.Common_Map);
 		RunUntilSceneReady (GameSceneId.Map);
-		Assert.True (RunUntil (() => GameObject.Find ("Race Invitation Popup") != null));
+		Assert.True (RunUntil (() => GameObject.Find ("Race Invitation Popup(Clone)") != null));
 		Run (0.5f);
 
 		Tap (GameButtonId.Race_Pause_Close);
@@ -171,7 +171,7 @@ public class MapTests : GameTest
 		UICamera.Tap (GameObject.Find ("Close"));
 		Run (0.5f);
 		Assert.False (Main.IsTipShow);
-		Assert.Null (GameObject.Find ("common_tip_dialog"));
+		Assert.Null (GameObject.Find ("common_tip_dialog(Clone)"));
 		Assert.Matches ("Popup_RaceEnd_to_(Shower|BedRoom|Doctor) {Clicks: Close}", string.Join ("\n", Log));
 		AssertNoErrors ();
 	}
@@ -183,7 +183,7 @@ public class MapTests : GameTest
 		StoresObjects.RegisterPark ();
 		StartGame ();
 		ReturnFromKitchen ();
-		Assert.True (RunUntil (() => GameObject.Find ("Race Invitation Popup") != null));
+		Assert.True (RunUntil (() => GameObject.Find ("Race Invitation Popup(Clone)") != null));
 		Run (0.5f);
 		Vector3 tPanelPosition = MapPanel.localPosition;
 		Vector2 tFrom = new Vector2 (500f, 400f);
@@ -218,11 +218,11 @@ public class MapTests : GameTest
 		Assert.True (Logged ("[Analytics] Popup_RaceClick_to_Feeding {Clicks: Close}"));
 		Tap (GameButtonId.Map_Home);
 		Run (1f);
-		Assert.NotNull (GameObject.Find ("Home Popup"));
+		Assert.NotNull (GameObject.Find ("Home Popup(Clone)"));
 
 		EngineHost.PressKey (KeyCode.Escape);
 		Run (1.5f);
-		Assert.Null (GameObject.Find ("Home Popup"));
+		Assert.Null (GameObject.Find ("Home Popup(Clone)"));
 		EngineHost.PressKey (KeyCode.Escape);
 		Run (0.5f);
 
@@ -267,7 +267,7 @@ public class MapTests : GameTest
 		Assert.True (Logged ("[Analytics] Map_Scene_Clicks {Scene_Name: Race_unlocked}"));
 		Assert.True (Logged ("[Analytics] Popup_RaceClick_to_Feeding {Clicks: Popup_Opened}"));
 		Assert.True (Logged ("[Analytics] Popup_RaceClick_to_Feeding {Clicks: Go}"));
-		Assert.Null (GameObject.Find ("common_tip_dialog"));
+		Assert.Null (GameObject.Find ("common_tip_dialog(Clone)"));
 		AssertNoErrors ();
 	}
 }

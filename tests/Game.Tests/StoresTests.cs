@@ -120,7 +120,7 @@ public class StoresTests : GameTest
 	{
 		EnterLockedPark ();
 		Assert.True (Logged ("[Analytics] Scene_Entry {From_Map_Click: Park_locked"));
-		Assert.True (Shown ("Mini Store Popup"));
+		Assert.True (Shown ("Mini Store Popup(Clone)"));
 		Assert.Equal (Bundle (Id.SceneLimitation_Park), SingleProductBundle);
 		Tap (GameButtonId.Common_Music);
 		Assert.True (Main.MusicIsOn, "the locked park's own buttons take no tap");
@@ -128,15 +128,15 @@ public class StoresTests : GameTest
 		UICamera.Tap (SingleProduct);
 		Run (0.5f);
 		Assert.True (Logged ("[NativeStoreKit] Purchase com.puppycare.scenelimitation_park: unpaid"));
-		Assert.True (Shown ("Mini Store Popup"), "a failed purchase keeps the mini store open");
-		TapIn ("Mini Store Popup", GameButtonId.Store_Close);
+		Assert.True (Shown ("Mini Store Popup(Clone)"), "a failed purchase keeps the mini store open");
+		TapIn ("Mini Store Popup(Clone)", GameButtonId.Store_Close);
 		Run (1f);
-		Assert.True (Shown ("Scene Lock Mask"));
-		Assert.False (ActiveIn ("Scene Lock Mask", "Map_Home"));
+		Assert.True (Shown ("Scene Lock Mask(Clone)"));
+		Assert.False (ActiveIn ("Scene Lock Mask(Clone)", "Map_Home"));
 		Assert.Matches (@"^\d\d:\d\d:\d\d$", GameObject.Find ("Time").GetComponent<UILabel> ().text);
 		Assert.False (GameData.SharedData.IsSceneAllowEnter (GameSceneId.Park));
 
-		TapIn ("Scene Lock Mask", GameButtonId.Common_Map);
+		TapIn ("Scene Lock Mask(Clone)", GameButtonId.Common_Map);
 		RunUntilSceneReady (GameSceneId.Map);
 		Assert.False (Main.ScreenPopupIsShowing);
 		AssertNoErrors ();
@@ -148,11 +148,11 @@ public class StoresTests : GameTest
 		EnterLockedPark ();
 		EngineHost.PressKey (KeyCode.Escape);
 		Run (1f);
-		Assert.False (Shown ("Mini Store Popup"));
-		Assert.True (Shown ("Scene Lock Mask"));
-		TapIn ("Scene Lock Mask", GameButtonId.SceneLock_LeftTime);
+		Assert.False (Shown ("Mini Store Popup(Clone)"));
+		Assert.True (Shown ("Scene Lock Mask(Clone)"));
+		TapIn ("Scene Lock Mask(Clone)", GameButtonId.SceneLock_LeftTime);
 		Run (1f);
-		Assert.True (Shown ("Mini Store Popup"), "the countdown opens the mini store again");
+		Assert.True (Shown ("Mini Store Popup(Clone)"), "the countdown opens the mini store again");
 		Assert.Single (Log.FindAll (l => l.Contains ("RequestProductInfos")));
 
 		EngineHost.PressKey (KeyCode.Escape);
@@ -170,7 +170,7 @@ public class StoresTests : GameTest
 		UICamera.Tap (SingleProduct);
 		Run (1.5f);
 
-		Assert.False (Shown ("Mini Store Popup"));
+		Assert.False (Shown ("Mini Store Popup(Clone)"));
 		Assert.Null (Object.FindObjectOfType<GameSceneLockMask> ());
 		Assert.True (Logged ("[Analytics] Park_duration_locked end"));
 		Assert.True (Logged ("[Analytics] Park_duration_unlocked start"));
@@ -186,16 +186,16 @@ public class StoresTests : GameTest
 	public void TheMiniStoresShopOpensTheFullStoreAndTheMaskReturnsAfterIt ()
 	{
 		EnterLockedPark ();
-		TapIn ("Mini Store Popup", GameButtonId.Store_Shop);
+		TapIn ("Mini Store Popup(Clone)", GameButtonId.Store_Shop);
 		Run (1f);
-		Assert.True (Shown ("Store Popup"));
+		Assert.True (Shown ("Store Popup(Clone)"));
 		Assert.True (Logged ("[Analytics] Got_to_Store {Source: Park_Mini_Store_Got_to_Store}"));
 
 		EngineHost.PressKey (KeyCode.Escape);
 		Run (1.5f);
-		Assert.False (Shown ("Store Popup"));
-		Assert.True (Shown ("Scene Lock Mask"), "the mask takes the popup slot the store left");
-		Assert.False (Shown ("Mini Store Popup"));
+		Assert.False (Shown ("Store Popup(Clone)"));
+		Assert.True (Shown ("Scene Lock Mask(Clone)"), "the mask takes the popup slot the store left");
+		Assert.False (Shown ("Mini Store Popup(Clone)"));
 		Assert.True (Main.ScreenPopupIsShowing);
 		AssertNoErrors ();
 	}
@@ -205,15 +205,15 @@ public class StoresTests : GameTest
 	{
 		NativeStoreKit.SetSupportedForTest (false);
 		EnterLockedPark ();
-		Assert.False (Shown ("Mini Store Popup"));
-		Assert.True (Shown ("Scene Lock Mask"));
-		TapIn ("Scene Lock Mask", GameButtonId.Common_Map);
+		Assert.False (Shown ("Mini Store Popup(Clone)"));
+		Assert.True (Shown ("Scene Lock Mask(Clone)"));
+		TapIn ("Scene Lock Mask(Clone)", GameButtonId.Common_Map);
 		RunUntilSceneReady (GameSceneId.Map);
 		Run (1.5f);
 		Tap (GameButtonId.Map_Store);
 		Run (1f);
 
-		Assert.False (Shown ("Store Popup"));
+		Assert.False (Shown ("Store Popup(Clone)"));
 		Assert.False (Main.MainScreenMask.ColliderEnabled);
 		Assert.Equal (2, Log.FindAll (l => l.Contains ("txt_prompt_info_store_not_supported")).Count);
 		AssertNoErrors ();
@@ -228,17 +228,17 @@ public class StoresTests : GameTest
 	{
 		OpenMapStore ();
 		Assert.True (Logged ("[Analytics] Got_to_Store {Source: Map_Map_Store}"));
-		AssertStoreLayout ("Store Popup");
+		AssertStoreLayout ("Store Popup(Clone)");
 
-		TapIn ("Store Popup", GameButtonId.Common_Close);
+		TapIn ("Store Popup(Clone)", GameButtonId.Common_Close);
 		Run (1f);
-		Assert.False (Shown ("Store Popup"));
+		Assert.False (Shown ("Store Popup(Clone)"));
 		Assert.True (Logged ("[Analytics] Map_Main_Store {Clicks: Close}"));
 		Assert.False (Main.ScreenPopupIsShowing);
 		Assert.False (Main.MainScreenMask.ColliderEnabled);
 		Tap (GameButtonId.Map_Home);
 		Run (0.5f);
-		Assert.True (Shown ("Home Popup"), "the map takes taps again");
+		Assert.True (Shown ("Home Popup(Clone)"), "the map takes taps again");
 		AssertNoErrors ();
 	}
 
@@ -252,13 +252,13 @@ public class StoresTests : GameTest
 			Assert.True (Logged ("[NativeStoreKit] Purchase " + Bundle (tId) + ": unpaid"));
 			Assert.True (Logged ("[Analytics] Map_Main_Store {Clicks: " + Bundle (tId) + "}"));
 		}
-		TapIn ("Store Popup", GameButtonId.Store_Restore);
+		TapIn ("Store Popup(Clone)", GameButtonId.Store_Restore);
 		Run (0.2f);
 
 		Assert.True (Logged ("[NativeStoreKit] Restore: nothing"));
 		Assert.True (Logged ("[Analytics] Map_Main_Store {Clicks: Restore}"));
 		NativeStoreKit.SetPaidForTest (Bundle (Id.RemoveAds));
-		TapIn ("Store Popup", GameButtonId.Store_Restore);
+		TapIn ("Store Popup(Clone)", GameButtonId.Store_Restore);
 		Run (0.2f);
 
 		Assert.Equal ("txt_store_product_unlocked", Product (Id.RemoveAds).priceLabel.text);
@@ -300,15 +300,15 @@ public class StoresTests : GameTest
 		Assert.Equal ("txt_store_product_scenelimitation_park", GameObject.Find ("Title").GetComponent<UILabel> ().text);
 		EngineHost.PressKey (KeyCode.Escape);
 		Run (0.5f);
-		Assert.False (Shown ("Store Preview Popup"));
+		Assert.False (Shown ("Store Preview Popup(Clone)"));
 		UICamera.Tap (Product (Id.SceneLimitation_Park).gameObject);
 		Run (0.5f);
-		TapIn ("Store Preview Popup", GameButtonId.Store_Preview_Buy);
+		TapIn ("Store Preview Popup(Clone)", GameButtonId.Store_Preview_Buy);
 		Run (0.2f);
 		Assert.Single (Log.FindAll (l => l.Contains ("[NativeStoreKit] Purchase com.puppycare.scenelimitation_park: unpaid")));
 		UICamera.Tap (Main.MainScreenMask.gameObject);
 		Run (0.5f);
-		Assert.False (Shown ("Store Preview Popup"));
+		Assert.False (Shown ("Store Preview Popup(Clone)"));
 
 		TapIn ("Store Scene UI(Clone)", GameButtonId.Common_Back);
 		RunUntilSceneReady (GameSceneId.Map);
@@ -333,15 +333,15 @@ public class StoresTests : GameTest
 		Assert.True (Logged ("[Analytics] Video_Item_Not_Available_Clicked {Kitchen: Cake}"));
 		Assert.Single (Object.FindObjectsOfType<GameMiniStoreManager> ());
 		Assert.Equal (Bundle (Id.SceneLimitation_Food_Dresses), SingleProductBundle);
-		TapIn ("Mini Store Popup", GameButtonId.Store_Close);
+		TapIn ("Mini Store Popup(Clone)", GameButtonId.Store_Close);
 		Run (1f);
-		Assert.False (Shown ("Mini Store Popup"));
+		Assert.False (Shown ("Mini Store Popup(Clone)"));
 		Assert.False (Main.ScreenPopupIsShowing);
 		UICamera.Tap (Cake);
 		Run (1f);
-		TapIn ("Mini Store Popup", GameButtonId.Map_Home);
+		TapIn ("Mini Store Popup(Clone)", GameButtonId.Map_Home);
 		Run (1f);
-		Assert.True (Shown ("Room Home Popup"));
+		Assert.True (Shown ("Room Home Popup(Clone)"));
 		Assert.True (Logged ("[Analytics] Kitchen_Mini_Store {Clicks: Got_to_Home}"));
 		AssertNoErrors ();
 	}
@@ -352,17 +352,17 @@ public class StoresTests : GameTest
 		EnterKitchenWithLockedCake ();
 		UICamera.Tap (Cake);
 		Run (1f);
-		TapIn ("Mini Store Popup", GameButtonId.Store_Shop);
+		TapIn ("Mini Store Popup(Clone)", GameButtonId.Store_Shop);
 		Run (1f);
-		Assert.True (Shown ("Store Popup"));
+		Assert.True (Shown ("Store Popup(Clone)"));
 		Assert.True (Logged ("[Analytics] Got_to_Store {Source: Kitchen_Mini_Store_Got_to_Store}"));
-		TapIn ("Store Popup", GameButtonId.Common_Close);
+		TapIn ("Store Popup(Clone)", GameButtonId.Common_Close);
 		Run (1f);
 		Assert.Null (Object.FindObjectOfType<GameSceneLockMask> ());
 
 		UICamera.Tap (Cake);
 		Run (1f);
-		TapIn ("Mini Store Popup", GameButtonId.Common_Map);
+		TapIn ("Mini Store Popup(Clone)", GameButtonId.Common_Map);
 		RunUntilSceneReady (GameSceneId.Map);
 		Assert.True (Logged ("[Analytics] Kitchen_Mini_Store {Clicks: Got_to_Map}"));
 		AssertNoErrors ();
@@ -376,12 +376,12 @@ public class StoresTests : GameTest
 		Run (1f);
 		UICamera.Tap (SingleProduct);
 		Run (0.5f);
-		Assert.True (Shown ("Mini Store Popup"));
+		Assert.True (Shown ("Mini Store Popup(Clone)"));
 		NativeStoreKit.SetPaidForTest (Bundle (Id.SceneLimitation_Food_Dresses));
 		UICamera.Tap (SingleProduct);
 		Run (1f);
 
-		Assert.False (Shown ("Mini Store Popup"));
+		Assert.False (Shown ("Mini Store Popup(Clone)"));
 		Assert.False (Cake.GetComponent<GameFeedButtonData> ().isLock);
 		Assert.False (Cake.transform.Find ("Lock").gameObject.activeSelf);
 		Assert.True (ReloadedData ().IsSceneAllowEnter (GameSceneId.Dress));
@@ -404,7 +404,7 @@ public class StoresTests : GameTest
 		Assert.True (Cake.GetComponentInChildren<ParticleSystem> ().isPlaying);
 		Run (2f);
 		Assert.Null (Cake.GetComponentInChildren<ParticleSystem> ());
-		Assert.False (Shown ("Mini Store Popup"));
+		Assert.False (Shown ("Mini Store Popup(Clone)"));
 		AssertNoErrors ();
 	}
 
@@ -416,14 +416,14 @@ public class StoresTests : GameTest
 		Tap (GameButtonId.Common_SelectPuppy);
 		Run (1f);
 		Tap (GameButtonId.Map_Select_Puppy3);
-		Assert.True (RunUntil (() => Shown ("Mini Store Popup")));
+		Assert.True (RunUntil (() => Shown ("Mini Store Popup(Clone)")));
 		Run (0.5f);
-		Assert.False (ActiveIn ("Mini Store Popup", "Common_Map"));
+		Assert.False (ActiveIn ("Mini Store Popup(Clone)", "Common_Map"));
 		NativeStoreKit.SetPaidForTest (Bundle (Id.Unlock_Puppies));
 		UICamera.Tap (SingleProduct);
 		Run (1f);
 
-		Assert.False (Shown ("Mini Store Popup"));
+		Assert.False (Shown ("Mini Store Popup(Clone)"));
 		Assert.True (Logged ("[Analytics] Puppy_Locked_Clicked {Puppy: "));
 		Assert.True (ReloadedData ().isPuppyObtained (GamePuppyId.PuppyId_Puppy3));
 		AssertNoErrors ();
