@@ -287,10 +287,13 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
             mTipController.StartFingerTip(pObj.transform.position);
         } else {
             // While a feed is running the button stays hidden at zero scale, so release leaves its
-            // scale alone.
+            // scale alone. A locked food whose drag start already ran the unlock flow (IsCanMove
+            // false) does not run it again.
             if (!mIsDrag) {
                 tGameUIDragDropItem.transform.localScale = Vector3.one;
-                isButtonEnable(tGameUIDragDropItem);
+                if (tGameUIDragDropItem.IsCanMove) {
+                    isButtonEnable(tGameUIDragDropItem);
+                }
             }
             mTipController.StopTipEffect();
         }

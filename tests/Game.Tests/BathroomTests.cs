@@ -21,25 +21,10 @@ public class BathroomTests : GameTest
 	{
 		BathroomObjects.Register ();
 		StartGame ();
-		if (pBuyFirst) {
-			string tBundleId = GamePluginManager.ShareManager.StoreProductBundleIdentifier (GameStoreProductId.SceneLimitation_Bath);
-			NativeStoreKit.SetPaidForTest (tBundleId);
-			Main.StartCoroutine (GamePluginManager.ShareManager.StoreKitPurchaseProduct (tBundleId));
-			Run (0.1f);
-		}
+		if (pBuyFirst)
+			Buy (GameStoreProductId.SceneLimitation_Bath);
 		EnterFromMap (GameSceneId.Bathroom);
 		Run (0.5f);
-	}
-
-	static GameUIDragDropItem Tool (GameItemId pId)
-	{
-		return GameObject.Find (pId.ToString ()).GetComponent<GameUIDragDropItem> ();
-	}
-
-	/// <summary>Where an object is on the screen, seen by the camera of its layer (the UI's or the main one).</summary>
-	static Vector2 OnScreen (Transform pTrans)
-	{
-		return NGUITools.FindCameraForLayer (pTrans.gameObject.layer).WorldToScreenPoint (pTrans.position);
 	}
 
 	static Vector2 Body {
@@ -63,7 +48,7 @@ public class BathroomTests : GameTest
 	/// <summary>Presses the tool and drags it to the point (the finger stays down).</summary>
 	static GameUIDragDropItem Hold (GameItemId pId, Vector2 pPoint)
 	{
-		GameUIDragDropItem tTool = Tool (pId);
+		GameUIDragDropItem tTool = Item (pId);
 		UICamera.Press (tTool.gameObject, OnScreen (tTool.transform));
 		UICamera.Drag (pPoint);
 		return tTool;
@@ -72,7 +57,7 @@ public class BathroomTests : GameTest
 	/// <summary>Drags the tool to each point in turn and holds it there (with a pixel's jiggle) for the time, then lets go.</summary>
 	static void Use (GameItemId pId, float pSeconds, params Vector2[] pPoints)
 	{
-		GameUIDragDropItem tTool = Tool (pId);
+		GameUIDragDropItem tTool = Item (pId);
 		UICamera.Press (tTool.gameObject, OnScreen (tTool.transform));
 		foreach (Vector2 tPoint in pPoints)
 			for (int i = 0; i * Frame < pSeconds; i++) {
@@ -125,23 +110,15 @@ public class BathroomTests : GameTest
 		Run (1f);
 	}
 
-	static string BarLabel {
-		get { return GameObject.Find ("Label-StarValue").GetComponent<UILabel> ().text; }
-	}
-
 	static AudioClip Sound (GameAudioClipType pType)
 	{
 		return EngineHost.RegisterResource ("Audio/" + pType, AudioClip.Create (pType.ToString (), 44100, 1, 44100, false));
 	}
 
-	static AudioClip LastSound {
-		get { return GameObject.Find ("NGUI Sound").GetComponent<AudioSource> ().clip; }
-	}
-
 	/// <summary>The tool went back to its slot, its slot shows it done and the check list ticks it off.</summary>
 	static void AssertToolFinished (GameItemId pId, int pFinishedCount)
 	{
-		GameUIDragDropItem tTool = Tool (pId);
+		GameUIDragDropItem tTool = Item (pId);
 		Assert.True (tTool.IsCompleted, pId + " is completed");
 		Assert.Equal (Vector3.zero, tTool.transform.localPosition);
 		Assert.True (tTool.transform.parent.Find ("CompleteParent").gameObject.activeSelf, pId + "'s slot shows it done");
@@ -237,7 +214,7 @@ public class BathroomTests : GameTest
 	public void ThePerfumeSpraysThePuppyWhateverWasDoneBefore ()
 	{
 		EnterBathroom ();
-		ParticleSystem tSpray = Tool (GameItemId.Bathroom_Perfume).GetComponentInChildren<ParticleSystem> ();
+		ParticleSystem tSpray = Item (GameItemId.Bathroom_Perfume).GetComponentInChildren<ParticleSystem> ();
 
 		Hold (GameItemId.Bathroom_Perfume, Body);
 		Assert.True (tSpray.isPlaying, "the perfume sprays over the puppy");
@@ -260,7 +237,7 @@ public class BathroomTests : GameTest
 		Assert.Equal (5, Bathroom.showerAllToolCompleteNum);
 		Assert.False (Logged ("Bathroom_Completed"), "the ending waits for the full bar");
 		CollectStars ();
-		Assert.Equal ("100/100", BarLabel);
+		Assert.Equal ("100/100", StarLabel);
 		Assert.True (Logged ("[Analytics] Bathroom_Completed {Completed: Completed}"));
 		Run (0.5f);
 		Transform tCenter = GameObject.Find ("Center").transform;
@@ -355,7 +332,7 @@ public class BathroomTests : GameTest
 	public void AFinishedToolPaysItsWholeStarBudgetInStarsOfFourToSeven ()
 	{
 		EnterBathroom ();
-		Assert.Equal ("0/100", BarLabel);
+		Assert.Equal ("0/100", StarLabel);
 
 		Wash (GameItemId.Bathroom_Brush);
 		Run (1.5f);
@@ -364,7 +341,7 @@ public class BathroomTests : GameTest
 		Assert.All (tValues.Skip (1), v => Assert.InRange (v, 4, 7));
 		CollectStars ();
 
-		Assert.Equal ("16/100", BarLabel);
+		Assert.Equal ("16/100", StarLabel);
 		Assert.Equal (0.16f, GameObject.FindWithTag ("Scene_StatusObj").GetComponent<UISlider> ().value, 3);
 		Assert.Equal (0, Bathroom.BrushValue);
 		Assert.Equal (84, Bathroom.SpongValue + Bathroom.ShowersValue + Bathroom.TowerVaule + Bathroom.PerfumeValue);
@@ -382,13 +359,13 @@ public class BathroomTests : GameTest
 
 		Use (GameItemId.Bathroom_Perfume, 2.5f, Body);
 		Assert.Equal (0f, Bathroom.PerfumeProgressValue);
-		UICamera.Tap (GameObject.Find ("Product - unlocksingle"));
+		UICamera.Tap (SingleProduct);
 		Run (1f);
 		Assert.Equal (0f, Bathroom.PerfumeProgressValue);
 		Assert.False (GameData.SharedData.IsSceneAllowEnter (GameSceneId.Bathroom), "the store answered unpaid");
 
-		NativeStoreKit.SetPaidForTest (GamePluginManager.ShareManager.StoreProductBundleIdentifier (GameStoreProductId.SceneLimitation_Bath));
-		UICamera.Tap (GameObject.Find ("Product - unlocksingle"));
+		NativeStoreKit.SetPaidForTest (Bundle (GameStoreProductId.SceneLimitation_Bath));
+		UICamera.Tap (SingleProduct);
 		Run (1f);
 		Assert.True (GameData.SharedData.IsSceneAllowEnter (GameSceneId.Bathroom));
 		Assert.True (Logged ("[Analytics] Bathroom_duration_unlocked start"));

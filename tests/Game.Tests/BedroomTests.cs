@@ -13,14 +13,6 @@ public class BedroomTests : GameTest
 		EnterFromMap (GameSceneId.Bedroom);
 	}
 
-	static GameUIDragDropItem Item (GameItemId pId)
-	{
-		foreach (GameUIDragDropItem tItem in Object.FindObjectsOfType<GameUIDragDropItem> ())
-			if (tItem.mItemId == pId)
-				return tItem;
-		throw new System.Exception ("No item " + pId);
-	}
-
 	static Vector2 UIScreenPos (GameObject pObject)
 	{
 		return NGUITools.FindCameraForLayer (LayerMask.NameToLayer ("UI")).WorldToScreenPoint (pObject.transform.position);
@@ -58,32 +50,20 @@ public class BedroomTests : GameTest
 		return Item (pId).GetComponent<GameFeedButtonData> ().isLock;
 	}
 
-	static Animation Puppy {
-		get { return Main.SceneCharacterTrans.GetComponent<Animation> (); }
-	}
-
 	static GameObject Prop (int pIndex)
 	{
 		return GameObject.Find (BedroomObjects.Props [pIndex] + "(Clone)");
 	}
 
-	/// <summary>The last one-shot sound (NGUITools.PlaySound) and the background music.</summary>
-	static string Sound {
-		get { return GameObject.Find ("NGUI Sound").GetComponent<AudioSource> ().clip.name; }
-	}
-
+	/// <summary>The background music.</summary>
 	static string Music {
 		get { return Main.GetComponent<AudioSource> ().clip.name; }
-	}
-
-	static string StarValue {
-		get { return GameObject.Find ("Label-StarValue").GetComponent<UILabel> ().text; }
 	}
 
 	/// <summary>The stars paid out reach the bar (they collect themselves 8 s after landing) and it reads pValue.</summary>
 	static void AssertStars (string pValue)
 	{
-		Assert.True (RunUntil (() => StarValue == pValue, 25f), StarValue + " instead of " + pValue);
+		Assert.True (RunUntil (() => StarLabel == pValue, 25f), StarLabel + " instead of " + pValue);
 	}
 
 	#endregion
@@ -99,10 +79,10 @@ public class BedroomTests : GameTest
 		Run (2f);
 
 		Assert.NotNull (Prop (0));
-		Assert.True (Puppy.IsPlaying ("sleep"));
+		Assert.True (PuppyAnim.IsPlaying ("sleep"));
 		Run (6f);
 		Assert.Null (Prop (0));
-		Assert.True (Puppy.IsPlaying ("Bedroom_LieBy") || Puppy.IsPlaying ("lie"), "back in the idle loop");
+		Assert.True (PuppyAnim.IsPlaying ("Bedroom_LieBy") || PuppyAnim.IsPlaying ("lie"), "back in the idle loop");
 		Assert.True (Done (GameItemId.Bedroom_Blankets));
 		Assert.Equal (Vector3.one, Item (GameItemId.Bedroom_Blankets).transform.localScale);
 		AssertStars ("18/100");
@@ -115,11 +95,11 @@ public class BedroomTests : GameTest
 		EnterBedroom ();
 
 		DragOnto (GameItemId.Bedroom_Cubs, "Collision_Puppy_Obj");
-		Assert.Equal ("Bedroom_Bear_Click", Sound);
+		Assert.Equal ("Bedroom_Bear_Click", LastSound.name);
 		Run (2f);
 
 		Assert.NotNull (Prop (1));
-		Assert.True (Puppy.IsPlaying ("sleep"));
+		Assert.True (PuppyAnim.IsPlaying ("sleep"));
 		Run (6f);
 		Assert.Null (Prop (1));
 		Assert.True (Done (GameItemId.Bedroom_Cubs));
@@ -136,7 +116,7 @@ public class BedroomTests : GameTest
 
 		DragOnto (GameItemId.Bedroom_TableIamp, "Collision_Puppy_Obj");
 
-		Assert.Equal ("Bedroom_TableIamp_Click", Sound);
+		Assert.Equal ("Bedroom_TableIamp_Click", LastSound.name);
 		Assert.Equal (new Vector3 (0.1f, 0.3f, 0.2f), Prop (2).transform.position);
 		Assert.Equal (Vector3.zero, Item (GameItemId.Bedroom_TableIamp).transform.localScale);
 		Run (1f);
@@ -158,7 +138,7 @@ public class BedroomTests : GameTest
 
 		Assert.NotNull (Prop (3));
 		Assert.Equal ("BgMusic_Bedroom_Radio", Music);
-		Assert.True (Puppy.IsPlaying ("sleep"));
+		Assert.True (PuppyAnim.IsPlaying ("sleep"));
 		Run (6f);
 		Assert.Null (Prop (3));
 		Assert.Equal ("BgMusic_Bedroom", Music);
@@ -176,13 +156,13 @@ public class BedroomTests : GameTest
 		Run (5f);
 
 		Assert.NotNull (Prop (4));
-		Assert.True (Puppy.IsPlaying ("sleep"));
-		Assert.NotEqual ("Bedroom_Clock_Sound", Sound);
+		Assert.True (PuppyAnim.IsPlaying ("sleep"));
+		Assert.NotEqual ("Bedroom_Clock_Sound", LastSound.name);
 		Run (1f);
-		Assert.Equal ("Bedroom_Clock_Sound", Sound);
+		Assert.Equal ("Bedroom_Clock_Sound", LastSound.name);
 		Run (2.5f);
 		Assert.Null (Prop (4));
-		Assert.False (Puppy.IsPlaying ("sleep"));
+		Assert.False (PuppyAnim.IsPlaying ("sleep"));
 		Assert.True (Done (GameItemId.Bedroom_Clock));
 		AssertStars ("16/100");
 		AssertNoErrors ();
@@ -267,7 +247,7 @@ public class BedroomTests : GameTest
 		Run (2f);
 		Assert.NotNull (Prop (0));
 		Run (20f);
-		Assert.Equal ("18/100", StarValue);
+		Assert.Equal ("18/100", StarLabel);
 		DragOnto (GameItemId.Bedroom_Cubs, "Collision_Puppy_Obj");
 		Run (8f);
 		DragOnto (GameItemId.Bedroom_TableIamp, "Collision_Puppy_Obj");
@@ -301,12 +281,12 @@ public class BedroomTests : GameTest
 		Assert.Equal (tSlot, Item (GameItemId.Bedroom_Radio).transform.position);
 		Assert.Single (Log.FindAll (l => l.StartsWith ("[Analytics] Video_Item_Not_Available_Clicked")));
 		Assert.Single (Log.FindAll (l => l.StartsWith ("[Analytics] Got_to_Store")));
-		UICamera.Tap (GameObject.Find ("Product - unlocksingle"));
+		UICamera.Tap (SingleProduct);
 		Run (1f);
 		Assert.True (Logged ("[NativeStoreKit] Purchase com.puppycare.scenelimitation_food_dresses: unpaid"));
 		Assert.True (Locked (GameItemId.Bedroom_Radio));
-		NativeStoreKit.SetPaidForTest (GamePluginManager.ShareManager.StoreProductBundleIdentifier (GameStoreProductId.SceneLimitation_Food_Dresses));
-		UICamera.Tap (GameObject.Find ("Product - unlocksingle"));
+		NativeStoreKit.SetPaidForTest (Bundle (GameStoreProductId.SceneLimitation_Food_Dresses));
+		UICamera.Tap (SingleProduct);
 		Run (2f);
 
 		Assert.Empty (Object.FindObjectsOfType<GameMiniStoreManager> ());

@@ -16,19 +16,10 @@ public class ClinicTests : GameTest
 	{
 		ClinicObjects.Register ();
 		StartGame ();
-		if (pBuy) {
-			string tBundleId = GamePluginManager.ShareManager.StoreProductBundleIdentifier (GameStoreProductId.SceneLimitation_Clinic);
-			NativeStoreKit.SetPaidForTest (tBundleId);
-			Main.StartCoroutine (GamePluginManager.ShareManager.StoreKitPurchaseProduct (tBundleId));
-			Run (Frame);
-		}
+		if (pBuy)
+			Buy (GameStoreProductId.SceneLimitation_Clinic);
 		EnterFromMap (GameSceneId.Clinic);
 		Assert.True (RunUntil (() => GameObject.Find ("Anchor (Center)").transform.childCount > 0), "the splice game is loaded");
-	}
-
-	private static GameUIDragDropItem Tool (GameItemId pId)
-	{
-		return Array.Find (UnityEngine.Object.FindObjectsOfType<GameUIDragDropItem> (), t => t.mItemId == pId);
 	}
 
 	/// <summary>The point each tool checks with, in its own space (GameClinicSceneManager.OnItemDragDorp).</summary>
@@ -60,7 +51,7 @@ public class ClinicTests : GameTest
 	/// when it is off the screen.</summary>
 	private static GameUIDragDropItem Press (GameItemId pId)
 	{
-		GameUIDragDropItem tTool = Tool (pId);
+		GameUIDragDropItem tTool = Item (pId);
 		if (OnScreen (tTool.transform.position).y < 0 || OnScreen (tTool.transform.position).y > Screen.height) {
 			Tap (OnScreen (tTool.transform.position).y < 0 ? GameButtonId.Common_Effect : GameButtonId.Common_Scene_Down);
 			Run (0.5f);
@@ -96,10 +87,6 @@ public class ClinicTests : GameTest
 	private static bool Checked (GameItemId pId)
 	{
 		return CureList.cureStepFinishedObjs [Array.IndexOf (ClinicObjects.Tools, pId)].activeSelf;
-	}
-
-	private static string StarLabel {
-		get { return GameObject.Find ("Label-StarValue").GetComponent<UILabel> ().text; }
 	}
 
 	private static GameObject ActiveOf (string pPrefix)
@@ -263,7 +250,7 @@ public class ClinicTests : GameTest
 			Assert.Equal (new Vector3 (-150, 190, 0), tThorn.localPosition);
 		}
 		Assert.Equal (new Vector3 (-150, 190, 0), tPlate.localPosition);
-		Assert.True (Tool (GameItemId.Clinic_Clips).IsCompleted);
+		Assert.True (Item (GameItemId.Clinic_Clips).IsCompleted);
 		Assert.True (Checked (GameItemId.Clinic_Clips));
 		AssertNoErrors ();
 	}
@@ -277,7 +264,7 @@ public class ClinicTests : GameTest
 
 		for (int i = 1; i <= 3; i++)
 			Assert.Null (GameObject.Find ("Scar " + i));
-		GameUIDragDropItem tSpray = Tool (GameItemId.Clinic_DrugSpray);
+		GameUIDragDropItem tSpray = Item (GameItemId.Clinic_DrugSpray);
 		Assert.False (tSpray.SelfParticleSystem.isPlaying);
 		Assert.Equal (325f, tSpray.transform.localEulerAngles.z, 3);
 		Assert.True (Checked (GameItemId.Clinic_DrugSpray));
@@ -296,7 +283,7 @@ public class ClinicTests : GameTest
 
 		Assert.False (tBugs.activeSelf);
 		Assert.False (tSpot.activeSelf);
-		Assert.Equal ("puppy_clinic_btn_magnifier", Tool (GameItemId.Clinic_Magnifier).SelfUISprite.spriteName);
+		Assert.Equal ("puppy_clinic_btn_magnifier", Item (GameItemId.Clinic_Magnifier).SelfUISprite.spriteName);
 		Assert.True (Checked (GameItemId.Clinic_Magnifier));
 		AssertNoErrors ();
 	}
@@ -317,7 +304,7 @@ public class ClinicTests : GameTest
 
 		Assert.False (tSpliceGame.activeSelf);
 		Assert.False (tBone.activeSelf);
-		Assert.Equal ("puppy_clinic_btn_xray", Tool (GameItemId.Clinic_XrayMachine).SelfUISprite.spriteName);
+		Assert.Equal ("puppy_clinic_btn_xray", Item (GameItemId.Clinic_XrayMachine).SelfUISprite.spriteName);
 		Assert.True (Checked (GameItemId.Clinic_XrayMachine));
 		AssertNoErrors ();
 	}
@@ -461,7 +448,7 @@ public class ClinicTests : GameTest
 		Run (0.5f);
 		Assert.False (tBugs.activeSelf);
 		Assert.True (tSpot.GetComponent<Collider> ().enabled, "the spot can be checked again");
-		Assert.Equal (0, Tool (GameItemId.Clinic_Magnifier).SelfMessionStatus);
+		Assert.Equal (0, Item (GameItemId.Clinic_Magnifier).SelfMessionStatus);
 		Assert.False (Checked (GameItemId.Clinic_Magnifier));
 		KillBugs (FindBugs ());
 		Assert.True (Checked (GameItemId.Clinic_Magnifier), "the three bugs left end the hunt");

@@ -16,35 +16,21 @@ public class KitchenTests : GameTest
 		EnterFromMap (GameSceneId.Feed);
 	}
 
-	static GameUIDragDropItem Food (GameItemId pId)
-	{
-		return GameObject.Find ("UI - Sprite Button (Id) - Feed - " + pId.ToString ().Substring ("Feed_".Length)).GetComponent<GameUIDragDropItem> ();
-	}
-
 	static int Portions (GameItemId pId)
 	{
 		return GameData.SharedData.GetConsumeRemainingCount (KitchenObjects.Category (pId));
 	}
 
-	static Vector2 OnScreen (Camera pCamera, Vector3 pWorld)
-	{
-		return pCamera.WorldToScreenPoint (pWorld);
-	}
-
 	/// <summary>Presses the food, drags it over the table and onto the bowl, and lets go.</summary>
 	static void DragOntoBowl (GameItemId pId)
 	{
-		GameUIDragDropItem tFood = Food (pId);
-		Vector2 tStart = OnScreen (NGUITools.FindCameraForLayer (tFood.gameObject.layer), tFood.transform.position);
-		Vector2 tBowl = OnScreen (Main.SceneMainCamera, KitchenObjects.BowlPosition);
+		GameUIDragDropItem tFood = Item (pId);
+		Vector2 tStart = OnScreen (tFood.transform);
+		Vector2 tBowl = Main.SceneMainCamera.WorldToScreenPoint (KitchenObjects.BowlPosition);
 		UICamera.Press (tFood.gameObject, tStart);
 		UICamera.Drag ((tStart + tBowl) / 2f);
 		UICamera.Drag (tBowl);
 		UICamera.Release (null);
-	}
-
-	static string Bar {
-		get { return GameObject.Find ("Label-StarValue").GetComponent<UILabel> ().text; }
 	}
 
 	static GameUIStatusValueButton[] Stars {
@@ -67,10 +53,10 @@ public class KitchenTests : GameTest
 		UICamera.Tap (tStar.mStatusValueSpr);
 		Run (0.7f);
 
-		Assert.Equal (tValue + "/100", Bar);
+		Assert.Equal (tValue + "/100", StarLabel);
 		Run (9f);
 		Assert.Empty (Stars);
-		Assert.Equal ("20/100", Bar);
+		Assert.Equal ("20/100", StarLabel);
 		Assert.Equal (0.2f, GameObject.FindWithTag ("Scene_StatusObj").GetComponent<UISlider> ().value, 3);
 		Assert.Equal (-320f, GameObject.FindWithTag ("Scene_StatusFG").transform.localPosition.x, 3);
 		AssertNoErrors ();
@@ -86,7 +72,7 @@ public class KitchenTests : GameTest
 		}
 		Assert.True (RunUntil (() => Main.IsTipShow, 15f), "the tip dialog opened");
 
-		Assert.Equal ("100/100", Bar);
+		Assert.Equal ("100/100", StarLabel);
 		Assert.True (GameObject.Find ("LightEffect").transform.Find ("Light").gameObject.activeSelf, "the full bar lit its lights");
 		Assert.NotNull (GameObject.Find ("Fire Work(Clone)"));
 		Assert.True (Logged ("[Analytics] Popup_FeedingEnd_to_Race {Clicks: Popup_Opened}"));
@@ -179,7 +165,7 @@ public class KitchenTests : GameTest
 	{
 		EnterKitchen ();
 		foreach (GameItemId tId in KitchenObjects.Foods) {
-			GameFeedButtonData tData = Food (tId).GetComponent<GameFeedButtonData> ();
+			GameFeedButtonData tData = Item (tId).GetComponent<GameFeedButtonData> ();
 			if (Portions (tId) == 0) {
 				Assert.True (tData.isLock, tId + " has no portion and is locked");
 				PSDKMgr.Instance.GetRewardedAdsService ().MakeAdReadyForTest ();
@@ -208,25 +194,25 @@ public class KitchenTests : GameTest
 	{
 		SceneObjects.RegisterMiniStore ();
 		EnterKitchen ();
-		GameFeedButtonData tCake = Food (GameItemId.Feed_Cake).GetComponent<GameFeedButtonData> ();
+		GameFeedButtonData tCake = Item (GameItemId.Feed_Cake).GetComponent<GameFeedButtonData> ();
 		Assert.True (tCake.isLcokState);
 		Assert.True (Logged ("[Analytics] Video_Item_Not_Available_Impression {Kitchen: UI - Sprite Button (Id) - Feed - Cake}"));
 		DragOntoBowl (GameItemId.Feed_Cake);
 		Run (0.5f);
 
-		Assert.False (Food (GameItemId.Feed_Cake).IsCanMove);
+		Assert.False (Item (GameItemId.Feed_Cake).IsCanMove);
 		Assert.Equal (GameStoreProductId.SceneLimitation_Food_Dresses, UnityEngine.Object.FindObjectOfType<GameMiniStoreManager> ().singleStoreProductId);
 		Assert.True (Logged ("[Analytics] Video_Item_Not_Available_Clicked {Kitchen: UI - Sprite Button (Id) - Feed - Cake}"));
 		Assert.True (Logged ("[Analytics] Got_to_Store {Source: Kitchen_UI - Sprite Button (Id) - Feed - Cake}"));
 		Tap (GameButtonId.Store_Close);
 		Assert.True (RunUntil (() => UnityEngine.Object.FindObjectOfType<GameMiniStoreManager> () == null));
 		Run (0.2f);
-		Assert.True (tCake.isLock && Food (GameItemId.Feed_Cake).IsCanMove, "closed unbought: still locked, movable again");
+		Assert.True (tCake.isLock && Item (GameItemId.Feed_Cake).IsCanMove, "closed unbought: still locked, movable again");
 
 		DragOntoBowl (GameItemId.Feed_Cake);
 		Run (0.5f);
-		NativeStoreKit.SetPaidForTest (GamePluginManager.ShareManager.StoreProductBundleIdentifier (GameStoreProductId.SceneLimitation_Food_Dresses));
-		UICamera.Tap (GameObject.Find ("Product - unlocksingle"));
+		NativeStoreKit.SetPaidForTest (Bundle (GameStoreProductId.SceneLimitation_Food_Dresses));
+		UICamera.Tap (SingleProduct);
 		Assert.True (RunUntil (() => UnityEngine.Object.FindObjectOfType<GameMiniStoreManager> () == null));
 		Run (0.2f);
 		Assert.False (tCake.isLock, "bought: the cake is free");
@@ -278,7 +264,7 @@ public class KitchenTests : GameTest
 		EnterKitchen ();
 		Animation tPuppy = Main.SceneCharacterTrans.GetComponent<Animation> ();
 		Assert.True (tPuppy.IsPlaying ("FeedEatby"));
-		FingerGestures.RaiseTap (OnScreen (Main.SceneMainCamera, Main.SceneCharacterRootTrans.position));
+		FingerGestures.RaiseTap (Main.SceneMainCamera.WorldToScreenPoint (Main.SceneCharacterRootTrans.position));
 
 		Assert.False (tPuppy.IsPlaying ("FeedEatby"), "eat_click plays");
 		DragOntoBowl (GameItemId.Feed_Milk);
@@ -316,7 +302,7 @@ public class KitchenTests : GameTest
 		DragOntoBowl (GameItemId.Feed_Beef);
 		Run (12f);
 
-		Assert.Equal ("81/100", Bar);
+		Assert.Equal ("81/100", StarLabel);
 		AssertNoErrors ();
 	}
 
@@ -333,7 +319,7 @@ public class KitchenTests : GameTest
 
 		EnterFromMap (GameSceneId.Feed);
 		Run (0.1f);
-		Assert.Equal ("20/100", Bar);
+		Assert.Equal ("20/100", StarLabel);
 		Assert.Equal (0.2f, GameObject.FindWithTag ("Scene_StatusObj").GetComponent<UISlider> ().value, 3);
 		AssertNoErrors ();
 	}

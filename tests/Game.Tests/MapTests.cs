@@ -153,7 +153,7 @@ public class MapTests : GameTest
 	public void AfterARaceTheMapOffersARoomThroughTheTip ()
 	{
 		SceneObjects.RegisterKitchen ();
-		StoresObjects.RegisterTipDialog ();
+		SceneObjects.RegisterTipDialog ();
 		StartGame ();
 		EnterFromMap (GameSceneId.Feed);
 		Main.IsEnterRace = true;
@@ -208,7 +208,7 @@ public class MapTests : GameTest
 	[Fact]
 	public void BackClosesTheTipAndTheHomePopupAndOtherwiseTheMapStays ()
 	{
-		StoresObjects.RegisterTipDialog ();
+		SceneObjects.RegisterTipDialog ();
 		StartGame ();
 		Tap (GameButtonId.Map_Race);
 		Run (0.5f);
@@ -253,7 +253,7 @@ public class MapTests : GameTest
 	public void BelowAFullFoodBarTheRaceTipLeadsToTheKitchen ()
 	{
 		SceneObjects.RegisterKitchen ();
-		StoresObjects.RegisterTipDialog ();
+		SceneObjects.RegisterTipDialog ();
 		StartGame ();
 
 		Tap (GameButtonId.Map_Race);

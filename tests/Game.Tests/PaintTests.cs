@@ -21,11 +21,6 @@ public class PaintTests : GameTest
 		return GameObject.Find (pName).GetComponent<T> ();
 	}
 
-	static bool Shown (string pName)
-	{
-		return GameObject.Find (pName) != null;
-	}
-
 	static Transform Shield {
 		get { return Object.FindObjectOfType<GameManager> ().uguiShieldTrans; }
 	}
@@ -41,8 +36,8 @@ public class PaintTests : GameTest
 		Assert.Equal (pProductId, MiniStore.singleStoreProductId);
 		Run (0.5f);
 		if (pBuy) {
-			NativeStoreKit.SetPaidForTest (GamePluginManager.ShareManager.StoreProductBundleIdentifier (pProductId));
-			UICamera.Tap (GameObject.Find ("Product - unlocksingle"));
+			NativeStoreKit.SetPaidForTest (Bundle (pProductId));
+			UICamera.Tap (SingleProduct);
 		} else
 			Tap (GameButtonId.Store_Close);
 		Assert.True (RunUntil (() => MiniStore == null && !Main.MainScreenMask.ColliderEnabled));

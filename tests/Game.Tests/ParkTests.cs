@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using TabTale.Plugins.PSDK;
 using Xunit;
@@ -24,25 +23,6 @@ public class ParkTests : GameTest
 		EnterFromMap (GameSceneId.Park);
 	}
 
-	static void Buy (GameStoreProductId pProduct)
-	{
-		GamePluginManager tPlugins = GamePluginManager.ShareManager;
-		string tBundleId = tPlugins.StoreProductBundleIdentifier (pProduct);
-		NativeStoreKit.SetPaidForTest (tBundleId);
-		tPlugins.StartCoroutine (tPlugins.StoreKitPurchaseProduct (tBundleId));
-		Run (0.1f);
-	}
-
-	static GameUIDragDropItem Toy (GameItemId pId)
-	{
-		return UnityEngine.Object.FindObjectsOfType<GameUIDragDropItem> ().First (t => t.mItemId == pId);
-	}
-
-	static Vector2 UiOnScreen (Transform pTrans)
-	{
-		return NGUITools.FindCameraForLayer (pTrans.gameObject.layer).WorldToScreenPoint (pTrans.position);
-	}
-
 	static Vector2 OnScreen (Vector3 pWorld)
 	{
 		return Main.SceneMainCamera.WorldToScreenPoint (pWorld);
@@ -56,15 +36,11 @@ public class ParkTests : GameTest
 	/// <summary>Presses the toy, drags it onto the puppy; pRelease lets it go there.</summary>
 	static void DropOnPuppy (GameItemId pId, bool pRelease = true)
 	{
-		GameUIDragDropItem tToy = Toy (pId);
-		UICamera.Press (tToy.gameObject, UiOnScreen (tToy.transform));
+		GameUIDragDropItem tToy = Item (pId);
+		UICamera.Press (tToy.gameObject, OnScreen (tToy.transform));
 		UICamera.Drag (Puppy ());
 		if (pRelease)
 			UICamera.Release (null);
-	}
-
-	static Animation PuppyAnim {
-		get { return Main.SceneCharacterTrans.GetComponent<Animation> (); }
 	}
 
 	/// <summary>The puppy's clip was started and not stopped since (a clip nobody registered has length 0, so IsPlaying
@@ -76,10 +52,6 @@ public class ParkTests : GameTest
 
 	static string PuppySound {
 		get { AudioSource tSource = Main.SceneCharacterTrans.GetComponent<AudioSource> (); return tSource == null || tSource.clip == null ? null : tSource.clip.name; }
-	}
-
-	static string Meter {
-		get { return GameObject.Find ("Label-StarValue").GetComponent<UILabel> ().text; }
 	}
 
 	/// <summary>Taps the stars (a star takes a tap once it has landed) until none is left.</summary>
@@ -113,7 +85,7 @@ public class ParkTests : GameTest
 		};
 		int tMeter = 0;
 		foreach (var tPlay in tPlays) {
-			GameUIDragDropItem tToy = Toy (tPlay.Id);
+			GameUIDragDropItem tToy = Item (tPlay.Id);
 			DropOnPuppy (tPlay.Id);
 			Run (0.1f);
 			Assert.True (Plays (tPlay.Clip), tPlay.Id + " plays " + tPlay.Clip);
@@ -121,7 +93,7 @@ public class ParkTests : GameTest
 			Assert.True (RunUntil (() => tToy.SelfUISprite.spriteName == tPlay.Sprite, 10f), tPlay.Id + " ends");
 			Assert.Equal (Vector3.zero, tToy.transform.localPosition);
 			CollectStars ();
-			Assert.Equal ((tMeter += tPlay.Stars) + "/100", Meter);
+			Assert.Equal ((tMeter += tPlay.Stars) + "/100", StarLabel);
 		}
 		AssertNoErrors ();
 	}
@@ -130,14 +102,14 @@ public class ParkTests : GameTest
 	public void HoldingTheWaterGunOnThePuppyWetsItAndPaysStarsOnRelease ()
 	{
 		EnterPark ();
-		GameUIDragDropItem tGun = Toy (GameItemId.Park_WaterGun);
+		GameUIDragDropItem tGun = Item (GameItemId.Park_WaterGun);
 		DropOnPuppy (GameItemId.Park_WaterGun, false);
 		Run (1.5f);
 		Assert.True (PuppyAnim.IsPlaying ("play07"), "the puppy plays in the water");
 		Transform tWater = UnityEngine.Object.FindObjectOfType<GameToysParentController> ().GetTargetToyObj (GameItemId.Park_WaterGun).transform;
 		Assert.Equal (Main.SceneMainCamera.ScreenToWorldPoint (new Vector3 (Puppy ().x, Puppy ().y, 1)), tWater.position);
 		Assert.Equal ("", tGun.SelfUISprite.spriteName);
-		Assert.Equal ("0/100", Meter);
+		Assert.Equal ("0/100", StarLabel);
 
 		UICamera.Release (null);
 		Run (0.1f);
@@ -145,7 +117,7 @@ public class ParkTests : GameTest
 		Assert.Equal (-10f, tWater.localPosition.y);
 		Assert.False (PuppyAnim.IsPlaying ("play07"), "the puppy stops");
 		CollectStars ();
-		Assert.Equal ("16/100", Meter);
+		Assert.Equal ("16/100", StarLabel);
 		AssertNoErrors ();
 	}
 
@@ -166,7 +138,7 @@ public class ParkTests : GameTest
 		Run (3.5f);
 		Assert.True (tBalloon == null, "the popped balloon is gone");
 		CollectStars ();
-		Assert.Equal ("10/100", Meter);
+		Assert.Equal ("10/100", StarLabel);
 		AssertNoErrors ();
 	}
 
@@ -203,7 +175,7 @@ public class ParkTests : GameTest
 		FingerGestures.RaiseDrag (ContinuousGesturePhase.Ended, Puppy (), Puppy (0.25f), Vector2.zero);
 		Run (0.5f);
 		Assert.False (tShield.enabled);
-		Assert.Equal ("0/100", Meter);
+		Assert.Equal ("0/100", StarLabel);
 		AssertNoErrors ();
 	}
 
@@ -217,7 +189,7 @@ public class ParkTests : GameTest
 			UICamera.Release (null);
 			CollectStars ();
 		}
-		Assert.Equal ("100/100", Meter);
+		Assert.Equal ("100/100", StarLabel);
 		Assert.True (RunUntil (() => GameObject.Find ("Park Firework(Clone)") != null, 5f), "fireworks");
 		Assert.True (RunUntil (() => GameObject.Find ("Park Gift(Clone)") != null, 3f), "the gift");
 		Assert.True (PuppyAnim.IsPlaying ("Race_Idle"), "the puppy cheers");
@@ -235,7 +207,7 @@ public class ParkTests : GameTest
 	{
 		PSDKMgr.Instance.GetRewardedAdsService ().MakeAdReadyForTest ();
 		EnterPark (false);
-		GameUIDragDropItem tGun = Toy (GameItemId.Park_WaterGun);
+		GameUIDragDropItem tGun = Item (GameItemId.Park_WaterGun);
 		GameFeedButtonData tData = tGun.GetComponent<GameFeedButtonData> ();
 		Assert.True (tData.isLock);
 		Assert.True (tData.isGetFreeState, "the toy offers a video");
@@ -246,7 +218,7 @@ public class ParkTests : GameTest
 		Assert.False (tData.isLock);
 		Assert.False (tData.isGetFreeState || tData.isLcokState);
 		Assert.Equal (Vector3.zero, tGun.transform.localPosition);
-		Assert.Equal ("0/100", Meter);
+		Assert.Equal ("0/100", StarLabel);
 		DropOnPuppy (GameItemId.Park_WaterGun, false);
 		Run (1.5f);
 		Assert.True (PuppyAnim.IsPlaying ("play07"), "the toy plays now");
@@ -258,7 +230,7 @@ public class ParkTests : GameTest
 	public void ALockedToyWithoutAVideoOpensTheMiniStoreThatSellsThePark ()
 	{
 		EnterPark (false);
-		GameFeedButtonData tData = Toy (GameItemId.Park_BigBall).GetComponent<GameFeedButtonData> ();
+		GameFeedButtonData tData = Item (GameItemId.Park_BigBall).GetComponent<GameFeedButtonData> ();
 		Assert.True (tData.isLcokState);
 		DropOnPuppy (GameItemId.Park_BigBall);
 		Assert.True (RunUntil (() => GameObject.Find ("Mini Store Popup(Clone)") != null, 2f), "the mini store opens");
@@ -266,8 +238,8 @@ public class ParkTests : GameTest
 		Assert.Single (Log, l => l.Contains ("Got_to_Store {Source: Park_Park_BigBall}"));
 		Run (1f);
 
-		NativeStoreKit.SetPaidForTest (GamePluginManager.ShareManager.StoreProductBundleIdentifier (GameStoreProductId.SceneLimitation_Park));
-		UICamera.Tap (GameObject.Find ("Product - unlocksingle"));
+		NativeStoreKit.SetPaidForTest (Bundle (GameStoreProductId.SceneLimitation_Park));
+		UICamera.Tap (SingleProduct);
 		Assert.True (RunUntil (() => GameObject.Find ("Mini Store Popup(Clone)") == null, 3f), "the mini store closes");
 		Run (0.1f);
 		Assert.False (tData.isLock);
@@ -290,18 +262,18 @@ public class ParkTests : GameTest
 		Run (0.5f);
 		UICamera.Release (null);
 		CollectStars ();
-		Assert.Equal ("0/100", Meter);
+		Assert.Equal ("0/100", StarLabel);
 
 		for (int i = 0; i < 2; i++) {
 			DropOnPuppy (GameItemId.Park_Kiss);
-			Assert.True (RunUntil (() => Toy (GameItemId.Park_Kiss).SelfUISprite.spriteName != "", 10f));
+			Assert.True (RunUntil (() => Item (GameItemId.Park_Kiss).SelfUISprite.spriteName != "", 10f));
 			// Another toy is taken while the kiss's stars are still being dealt.
 			DropOnPuppy (GameItemId.Park_WaterGun, false);
 			Run (1.1f);
 			UICamera.Release (null);
 			CollectStars ();
 		}
-		Assert.Equal ("48/100", Meter);
+		Assert.Equal ("48/100", StarLabel);
 		AssertNoErrors ();
 	}
 
@@ -311,13 +283,13 @@ public class ParkTests : GameTest
 		EnterPark (false);
 		Assert.Equal (1, GameData.SharedData.InvitationRemainingTimes);
 		foreach (GameItemId tId in ParkObjects.Toys) {
-			GameFeedButtonData tData = Toy (tId).GetComponent<GameFeedButtonData> ();
+			GameFeedButtonData tData = Item (tId).GetComponent<GameFeedButtonData> ();
 			Assert.True (tData.isLock == (GameData.SharedData.GetConsumeRemainingCount (tData.mConsumeID) == 0), tId + " locked without stock");
 		}
 		DropOnPuppy (GameItemId.Park_DropBone);
 		Run (0.5f);
 		Assert.False (Plays ("play01"), "a locked toy does not play");
-		Assert.Equal (Vector3.zero, Toy (GameItemId.Park_DropBone).transform.localPosition);
+		Assert.Equal (Vector3.zero, Item (GameItemId.Park_DropBone).transform.localPosition);
 		Tap (GameButtonId.Store_Close);
 		Run (1f);
 
@@ -346,7 +318,7 @@ public class ParkTests : GameTest
 			if (i < 6)
 				CollectStars ();
 		}
-		Assert.Equal ("96/100", Meter);
+		Assert.Equal ("96/100", StarLabel);
 		DropOnPuppy (GameItemId.Park_Kiss);
 		FingerGestures.RaiseTap (Puppy (0.45f));
 		FingerGestures.RaiseDrag (ContinuousGesturePhase.Started, Puppy (), Puppy (), Vector2.zero);
@@ -357,7 +329,7 @@ public class ParkTests : GameTest
 		Assert.True (tShield.enabled, "the toy bar is shielded");
 		FingerGestures.RaiseDrag (ContinuousGesturePhase.Ended, Puppy (), Puppy (0.25f), Vector2.zero);
 		CollectStars ();
-		Assert.Equal ("100/100", Meter);
+		Assert.Equal ("100/100", StarLabel);
 		Assert.True (Plays ("play04"));
 		Assert.Null (GameObject.Find ("Park Firework(Clone)"));
 

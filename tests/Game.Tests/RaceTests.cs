@@ -159,7 +159,7 @@ public class RaceTests : GameTest
 	public void BelowAHundredFeedStarsTheRaceButtonSendsToTheKitchenThroughTheTip ()
 	{
 		RaceObjects.Register (() => {});
-		RaceObjects.TipDialog ();
+		SceneObjects.RegisterTipDialog ();
 		SceneObjects.RegisterKitchen ();
 		StartGame ();
 		GameData.SharedData.mFeedStarCount = 99;

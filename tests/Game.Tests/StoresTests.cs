@@ -13,11 +13,6 @@ public class StoresTests : GameTest
 {
 	#region Helpers
 
-	static string Bundle (Id pId)
-	{
-		return GamePluginManager.ShareManager.StoreProductBundleIdentifier (pId);
-	}
-
 	static GameUIStoreProductSpriteButton Product (Id pId)
 	{
 		foreach (GameUIStoreProductSpriteButton tButton in Object.FindObjectsOfType<GameUIStoreProductSpriteButton> ())
@@ -36,17 +31,8 @@ public class StoresTests : GameTest
 		throw new Exception ("No " + pId + " in " + pPopup);
 	}
 
-	static bool Shown (string pName)
-	{
-		return GameObject.Find (pName) != null;
-	}
-
 	static GameObject Cake {
 		get { return GameObject.Find ("Cake"); }
-	}
-
-	static GameObject SingleProduct {
-		get { return GameObject.Find ("Product - unlocksingle"); }
 	}
 
 	static string SingleProductBundle {

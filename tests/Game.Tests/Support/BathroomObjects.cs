@@ -51,21 +51,18 @@ public static class BathroomObjects
 		Tip (tUi);
 		for (int i = 0; i < Tools.Length; i++)
 			Tool (tUi, Tools [i], new Vector3 (440f, 200f - 110f * i));
-		SetLayer (tUi.transform, LayerMask.NameToLayer ("UI"));
+		SceneObjects.SetLayer (tUi.transform, LayerMask.NameToLayer ("UI"));
 
-		GameBathroomSceneManager tBathroom = MapObjects.Asset (GameMainController.SceneResourcePrefix + GameSceneId.Bathroom).AddComponent<GameBathroomSceneManager> ();
-		tBathroom.uiRootObjectPrefab = tUi;
-		tBathroom.SceneLevelName = "Bathroom";
-		tBathroom.StatusItemObjName = Star ();
+		GameBathroomSceneManager tBathroom = SceneObjects.Room<GameBathroomSceneManager> (GameSceneId.Bathroom, tUi, "Bathroom", Level);
+		tBathroom.StatusItemObjName = SceneObjects.Star ("Bathroom");
 		tBathroom.mPuppyPrefab = Puppy ();
 		tBathroom.stainMaterialResName = new Material ();
 		tBathroom.waterMaterialResName = new Material ();
 		tBathroom.mShakeWaterParticlePerfab = Particle ("Shake Water");
 		tBathroom.mShampooParticlePerfab = Particle ("Shampoo");
 		tBathroom.mFireWorkPrefab = Particle ("FireWork");
-		tBathroom.mGetGiftPrefab = Gift ();
-		tBathroom.BubblePromptPrefab = Prompt ();
-		EngineHost.RegisterLevel ("Bathroom", Level);
+		tBathroom.mGetGiftPrefab = SceneObjects.Gift ("Bathroom");
+		tBathroom.BubblePromptPrefab = SceneObjects.Prompt ("Bathroom");
 	}
 
 	/// <summary>The level: the leaf anchors with a leaf each (and its tip mark), the water and finish particles, the bubble emitter.</summary>
@@ -137,53 +134,10 @@ public static class BathroomObjects
 		tSlot.transform.localPosition = pSlot;
 	}
 
-	/// <summary>The status star (GameUIStatusValueButton) with its sprite, shine, path point and "+N" effect.</summary>
-	static GameObject Star ()
-	{
-		GameObject tStar = MapObjects.Asset ("Bathroom Star");
-		GameUIStatusValueButton tButton = tStar.AddComponent<GameUIStatusValueButton> ();
-		tButton.mStatusValueSpr = MapObjects.Child (tStar, "Sprite");
-		tButton.shineParticle = MapObjects.Child (tStar, "Shine").AddComponent<ParticleSystem> ();
-		tButton.mPath = MapObjects.Asset ("Star Path");
-		tButton.mStrengthStarEffectPerfab = MapObjects.Asset ("Star Effect");
-		tButton.mStrengthStarEffectPerfab.AddComponent<GameStrengthStarEffect> ().pLabel = MapObjects.Child (tButton.mStrengthStarEffectPerfab, "Label");
-		tButton.mStrengthStarEffectPerfab.GetComponent<GameStrengthStarEffect> ().pLabel.AddComponent<UILabel> ();
-		return tStar;
-	}
-
-	/// <summary>The idle hint bubble (GamePrompt): the tool's icon with its overlay, and the bubble's button.</summary>
-	static GameObject Prompt ()
-	{
-		GamePrompt tPrompt = MapObjects.Asset ("Bathroom Prompt").AddComponent<GamePrompt> ();
-		tPrompt.categorySprite = MapObjects.Child (tPrompt.gameObject, "Icon").AddComponent<UISprite> ();
-		MapObjects.Child (tPrompt.categorySprite.gameObject, "Sprite").AddComponent<UISprite> ();
-		MapObjects.Button (tPrompt.gameObject, GameButtonId.Feed_Prompt);
-		return tPrompt.gameObject;
-	}
-
-	/// <summary>The gift that flies to the home button at the end (GameGiftEffect), with its turning backgrounds and icons.</summary>
-	static GameObject Gift ()
-	{
-		GameGiftEffect tGift = MapObjects.Asset ("Gift Effect").AddComponent<GameGiftEffect> ();
-		tGift.background1Trans = MapObjects.Child (tGift.gameObject, "Background 1").transform;
-		tGift.background2Trans = MapObjects.Child (tGift.gameObject, "Background 2").transform;
-		tGift.giftIconTrans = MapObjects.Child (tGift.gameObject, "Gift").transform;
-		tGift.foodIconTrans = MapObjects.Child (tGift.gameObject, "Food").transform;
-		tGift.grayTexture = MapObjects.Child (tGift.gameObject, "Gray");
-		return tGift.gameObject;
-	}
-
 	static GameObject Particle (string pName)
 	{
 		GameObject tParticle = MapObjects.Asset (pName);
 		tParticle.AddComponent<ParticleSystem> ();
 		return tParticle;
-	}
-
-	static void SetLayer (Transform pTrans, int pLayer)
-	{
-		pTrans.gameObject.layer = pLayer;
-		foreach (Transform tChild in pTrans)
-			SetLayer (tChild, pLayer);
 	}
 }

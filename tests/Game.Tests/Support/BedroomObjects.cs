@@ -47,9 +47,7 @@ public static class BedroomObjects
 			tSlot.transform.localPosition = new Vector3 (-400f + 200f * i, -300f, 0f);
 		}
 
-		GameBedroomSceneManager tRoom = MapObjects.Asset (GameMainController.SceneResourcePrefix + GameSceneId.Bedroom).AddComponent<GameBedroomSceneManager> ();
-		tRoom.uiRootObjectPrefab = tUi;
-		tRoom.SceneLevelName = "Bedroom";
+		GameBedroomSceneManager tRoom = SceneObjects.Room<GameBedroomSceneManager> (GameSceneId.Bedroom, tUi, "Bedroom", Level);
 		tRoom.mBedRoomBlanketsItemObj = Prop (Props [0]);
 		tRoom.mBedRoomCubsItemObj = Prop (Props [1]);
 		tRoom.mBedRoomNippleItemObj = Prop (Props [2]);
@@ -57,20 +55,23 @@ public static class BedroomObjects
 		tRoom.mBedRoomClockItemObj = Prop (Props [4]);
 		tRoom.mLightOn = Resources.Load ("Bedroom/lamp_on", typeof(Texture)) as Texture;
 		tRoom.mLightOff = Resources.Load ("Bedroom/lamp_off", typeof(Texture)) as Texture;
-		tRoom.StatusItemObjName = Star ();
+		tRoom.StatusItemObjName = SceneObjects.Star ("Bedroom");
 		tRoom.mFireWorkPrefab = MapObjects.Asset ("Firework");
-		tRoom.mGetGiftPrefab = Gift ();
-		tRoom.BubblePromptPrefab = Prompt ();
-		EngineHost.RegisterLevel ("Bedroom", () => {
-			Spot ("Collision_Puppy_Obj", new Vector3 (0f, 0.2f, 0f));
-			Spot ("Collision_Radio_Obj", new Vector3 (0.6f, 0.2f, 0f));
-			Spot ("Collision_Clock_Obj", new Vector3 (-0.6f, 0.2f, 0f));
-			GameObject tLamp = Spot ("Table Lamp", new Vector3 (0.6f, 0.6f, 0f));
-			tLamp.tag = "Bedroom_TableIamp";
-			tLamp.AddComponent<MeshRenderer> ();
-			tLamp.AddComponent<BedroomIampLight> ().lightObjs = new GameObject[] { MapObjects.Child (tLamp, "Halo") };
-			new GameObject ("FinishedParticle").AddComponent<ParticleSystem> ();
-		});
+		tRoom.mGetGiftPrefab = SceneObjects.Gift ("Bedroom");
+		tRoom.BubblePromptPrefab = SceneObjects.Prompt ("Bedroom");
+	}
+
+	/// <summary>The level: the drop spots of the puppy, radio and clock, the lamp with its halo, the finish particles.</summary>
+	static void Level ()
+	{
+		Spot ("Collision_Puppy_Obj", new Vector3 (0f, 0.2f, 0f));
+		Spot ("Collision_Radio_Obj", new Vector3 (0.6f, 0.2f, 0f));
+		Spot ("Collision_Clock_Obj", new Vector3 (-0.6f, 0.2f, 0f));
+		GameObject tLamp = Spot ("Table Lamp", new Vector3 (0.6f, 0.6f, 0f));
+		tLamp.tag = "Bedroom_TableIamp";
+		tLamp.AddComponent<MeshRenderer> ();
+		tLamp.AddComponent<BedroomIampLight> ().lightObjs = new GameObject[] { MapObjects.Child (tLamp, "Halo") };
+		new GameObject ("FinishedParticle").AddComponent<ParticleSystem> ();
 	}
 
 	static UISprite Mark (GameObject pItem, string pName)
@@ -94,42 +95,5 @@ public static class BedroomObjects
 		tProp.AddComponent<Animation> ();
 		tProp.AddComponent<BoxCollider> ().size = Vector3.one * 0.3f;
 		return tProp;
-	}
-
-	/// <summary>The status star: its sprite, shine, path point and the "+N" effect it leaves.</summary>
-	static GameObject Star ()
-	{
-		GameUIStatusValueButton tStar = MapObjects.Asset ("Status Star").AddComponent<GameUIStatusValueButton> ();
-		tStar.mStatusValueSpr = MapObjects.Child (tStar.gameObject, "Star");
-		tStar.shineParticle = tStar.mStatusValueSpr.AddComponent<ParticleSystem> ();
-		tStar.mPath = MapObjects.Asset ("Star Path");
-		GameStrengthStarEffect tEffect = MapObjects.Asset ("Star Effect").AddComponent<GameStrengthStarEffect> ();
-		tEffect.pLabel = MapObjects.Child (tEffect.gameObject, "Label");
-		tEffect.pLabel.AddComponent<UILabel> ();
-		tStar.mStrengthStarEffectPerfab = tEffect.gameObject;
-		return tStar.gameObject;
-	}
-
-	/// <summary>The idle hint bubble: the item's icon and the Feed_Prompt button.</summary>
-	static GameObject Prompt ()
-	{
-		GamePrompt tPrompt = MapObjects.Asset ("Bubble Prompt").AddComponent<GamePrompt> ();
-		tPrompt.categorySprite = MapObjects.Child (tPrompt.gameObject, "Icon").AddComponent<UISprite> ();
-		MapObjects.Child (tPrompt.categorySprite.gameObject, "Sprite").AddComponent<UISprite> ();
-		MapObjects.Button (tPrompt.gameObject, GameButtonId.Feed_Prompt);
-		return tPrompt.gameObject;
-	}
-
-	/// <summary>The gift that flies to the home button when the room is done.</summary>
-	static GameObject Gift ()
-	{
-		GameGiftEffect tGift = MapObjects.Asset ("Get Gift").AddComponent<GameGiftEffect> ();
-		tGift.background1Trans = MapObjects.Child (tGift.gameObject, "BG1").transform;
-		tGift.background2Trans = MapObjects.Child (tGift.gameObject, "BG2").transform;
-		tGift.grayTexture = MapObjects.Child (tGift.gameObject, "Gray");
-		tGift.giftIconTrans = MapObjects.Child (tGift.gameObject, "Gift").transform;
-		tGift.foodIconTrans = MapObjects.Child (tGift.gameObject, "Food").transform;
-		tGift.label = MapObjects.Child (tGift.gameObject, "Label").AddComponent<UILabel> ();
-		return tGift.gameObject;
 	}
 }

@@ -41,20 +41,16 @@ public static class ClinicObjects
 
 	public static void Register ()
 	{
-		GameObject tUi = SceneObjects.RoomUI ("Clinic UI");
-		int tX = -480;
-		foreach (GameUISpriteIDButton tButton in tUi.GetComponentsInChildren<GameUISpriteIDButton> ())
-			tButton.transform.localPosition = new Vector3 (tX += 80, 340, 0);
-		tUi.transform.Find ("Common_Map").name = "UI - Sprite Button (Id) - Map";
-		Place (MapObjects.Button (tUi, GameButtonId.Main_Start).gameObject, 480, 340).AddComponent<Animation> ();
-		Place (MapObjects.Button (tUi, GameButtonId.Map_PaintGame).gameObject, 400, 340);
-		Place (MapObjects.Button (tUi, GameButtonId.Common_Effect).gameObject, 480, -200);
-		Place (MapObjects.Button (tUi, GameButtonId.Common_Scene_Down).gameObject, 480, -280);
+		GameObject tUi = SceneObjects.MapRoomUI ("Clinic UI");
+		SceneObjects.Place (MapObjects.Button (tUi, GameButtonId.Main_Start).gameObject, 480, 340).AddComponent<Animation> ();
+		SceneObjects.Place (MapObjects.Button (tUi, GameButtonId.Map_PaintGame).gameObject, 400, 340);
+		SceneObjects.Place (MapObjects.Button (tUi, GameButtonId.Common_Effect).gameObject, 480, -200);
+		SceneObjects.Place (MapObjects.Button (tUi, GameButtonId.Common_Scene_Down).gameObject, 480, -280);
 
 		GameObject tBar = MapObjects.Child (tUi, "UI - Obj - Foods");
 		for (int i = 0; i < Tools.Length; i++)
-			Tool (Place (MapObjects.Child (tBar, "Slot " + i), -420 + (i % 4) * 120, i < 4 ? -300 : -1068), Tools [i]);
-		BoxCollider tShield = Place (MapObjects.Child (tUi, "ToolsShield"), 0, 0, 50).AddComponent<BoxCollider> ();
+			Tool (SceneObjects.Place (MapObjects.Child (tBar, "Slot " + i), -420 + (i % 4) * 120, i < 4 ? -300 : -1068), Tools [i]);
+		BoxCollider tShield = SceneObjects.Place (MapObjects.Child (tUi, "ToolsShield"), 0, 0, 50).AddComponent<BoxCollider> ();
 		tShield.size = new Vector3 (1024, 768, 1);
 		GameObject tPlate = Spot (tUi, "Sprite_Plate", PlayCheckItemType.Clinic_PlateCheck, new Vector3 (-150, 190, 0));
 		tPlate.AddComponent<UISprite> ().atlas = MapObjects.Child (tUi, "Clinic Atlas").AddComponent<UIAtlas> ();
@@ -72,26 +68,23 @@ public static class ClinicObjects
 		MapObjects.Child (tUi, "Sprite_findBug").AddComponent<UISprite> ();
 		GameObject tBugs = MapObjects.Child (tUi, "magnigier_Bugs_parent");
 		for (int i = 0; i < 5; i++)
-			Place (MapObjects.Child (tBugs, "Bug " + i), -200 + i * 100, 300).AddComponent<BoxCollider> ().size = new Vector3 (60, 60, 1);
+			SceneObjects.Place (MapObjects.Child (tBugs, "Bug " + i), -200 + i * 100, 300).AddComponent<BoxCollider> ().size = new Vector3 (60, 60, 1);
 		MapObjects.Child (MapObjects.Child (tUi, "Texture_Skin"), "Skin").AddComponent<UITexture> ();
 		CureList (tUi);
 		MapObjects.Child (tUi, "Panel_Center_gift");
 		MapObjects.Child (tUi, "Anchor (Center)");
 		MapObjects.Child (tUi, "Stars").tag = "Scene_Feed_StatusValueObjs";
-		SetLayer (tUi.transform, LayerMask.NameToLayer ("UI"));
+		SceneObjects.SetLayer (tUi.transform, LayerMask.NameToLayer ("UI"));
 
-		GameClinicSceneManager tClinic = MapObjects.Asset (GameMainController.SceneResourcePrefix + GameSceneId.Clinic).AddComponent<GameClinicSceneManager> ();
-		tClinic.uiRootObjectPrefab = tUi;
-		tClinic.SceneLevelName = "Clinic";
-		tClinic.StatusItemObjName = Star ();
+		GameClinicSceneManager tClinic = SceneObjects.Room<GameClinicSceneManager> (GameSceneId.Clinic, tUi, "Clinic", () => new GameObject ("FinishedParticle").AddComponent<ParticleSystem> ());
+		tClinic.StatusItemObjName = SceneObjects.Star ("Clinic");
 		tClinic.mPuppyDollPrefab = MapObjects.Asset ("Clinic Puppy Doll");
 		tClinic.mPuppyDollPrefab.AddComponent<Animation> ();
 		tClinic.mFireWorkPrefab = MapObjects.Asset ("Clinic Firework");
-		tClinic.mGetGiftPrefab = Gift ();
-		tClinic.BubblePromptPrefab = Prompt ();
+		tClinic.mGetGiftPrefab = SceneObjects.Gift ("Clinic", GameButtonId.Feed_Gift);
+		tClinic.BubblePromptPrefab = SceneObjects.Prompt ("Clinic");
 		for (int i = 0; i < 3; i++)
 			MapObjects.Asset ("SpliceBonesParent_" + i);
-		EngineHost.RegisterLevel ("Clinic", () => new GameObject ("FinishedParticle").AddComponent<ParticleSystem> ());
 
 		// The puppy's body item, with the body mesh whose texture's centre pixel tints the skin.
 		Texture2D tSkin = new Texture2D (2, 2);
@@ -101,17 +94,11 @@ public static class ClinicObjects
 
 	#region Parts
 
-	static GameObject Place (GameObject pObject, float pX, float pY, float pZ = 0)
-	{
-		pObject.transform.localPosition = new Vector3 (pX, pY, pZ);
-		return pObject;
-	}
-
 	/// <summary>A tool at its slot: sprite, collider, drag item, finish tween, hint; the gauges, the stethoscope's working
 	/// form and the spray's particles where the tool has them.</summary>
 	static void Tool (GameObject pSlot, GameItemId pId)
 	{
-		GameObject tTool = Place (MapObjects.Child (pSlot, pId.ToString ()), 0, 0);
+		GameObject tTool = SceneObjects.Place (MapObjects.Child (pSlot, pId.ToString ()), 0, 0);
 		tTool.AddComponent<UISprite> ().spriteName = pId.ToString ();
 		tTool.AddComponent<BoxCollider> ().size = new Vector3 (80, 80, 1);
 		GameUIDragDropItem tItem = tTool.AddComponent<GameUIDragDropItem> ();
@@ -150,52 +137,7 @@ public static class ClinicObjects
 			tList.cureStepFinishedObjs [i] = MapObjects.Child (tList.cureListObj, "Done " + Tools [i]);
 			tList.cureStepFinishedObjs [i].SetActive (false);
 		}
-		Place (MapObjects.Button (tList.cureListObj, GameButtonId.Common_Close).gameObject, 300, 250);
-	}
-
-	/// <summary>The status star: its sprite, shine, flight path and "+N" effect.</summary>
-	static GameObject Star ()
-	{
-		GameUIStatusValueButton tStar = MapObjects.Asset ("Clinic Star").AddComponent<GameUIStatusValueButton> ();
-		tStar.shineParticle = MapObjects.Child (tStar.gameObject, "Shine").AddComponent<ParticleSystem> ();
-		tStar.mStatusValueSpr = MapObjects.Child (tStar.gameObject, "Sprite");
-		tStar.mPath = MapObjects.Asset ("Star Path");
-		GameStrengthStarEffect tEffect = MapObjects.Asset ("Star Effect").AddComponent<GameStrengthStarEffect> ();
-		tEffect.pLabel = MapObjects.Child (tEffect.gameObject, "Label");
-		tEffect.pLabel.AddComponent<UILabel> ();
-		tStar.mStrengthStarEffectPerfab = tEffect.gameObject;
-		return tStar.gameObject;
-	}
-
-	/// <summary>The gift that flies to the map button; its button hides it.</summary>
-	static GameObject Gift ()
-	{
-		GameGiftEffect tGift = MapObjects.Asset ("Clinic Gift").AddComponent<GameGiftEffect> ();
-		tGift.background1Trans = MapObjects.Child (tGift.gameObject, "Background 1").transform;
-		tGift.background2Trans = MapObjects.Child (tGift.gameObject, "Background 2").transform;
-		tGift.grayTexture = MapObjects.Child (tGift.gameObject, "Gray");
-		tGift.giftIconTrans = MapObjects.Child (tGift.gameObject, "Gift Icon").transform;
-		tGift.foodIconTrans = MapObjects.Child (tGift.gameObject, "Food Icon").transform;
-		tGift.label = MapObjects.Child (tGift.gameObject, "Label").AddComponent<UILabel> ();
-		MapObjects.Button (tGift.gameObject, GameButtonId.Feed_Gift);
-		return tGift.gameObject;
-	}
-
-	/// <summary>The idle hint bubble: the suggested tool's picture and the bubble's button.</summary>
-	static GameObject Prompt ()
-	{
-		GamePrompt tPrompt = MapObjects.Asset ("Clinic Prompt").AddComponent<GamePrompt> ();
-		tPrompt.categorySprite = MapObjects.Child (tPrompt.gameObject, "Category").AddComponent<UISprite> ();
-		MapObjects.Child (tPrompt.categorySprite.gameObject, "Sprite").AddComponent<UISprite> ();
-		MapObjects.Button (tPrompt.gameObject, GameButtonId.Feed_Prompt);
-		return tPrompt.gameObject;
-	}
-
-	static void SetLayer (Transform pTrans, int pLayer)
-	{
-		pTrans.gameObject.layer = pLayer;
-		foreach (Transform tChild in pTrans)
-			SetLayer (tChild, pLayer);
+		SceneObjects.Place (MapObjects.Button (tList.cureListObj, GameButtonId.Common_Close).gameObject, 300, 250);
 	}
 
 	#endregion

@@ -107,10 +107,66 @@ public abstract class GameTest : IDisposable
 
 	protected static GameUISpriteIDButton Button (GameButtonId pId)
 	{
-		foreach (GameUISpriteIDButton tButton in UnityEngine.Object.FindObjectsOfType<GameUISpriteIDButton> ())
-			if (tButton.buttonId == pId)
-				return tButton;
-		throw new Exception ("No active button " + pId);
+		return Active<GameUISpriteIDButton> (b => b.buttonId == pId, "button " + pId);
+	}
+
+	/// <summary>The first active object of type T that matches; there must be one.</summary>
+	static T Active<T> (Predicate<T> pMatch, string pWhat) where T : UnityEngine.Object
+	{
+		foreach (T tObject in UnityEngine.Object.FindObjectsOfType<T> ())
+			if (pMatch (tObject))
+				return tObject;
+		throw new Exception ("No active " + pWhat);
+	}
+
+	/// <summary>Whether an active object has that name (a copy is named "&lt;name&gt;(Clone)").</summary>
+	protected static bool Shown (string pName)
+	{
+		return GameObject.Find (pName) != null;
+	}
+
+	/// <summary>What the room's star bar reads ("value/100").</summary>
+	protected static string StarLabel {
+		get { return GameObject.Find ("Label-StarValue").GetComponent<UILabel> ().text; }
+	}
+
+	/// <summary>The active drag item (a food, tool, toy or bedtime item) with that id.</summary>
+	protected static GameUIDragDropItem Item (GameItemId pId)
+	{
+		return Active<GameUIDragDropItem> (t => t.mItemId == pId, "item " + pId);
+	}
+
+	/// <summary>Where an object is on the screen, seen by the camera of its layer (the UI's or the main one).</summary>
+	protected static Vector2 OnScreen (Transform pTrans)
+	{
+		return NGUITools.FindCameraForLayer (pTrans.gameObject.layer).WorldToScreenPoint (pTrans.position);
+	}
+
+	protected static Animation PuppyAnim {
+		get { return Main.SceneCharacterTrans.GetComponent<Animation> (); }
+	}
+
+	/// <summary>The last one-shot sound (NGUITools.PlaySound).</summary>
+	protected static AudioClip LastSound {
+		get { return GameObject.Find ("NGUI Sound").GetComponent<AudioSource> ().clip; }
+	}
+
+	protected static string Bundle (GameStoreProductId pId)
+	{
+		return GamePluginManager.ShareManager.StoreProductBundleIdentifier (pId);
+	}
+
+	/// <summary>Buys the product as the program does: the store stand-in answers paid and the purchase obtains it.</summary>
+	protected static void Buy (GameStoreProductId pProduct)
+	{
+		NativeStoreKit.SetPaidForTest (Bundle (pProduct));
+		GamePluginManager.ShareManager.StartCoroutine (GamePluginManager.ShareManager.StoreKitPurchaseProduct (Bundle (pProduct)));
+		Run (0.1f);
+	}
+
+	/// <summary>The mini store's product that unlocks what was asked for alone.</summary>
+	protected static GameObject SingleProduct {
+		get { return GameObject.Find ("Product - unlocksingle"); }
 	}
 
 	protected bool Logged (string pText)

@@ -36,18 +36,16 @@ public static class KitchenObjects
 		Transform tFoods = tUi.transform.Find ("UI - Obj - Foods");
 		for (int i = 0; i < Foods.Length; i++)
 			AddFood (tKitchen, tFoods.gameObject, Foods [i], i);
-		SetLayer (tUi.transform, LayerMask.NameToLayer ("UI"));
+		SceneObjects.SetLayer (tUi.transform, LayerMask.NameToLayer ("UI"));
 
-		tKitchen.StatusItemObjName = Star ();
-		tKitchen.BubblePromptPrefab = MapObjects.Asset ("Prompt Bubble");
-		GamePrompt tPrompt = tKitchen.BubblePromptPrefab.AddComponent<GamePrompt> ();
-		tPrompt.categorySprite = MapObjects.Child (tPrompt.gameObject, "Category").AddComponent<UISprite> ();
-		MapObjects.Child (tPrompt.categorySprite.gameObject, "Sprite").AddComponent<UISprite> ();
-		MapObjects.Button (tPrompt.gameObject, GameButtonId.Feed_Prompt);
-		tKitchen.mHomePopupPrefabName = HomePopup ();
-		tKitchen.mGetGiftPrefab = Gift ();
+		tKitchen.StatusItemObjName = SceneObjects.Star ("Kitchen");
+		tKitchen.BubblePromptPrefab = SceneObjects.Prompt ("Kitchen");
+		tKitchen.mHomePopupPrefabName = SceneObjects.HomePopup ("Popup - Obj - SelectScene");
+		MapObjects.Child (tKitchen.mHomePopupPrefabName.transform.Find ("Map_Feed").gameObject.AddComponent<GameNewFlagButton> ().gameObject, "NewFlag");
+		// Its whole face is a button (Common_Close: Feed_Gift is the kitchen's own button, which opens the next gift).
+		tKitchen.mGetGiftPrefab = SceneObjects.Gift ("Kitchen", GameButtonId.Common_Close);
 		tKitchen.mFireWorkPrefab = MapObjects.Asset ("Fire Work");
-		TipDialog ();
+		SceneObjects.RegisterTipDialog ();
 
 		EngineHost.RegisterLevel ("Kitchen", () => {
 			GameObject tBowl = new GameObject ("feed_bowl_001");
@@ -89,68 +87,5 @@ public static class KitchenObjects
 	public static GameConsumeCategory Category (GameItemId pId)
 	{
 		return (GameConsumeCategory)Enum.Parse (typeof(GameConsumeCategory), pId.ToString ().Substring ("Feed_".Length), true);
-	}
-
-	/// <summary>The "+N" label that a star and a gift leave.</summary>
-	static GameObject PlusLabel (string pName)
-	{
-		GameObject tPlus = MapObjects.Asset (pName);
-		tPlus.AddComponent<GameStrengthStarEffect> ().pLabel = MapObjects.Child (tPlus, "Label");
-		tPlus.GetComponent<GameStrengthStarEffect> ().pLabel.AddComponent<UILabel> ();
-		return tPlus;
-	}
-
-	static GameObject Star ()
-	{
-		GameObject tStar = MapObjects.Asset ("Status Star");
-		GameUIStatusValueButton tButton = tStar.AddComponent<GameUIStatusValueButton> ();
-		tButton.shineParticle = MapObjects.Child (tStar, "Shine").AddComponent<ParticleSystem> ();
-		tButton.mStatusValueSpr = MapObjects.Child (tStar, "Star");
-		tButton.mPath = MapObjects.Asset ("Star Path");
-		tButton.mStrengthStarEffectPerfab = PlusLabel ("Star Plus");
-		return tStar;
-	}
-
-	static GameObject HomePopup ()
-	{
-		GameObject tPopup = MapObjects.Asset ("Popup - Obj - SelectScene");
-		MapObjects.Child (tPopup, "Popup - Sprite - Bathroom").AddComponent<UISprite> ();
-		MapObjects.Child (tPopup, "bathroom_lock");
-		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Map_Feed, GameButtonId.Map_Bedroom, GameButtonId.Map_Bathroom, GameButtonId.Common_Popup_Close })
-			MapObjects.Button (tPopup, tId);
-		MapObjects.Child (tPopup.transform.Find ("Map_Feed").gameObject.AddComponent<GameNewFlagButton> ().gameObject, "NewFlag");
-		return tPopup;
-	}
-
-	/// <summary>The gift that opens on the screen and flies to its food; its whole face is a button (Common_Close).</summary>
-	static GameObject Gift ()
-	{
-		GameObject tGift = MapObjects.Asset ("Get Gift");
-		GameGiftEffect tEffect = tGift.AddComponent<GameGiftEffect> ();
-		tEffect.label = MapObjects.Child (tGift, "Label").AddComponent<UILabel> ();
-		tEffect.foodIconTrans = MapObjects.Child (tGift, "Food").AddComponent<UISprite> ().transform;
-		tEffect.giftIconTrans = MapObjects.Child (tGift, "Gift").transform;
-		tEffect.background1Trans = MapObjects.Child (tGift, "Light 1").transform;
-		tEffect.background2Trans = MapObjects.Child (tGift, "Light 2").transform;
-		tEffect.grayTexture = MapObjects.Child (tGift, "Gray");
-		tEffect.mStrengthStarEffectPerfab = PlusLabel ("Gift Plus");
-		MapObjects.Button (tGift, GameButtonId.Common_Close);
-		return tGift;
-	}
-
-	static void TipDialog ()
-	{
-		GameDialogController tDialog = MapObjects.Asset ("common_tip_dialog").AddComponent<GameDialogController> ();
-		tDialog.buttonOkObj = MapObjects.Child (tDialog.gameObject, "Go");
-		tDialog.buttonCancleObj = MapObjects.Child (tDialog.gameObject, "Close");
-		tDialog.targetPuppySprite = MapObjects.Child (tDialog.gameObject, "Puppy").AddComponent<UISprite> ();
-		tDialog.targetTipLabel = MapObjects.Child (tDialog.gameObject, "Tip").AddComponent<UILabel> ();
-	}
-
-	static void SetLayer (Transform pTrans, int pLayer)
-	{
-		pTrans.gameObject.layer = pLayer;
-		foreach (Transform tChild in pTrans)
-			SetLayer (tChild, pLayer);
 	}
 }

@@ -29,52 +29,39 @@ public static class ParkObjects
 
 	public static void Register ()
 	{
-		GameObject tUi = SceneObjects.RoomUI ("Park UI");
-		int tX = -480;
-		foreach (GameUISpriteIDButton tButton in tUi.GetComponentsInChildren<GameUISpriteIDButton> ())
-			tButton.transform.localPosition = new Vector3 (tX += 80, 340, 0);
-		tUi.transform.Find ("Common_Map").name = "UI - Sprite Button (Id) - Map";
+		GameObject tUi = SceneObjects.MapRoomUI ("Park UI");
 		GameObject tBar = MapObjects.Child (tUi, "UI - Obj - Foods");
 		for (int i = 0; i < Toys.Length; i++)
-			Toy (Place (MapObjects.Child (tBar, "Slot " + i), -420 + i * 120, -300), Toys [i], sConsumes [i]);
-		Place (MapObjects.Child (tUi, "ToolsShield"), 0, 0, 50).AddComponent<BoxCollider> ().size = new Vector3 (1024, 768, 1);
+			Toy (SceneObjects.Place (MapObjects.Child (tBar, "Slot " + i), -420 + i * 120, -300), Toys [i], sConsumes [i]);
+		SceneObjects.Place (MapObjects.Child (tUi, "ToolsShield"), 0, 0, 50).AddComponent<BoxCollider> ().size = new Vector3 (1024, 768, 1);
 		MapObjects.Child (tUi, "Tip").AddComponent<GameClinicTipController> ();
 		MapObjects.Child (tUi, "Panel_Gift_parent");
 		MapObjects.Child (tUi, "Stars").tag = "Scene_Feed_StatusValueObjs";
-		SetLayer (tUi.transform, LayerMask.NameToLayer ("UI"));
+		SceneObjects.SetLayer (tUi.transform, LayerMask.NameToLayer ("UI"));
 
-		GameParkSceneManager tPark = MapObjects.Asset (GameMainController.SceneResourcePrefix + GameSceneId.Park).AddComponent<GameParkSceneManager> ();
-		tPark.uiRootObjectPrefab = tUi;
-		tPark.SceneLevelName = "Park";
-		tPark.StatusItemObjName = Star ();
-		tPark.mGetGiftPrefab = Gift ();
-		tPark.mFireWorkPrefab = MapObjects.Asset ("Park Firework");
-		tPark.BubblePromptPrefab = Prompt ();
 		GameObject tBalloon = MapObjects.Child (MapObjects.Asset ("Park Balloon"), "Balloon");
 		tBalloon.transform.localPosition = BalloonPosition;
 		tBalloon.AddComponent<BoxCollider> ().size = Vector3.one * 0.2f;
 		tBalloon.AddComponent<GameParkToyItemType> ().targetChildAnim = MapObjects.Child (tBalloon, "Pop").AddComponent<Animation> ();
-		EngineHost.RegisterLevel ("Park", () => Level (tBalloon.transform.parent.gameObject));
+		GameParkSceneManager tPark = SceneObjects.Room<GameParkSceneManager> (GameSceneId.Park, tUi, "Park", () => Level (tBalloon.transform.parent.gameObject));
+		tPark.StatusItemObjName = SceneObjects.Star ("Park");
+		tPark.mGetGiftPrefab = SceneObjects.Gift ("Park", GameButtonId.Feed_Gift);
+		tPark.mFireWorkPrefab = MapObjects.Asset ("Park Firework");
+		tPark.BubblePromptPrefab = SceneObjects.Prompt ("Park");
 	}
 
 	/// <summary>The bone of the puppy the park reads: its pelvis (standing above 0.15).</summary>
 	public static Transform AddPuppyBones (Transform pPuppy)
 	{
-		return Place (MapObjects.Child (MapObjects.Child (pPuppy.gameObject, "puppy"), "puppy Pelvis"), 0, 0.2f).transform;
+		return SceneObjects.Place (MapObjects.Child (MapObjects.Child (pPuppy.gameObject, "puppy"), "puppy Pelvis"), 0, 0.2f).transform;
 	}
 
 	#region Parts
 
-	static GameObject Place (GameObject pObject, float pX, float pY, float pZ = 0)
-	{
-		pObject.transform.localPosition = new Vector3 (pX, pY, pZ);
-		return pObject;
-	}
-
 	/// <summary>A toy at its slot: sprite, collider, drag item, its consumable with the lock and free badges, the video unlock.</summary>
 	static void Toy (GameObject pSlot, GameItemId pId, GameConsumeCategory pConsume)
 	{
-		GameObject tToy = Place (MapObjects.Child (pSlot, pId.ToString ()), 0, 0);
+		GameObject tToy = SceneObjects.Place (MapObjects.Child (pSlot, pId.ToString ()), 0, 0);
 		tToy.AddComponent<UISprite> ().spriteName = pId.ToString ();
 		tToy.AddComponent<BoxCollider> ().size = new Vector3 (80, 80, 1);
 		tToy.AddComponent<GameUIDragDropItem> ().mItemId = pId;
@@ -93,12 +80,12 @@ public static class ParkObjects
 	{
 		GameToysParentController tToys = new GameObject ("Toys").AddComponent<GameToysParentController> ();
 		foreach (GameItemId tId in Toys)
-			Place (MapObjects.Child (tToys.gameObject, tId.ToString ()), 0, -10).AddComponent<Animation> ();
+			SceneObjects.Place (MapObjects.Child (tToys.gameObject, tId.ToString ()), 0, -10).AddComponent<Animation> ();
 		tToys.targetTenissObjs = Stages (tToys.gameObject, "Tennis");
 		tToys.targetFlyPlateObjs = Stages (tToys.gameObject, "Plate");
-		tToys.cameraTenissPath = Place (MapObjects.Child (MapObjects.Child (tToys.gameObject, "Tennis Rig"), "Path"), 1, 0.5f, 1);
+		tToys.cameraTenissPath = SceneObjects.Place (MapObjects.Child (MapObjects.Child (tToys.gameObject, "Tennis Rig"), "Path"), 1, 0.5f, 1);
 		tToys.cameraTenissFocus = MapObjects.Child (tToys.gameObject, "Tennis Focus");
-		tToys.cameraFlyPlatePath = Place (MapObjects.Child (MapObjects.Child (tToys.gameObject, "Plate Rig"), "Path"), -1, 0.5f, 1);
+		tToys.cameraFlyPlatePath = SceneObjects.Place (MapObjects.Child (MapObjects.Child (tToys.gameObject, "Plate Rig"), "Path"), -1, 0.5f, 1);
 		tToys.cameraFlyPlateFocus = MapObjects.Child (tToys.gameObject, "Plate Focus");
 		tToys.balloonPrefab = pBalloonPrefab;
 		new GameObject ("FinishedParticle").AddComponent<ParticleSystem> ();
@@ -108,53 +95,8 @@ public static class ParkObjects
 	{
 		GameObject[] tStages = new GameObject[4];
 		for (int i = 0; i < 4; i++)
-			(tStages [i] = Place (MapObjects.Child (pParent, pName + " " + i), 0, -10)).AddComponent<Animation> ();
+			(tStages [i] = SceneObjects.Place (MapObjects.Child (pParent, pName + " " + i), 0, -10)).AddComponent<Animation> ();
 		return tStages;
-	}
-
-	/// <summary>The status star: its sprite, shine, flight path and "+N" effect.</summary>
-	static GameObject Star ()
-	{
-		GameUIStatusValueButton tStar = MapObjects.Asset ("Park Star").AddComponent<GameUIStatusValueButton> ();
-		tStar.shineParticle = MapObjects.Child (tStar.gameObject, "Shine").AddComponent<ParticleSystem> ();
-		tStar.mStatusValueSpr = MapObjects.Child (tStar.gameObject, "Sprite");
-		tStar.mPath = MapObjects.Asset ("Park Star Path");
-		GameStrengthStarEffect tEffect = MapObjects.Asset ("Park Star Effect").AddComponent<GameStrengthStarEffect> ();
-		tEffect.pLabel = MapObjects.Child (tEffect.gameObject, "Label");
-		tEffect.pLabel.AddComponent<UILabel> ();
-		tStar.mStrengthStarEffectPerfab = tEffect.gameObject;
-		return tStar.gameObject;
-	}
-
-	/// <summary>The gift that flies to the map button; its button hides it.</summary>
-	static GameObject Gift ()
-	{
-		GameGiftEffect tGift = MapObjects.Asset ("Park Gift").AddComponent<GameGiftEffect> ();
-		tGift.background1Trans = MapObjects.Child (tGift.gameObject, "Background 1").transform;
-		tGift.background2Trans = MapObjects.Child (tGift.gameObject, "Background 2").transform;
-		tGift.grayTexture = MapObjects.Child (tGift.gameObject, "Gray");
-		tGift.giftIconTrans = MapObjects.Child (tGift.gameObject, "Gift Icon").transform;
-		tGift.foodIconTrans = MapObjects.Child (tGift.gameObject, "Food Icon").transform;
-		tGift.label = MapObjects.Child (tGift.gameObject, "Label").AddComponent<UILabel> ();
-		MapObjects.Button (tGift.gameObject, GameButtonId.Feed_Gift);
-		return tGift.gameObject;
-	}
-
-	/// <summary>The idle hint bubble: the suggested toy's picture and the bubble's button.</summary>
-	static GameObject Prompt ()
-	{
-		GamePrompt tPrompt = MapObjects.Asset ("Park Prompt").AddComponent<GamePrompt> ();
-		tPrompt.categorySprite = MapObjects.Child (tPrompt.gameObject, "Category").AddComponent<UISprite> ();
-		MapObjects.Child (tPrompt.categorySprite.gameObject, "Sprite").AddComponent<UISprite> ();
-		MapObjects.Button (tPrompt.gameObject, GameButtonId.Feed_Prompt);
-		return tPrompt.gameObject;
-	}
-
-	static void SetLayer (Transform pTrans, int pLayer)
-	{
-		pTrans.gameObject.layer = pLayer;
-		foreach (Transform tChild in pTrans)
-			SetLayer (tChild, pLayer);
 	}
 
 	#endregion

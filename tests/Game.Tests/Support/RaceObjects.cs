@@ -5,7 +5,7 @@ using UnityEngine;
 /// The race as the engine hands it out: the scene's prefab with its manager, the prefabs it adds (the AI puppy,
 /// the pause popup, the 3-2-1-GO countdown, the win effects), its UI (tips, thumbnails, order, bone count, pause
 /// button, the finish popup) and its level (the curved track, the start and end cameras, the sky, and the
-/// obstacles and bridges a test lays out). Also the tip dialog the map shows. Built from the game's own components.
+/// obstacles and bridges a test lays out). Built from the game's own components.
 /// </summary>
 public static class RaceObjects
 {
@@ -79,17 +79,5 @@ public static class RaceObjects
 		tGo.layer = LayerMask.NameToLayer ("Obstacle");
 		tGo.transform.position = new Vector3 (pX, pHeight / 2f, pZ + pLength / 2f);
 		tGo.AddComponent<BoxCollider> ().size = new Vector3 (0.7f, pHeight, pLength);
-	}
-
-	/// <summary>The tip dialog (Resources "common_tip_dialog"): its dialog controller with Go and Close.</summary>
-	public static GameDialogController TipDialog ()
-	{
-		GameObject tDialog = MapObjects.Asset ("common_tip_dialog");
-		GameDialogController tController = tDialog.AddComponent<GameDialogController> ();
-		tController.buttonOkObj = MapObjects.Child (tDialog, "Go");
-		tController.buttonCancleObj = MapObjects.Child (tDialog, "Close");
-		tController.targetPuppySprite = MapObjects.Child (tDialog, "Puppy").AddComponent<UISprite> ();
-		tController.targetTipLabel = MapObjects.Child (tDialog, "Tip").AddComponent<UILabel> ();
-		return tController;
 	}
 }

@@ -3,7 +3,8 @@ using TallenorCommon.GlobalCommon;
 
 /// <summary>
 /// The objects the rooms look up, registered as the engine hands them out: each scene's prefab with its UI, and
-/// the level its Init loads. Built from the game's own components; no art.
+/// the level its Init loads; the parts every room has (star, gift, hint bubble), the tip dialog and a home popup.
+/// Built from the game's own components; no art.
 /// </summary>
 public static class SceneObjects
 {
@@ -25,10 +26,33 @@ public static class SceneObjects
 		return tUi;
 	}
 
+	/// <summary>The UI of a room entered from the map (the clinic, the park): a room's, its buttons in a row along the top, the
+	/// map button named as the room's gift looks it up (it flies there).</summary>
+	public static GameObject MapRoomUI (string pName)
+	{
+		GameObject tUi = RoomUI (pName);
+		int tX = -480;
+		foreach (GameUISpriteIDButton tButton in tUi.GetComponentsInChildren<GameUISpriteIDButton> ())
+			tButton.transform.localPosition = new Vector3 (tX += 80, 340, 0);
+		tUi.transform.Find ("Common_Map").name = "UI - Sprite Button (Id) - Map";
+		return tUi;
+	}
+
 	/// <summary>A room tab: a button with the selected-sprite toggle.</summary>
 	public static void SceneTab (GameObject pUi, GameButtonId pId)
 	{
 		MapObjects.Button (pUi, pId).gameObject.AddComponent<GameUISlectSceneButton> ().mButtonId = pId;
+	}
+
+	/// <summary>A room's scene prefab (Resources SceneResourcePrefix + pSceneId) with its manager T, its UI and its level
+	/// pLevel, which pBuild lays out each time it loads.</summary>
+	public static T Room<T> (GameSceneId pSceneId, GameObject pUi, string pLevel, System.Action pBuild) where T : GameStatusSceneManagerBase
+	{
+		T tRoom = MapObjects.Asset (GameMainController.SceneResourcePrefix + pSceneId).AddComponent<T> ();
+		tRoom.uiRootObjectPrefab = pUi;
+		tRoom.SceneLevelName = pLevel;
+		EngineHost.RegisterLevel (pLevel, pBuild);
+		return tRoom;
 	}
 
 	/// <summary>The kitchen: its UI (tabs, gift button, tool shield, gift tip, food bar, tip controller) and its level (the bowl, the finish particles).</summary>
@@ -44,10 +68,7 @@ public static class SceneObjects
 		MapObjects.Child (tUi, "GiftTips");
 		MapObjects.Child (tUi, "UI - Obj - Foods");
 		MapObjects.Child (tUi, "Tip").AddComponent<GameTipController> ();
-		GameFeedSceneManager tKitchen = MapObjects.Asset (GameMainController.SceneResourcePrefix + GameSceneId.Feed).AddComponent<GameFeedSceneManager> ();
-		tKitchen.uiRootObjectPrefab = tUi;
-		tKitchen.SceneLevelName = "Kitchen";
-		EngineHost.RegisterLevel ("Kitchen", () => {
+		Room<GameFeedSceneManager> (GameSceneId.Feed, tUi, "Kitchen", () => {
 			new GameObject ("feed_bowl_001").AddComponent<BoxCollider> ();
 			new GameObject ("FinishedParticle").AddComponent<ParticleSystem> ();
 		});
@@ -82,4 +103,96 @@ public static class SceneObjects
 		MapObjects.Child (tMask.transform.Find (GameButtonId.SceneLock_LeftTime.ToString ()).gameObject, "Time").AddComponent<UILabel> ();
 		MapObjects.Asset ("common_scene_lock_mask").AddComponent<GameSceneLockMask> ().lockMaskObjectPrefab = tMask;
 	}
+
+	/// <summary>The "go to the next scene" dialog GameMainController loads (Resources "common_tip_dialog"): Go, Close, the
+	/// puppy's sprite and the tip.</summary>
+	public static void RegisterTipDialog ()
+	{
+		GameDialogController tDialog = MapObjects.Asset ("common_tip_dialog").AddComponent<GameDialogController> ();
+		tDialog.buttonOkObj = MapObjects.Child (tDialog.gameObject, "Go");
+		tDialog.buttonCancleObj = MapObjects.Child (tDialog.gameObject, "Close");
+		tDialog.targetPuppySprite = MapObjects.Child (tDialog.gameObject, "Puppy").AddComponent<UISprite> ();
+		tDialog.targetTipLabel = MapObjects.Child (tDialog.gameObject, "Tip").AddComponent<UILabel> ();
+	}
+
+	/// <summary>A home popup (the kitchen, bedroom and bathroom buttons, the bathroom's sprite and lock, the close button).</summary>
+	public static GameObject HomePopup (string pName)
+	{
+		GameObject tPopup = MapObjects.Asset (pName);
+		MapObjects.Child (tPopup, "Popup - Sprite - Bathroom").AddComponent<UISprite> ();
+		MapObjects.Child (tPopup, "bathroom_lock");
+		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Map_Feed, GameButtonId.Map_Bedroom, GameButtonId.Map_Bathroom, GameButtonId.Common_Popup_Close })
+			MapObjects.Button (tPopup, tId);
+		return tPopup;
+	}
+
+	#region Parts of a room
+
+	/// <summary>The status star a room drops (GameUIStatusValueButton, registered as "&lt;prefix&gt; Star"): its shine, its
+	/// sprite (what a tap hits), the path point it flies by ("&lt;prefix&gt; Star Path") and the "+N" it leaves
+	/// ("&lt;prefix&gt; Star Effect").</summary>
+	public static GameObject Star (string pPrefix)
+	{
+		GameUIStatusValueButton tStar = MapObjects.Asset (pPrefix + " Star").AddComponent<GameUIStatusValueButton> ();
+		tStar.shineParticle = MapObjects.Child (tStar.gameObject, "Shine").AddComponent<ParticleSystem> ();
+		tStar.mStatusValueSpr = MapObjects.Child (tStar.gameObject, "Sprite");
+		tStar.mPath = MapObjects.Asset (pPrefix + " Star Path");
+		tStar.mStrengthStarEffectPerfab = PlusLabel (pPrefix + " Star Effect");
+		return tStar.gameObject;
+	}
+
+	/// <summary>The "+N" label (GameStrengthStarEffect) that a star and a gift leave.</summary>
+	static GameObject PlusLabel (string pName)
+	{
+		GameStrengthStarEffect tEffect = MapObjects.Asset (pName).AddComponent<GameStrengthStarEffect> ();
+		tEffect.pLabel = MapObjects.Child (tEffect.gameObject, "Label");
+		tEffect.pLabel.AddComponent<UILabel> ();
+		return tEffect.gameObject;
+	}
+
+	/// <summary>The gift (GameGiftEffect, registered as "&lt;prefix&gt; Gift") that opens on the screen and flies to its
+	/// button: the two turning backgrounds, the gray cover, the gift and food icons, the count label and the "+N" it
+	/// leaves at a food ("&lt;prefix&gt; Gift Plus"); with pButton its whole face is that button.</summary>
+	public static GameObject Gift (string pPrefix, GameButtonId? pButton = null)
+	{
+		GameGiftEffect tGift = MapObjects.Asset (pPrefix + " Gift").AddComponent<GameGiftEffect> ();
+		tGift.background1Trans = MapObjects.Child (tGift.gameObject, "Background 1").transform;
+		tGift.background2Trans = MapObjects.Child (tGift.gameObject, "Background 2").transform;
+		tGift.grayTexture = MapObjects.Child (tGift.gameObject, "Gray");
+		tGift.giftIconTrans = MapObjects.Child (tGift.gameObject, "Gift Icon").transform;
+		tGift.foodIconTrans = MapObjects.Child (tGift.gameObject, "Food Icon").AddComponent<UISprite> ().transform;
+		tGift.label = MapObjects.Child (tGift.gameObject, "Label").AddComponent<UILabel> ();
+		tGift.mStrengthStarEffectPerfab = PlusLabel (pPrefix + " Gift Plus");
+		if (pButton.HasValue)
+			MapObjects.Button (tGift.gameObject, pButton.Value);
+		return tGift.gameObject;
+	}
+
+	/// <summary>The idle hint bubble (GamePrompt, registered as "&lt;prefix&gt; Prompt"): the suggested item's picture with
+	/// its overlay "Sprite", and the bubble's button (Feed_Prompt).</summary>
+	public static GameObject Prompt (string pPrefix)
+	{
+		GamePrompt tPrompt = MapObjects.Asset (pPrefix + " Prompt").AddComponent<GamePrompt> ();
+		tPrompt.categorySprite = MapObjects.Child (tPrompt.gameObject, "Category").AddComponent<UISprite> ();
+		MapObjects.Child (tPrompt.categorySprite.gameObject, "Sprite").AddComponent<UISprite> ();
+		MapObjects.Button (tPrompt.gameObject, GameButtonId.Feed_Prompt);
+		return tPrompt.gameObject;
+	}
+
+	/// <summary>Puts the object and everything under it on the layer.</summary>
+	public static void SetLayer (Transform pTrans, int pLayer)
+	{
+		pTrans.gameObject.layer = pLayer;
+		foreach (Transform tChild in pTrans)
+			SetLayer (tChild, pLayer);
+	}
+
+	/// <summary>Sets the object's local position; returns the object.</summary>
+	public static GameObject Place (GameObject pObject, float pX, float pY, float pZ = 0)
+	{
+		pObject.transform.localPosition = new Vector3 (pX, pY, pZ);
+		return pObject;
+	}
+
+	#endregion
 }

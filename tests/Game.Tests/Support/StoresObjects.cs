@@ -2,22 +2,11 @@ using UnityEngine;
 using TallenorCommon.GlobalCommon;
 
 /// <summary>
-/// What the map's jobs, the stores and the paywall look up beyond the map: the tip dialog, the full store, the store
-/// scene, a minimal park (a paid scene with the invitation countdown), a room's home popup and a kitchen food.
+/// What the stores and the paywall look up beyond the map: the full store, the store scene, a minimal park (a paid
+/// scene with the invitation countdown), a room's home popup and a kitchen food.
 /// </summary>
 public static class StoresObjects
 {
-	/// <summary>The "go to the next scene" dialog GameMainController loads (tipDialogPrefabName).</summary>
-	public static void RegisterTipDialog ()
-	{
-		GameObject tDialog = MapObjects.Asset ("common_tip_dialog");
-		GameDialogController tController = tDialog.AddComponent<GameDialogController> ();
-		tController.buttonOkObj = MapObjects.Child (tDialog, "Go");
-		tController.buttonCancleObj = MapObjects.Child (tDialog, "Close");
-		tController.targetPuppySprite = MapObjects.Child (tDialog, "Puppy").AddComponent<UISprite> ();
-		tController.targetTipLabel = MapObjects.Child (tDialog, "Tip").AddComponent<UILabel> ();
-	}
-
 	/// <summary>The full store ("common_store"); its purchase step has no preview (the store holds the popup slot).</summary>
 	public static void RegisterStore ()
 	{
@@ -77,10 +66,7 @@ public static class StoresObjects
 		GameObject tUi = SceneObjects.RoomUI ("Park UI");
 		MapObjects.Child (tUi, "UI - Obj - Foods");
 		MapObjects.Child (tUi, "ToolsShield").AddComponent<BoxCollider> ();
-		GameParkSceneManager tPark = MapObjects.Asset (GameMainController.SceneResourcePrefix + GameSceneId.Park).AddComponent<GameParkSceneManager> ();
-		tPark.uiRootObjectPrefab = tUi;
-		tPark.SceneLevelName = "Park";
-		EngineHost.RegisterLevel ("Park", () => {
+		SceneObjects.Room<GameParkSceneManager> (GameSceneId.Park, tUi, "Park", () => {
 			new GameObject ("puppy Pelvis");
 			new GameObject ("FinishedParticle").AddComponent<ParticleSystem> ();
 			Transform tCharacter = GameMainController.SharedController.SceneCharacterTrans;
@@ -92,12 +78,7 @@ public static class StoresObjects
 	/// <summary>A room's home popup, set on the registered scene prefab.</summary>
 	public static void SetRoomHomePopup (GameSceneId pSceneId)
 	{
-		GameObject tPopup = MapObjects.Asset ("Room Home Popup");
-		MapObjects.Child (tPopup, "Popup - Sprite - Bathroom").AddComponent<UISprite> ();
-		MapObjects.Child (tPopup, "bathroom_lock");
-		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Map_Feed, GameButtonId.Map_Bedroom, GameButtonId.Map_Bathroom, GameButtonId.Common_Popup_Close })
-			MapObjects.Button (tPopup, tId);
-		((GameObject)Resources.Load (GameMainController.SceneResourcePrefix + pSceneId)).GetComponent<GameStatusSceneManagerBase> ().mHomePopupPrefabName = tPopup;
+		((GameObject)Resources.Load (GameMainController.SceneResourcePrefix + pSceneId)).GetComponent<GameStatusSceneManagerBase> ().mHomePopupPrefabName = SceneObjects.HomePopup ("Room Home Popup");
 	}
 
 	/// <summary>A food of the kitchen's tool bar (count, lock and free marks, video unlock) and the tip's finger and
