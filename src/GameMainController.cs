@@ -77,6 +77,8 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 
 		int tUILayer = LayerMask.NameToLayer ("UI");
 		GameObject tScreenRoot = AddObject ("UI Root", transform, tUILayer);
+		// Away from the 3D scene, so that the rays of the UI camera and of the main camera meet only their own colliders.
+		tScreenRoot.transform.localPosition = new Vector3 (1000f, 0f, 0f);
 		tScreenRoot.AddComponent<UIRoot> ();
 		// As NGUI lays it out: the scenes' UI goes under the UI camera (the clinic and park find it as their parent).
 		GameObject tUICamera = AddObject ("Camera", tScreenRoot.transform, tUILayer);
@@ -84,7 +86,9 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		tUICamera.tag = "UI_Root";
 		Camera tCamera = tUICamera.AddComponent<Camera> ();
 		tCamera.orthographic = true;
-		tCamera.orthographicSize = 384f;
+		tCamera.orthographicSize = 1f;
+		tCamera.nearClipPlane = -10f;
+		tCamera.farClipPlane = 10f;
 		tCamera.cullingMask = 1 << tUILayer;
 		tUICamera.AddComponent<UICamera> ();
 
@@ -115,7 +119,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 	{
 		GameObject tObject = new GameObject (pName);
 		tObject.layer = pLayer;
-		tObject.transform.parent = pParent;
+		tObject.transform.SetParent (pParent, false);
 		return tObject;
 	}
 

@@ -144,6 +144,12 @@ public class UIRoot : MonoBehaviour
 	public int activeHeight {
 		get { return manualHeight; }
 	}
+
+	/// <summary>As the toolkit does: the root is scaled so that activeHeight pixels span the height (2 units) of its orthographic camera.</summary>
+	void Awake ()
+	{
+		transform.localScale = Vector3.one * (2f / activeHeight);
+	}
 }
 
 public class UIAtlas : MonoBehaviour

@@ -605,13 +605,55 @@ namespace UnityEngine
 			return tFound;
 		}
 
+		/// <summary>
+		/// A sphere cast touches the box where the sphere's centre first comes within the radius of it (a box at an edge
+		/// is touched later than one faced square on). From the entry into the enlarged box, the distance along the ray
+		/// falls to its least and rises again, so the least is found by golden section and the touch by halving.
+		/// </summary>
+		private static bool SphereContact (Bounds pBox, Ray pRay, float pRadius, ref float pDistance)
+		{
+			float tLow = pDistance, tHigh = pDistance + 2f * (pBox.extents.magnitude + pRadius);
+			for (int i = 0; i < 60; i++) {
+				float tA = tHigh - (tHigh - tLow) * 0.618034f, tB = tLow + (tHigh - tLow) * 0.618034f;
+				if (DistanceToBox (pBox, pRay.GetPoint (tA)) <= DistanceToBox (pBox, pRay.GetPoint (tB)))
+					tHigh = tB;
+				else
+					tLow = tA;
+			}
+			float tNearest = (tLow + tHigh) * 0.5f;
+			if (DistanceToBox (pBox, pRay.GetPoint (tNearest)) > pRadius)
+				return false;
+			float tFrom = pDistance;
+			for (int i = 0; i < 60; i++) {
+				float tMid = (tFrom + tNearest) * 0.5f;
+				if (DistanceToBox (pBox, pRay.GetPoint (tMid)) > pRadius)
+					tFrom = tMid;
+				else
+					tNearest = tMid;
+			}
+			pDistance = tNearest;
+			return true;
+		}
+
+		private static float DistanceToBox (Bounds pBox, Vector3 pPoint)
+		{
+			Vector3 tMin = pBox.min, tMax = pBox.max;
+			float tX = Mathf.Max (Mathf.Max (tMin.x - pPoint.x, 0f), pPoint.x - tMax.x);
+			float tY = Mathf.Max (Mathf.Max (tMin.y - pPoint.y, 0f), pPoint.y - tMax.y);
+			float tZ = Mathf.Max (Mathf.Max (tMin.z - pPoint.z, 0f), pPoint.z - tMax.z);
+			return Mathf.Sqrt (tX * tX + tY * tY + tZ * tZ);
+		}
+
 		internal static bool RaycastCollider (Collider pCollider, Ray pRay, float pRadius, float pMaxDistance, out RaycastHit pHit)
 		{
 			pHit = new RaycastHit ();
 			Bounds tBounds = pCollider.bounds;
-			tBounds.Expand (pRadius * 2f);
+			Bounds tExpanded = tBounds;
+			tExpanded.Expand (pRadius * 2f);
 			float tDistance;
-			if (!pCollider.enabled || !tBounds.IntersectRay (pRay, out tDistance) || tDistance > pMaxDistance)
+			if (!pCollider.enabled || !tExpanded.IntersectRay (pRay, out tDistance) || tDistance > pMaxDistance)
+				return false;
+			if (pRadius > 0f && !SphereContact (tBounds, pRay, pRadius, ref tDistance))
 				return false;
 			Vector3 tPoint = pRay.GetPoint (tDistance);
 			Vector3 tFromCenter = tPoint - tBounds.center;

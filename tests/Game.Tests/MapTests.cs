@@ -93,11 +93,11 @@ public class MapTests : GameTest
 
 		FingerGestures.RaiseDrag (ContinuousGesturePhase.Started, tFrom, tFrom, Vector2.zero);
 		FingerGestures.RaiseDrag (ContinuousGesturePhase.Updated, tFrom, tFrom + new Vector2 (100f, 0f), new Vector2 (100f, 0f));
-		Assert.Equal (new Vector3 (100f, 0f, 0f), MapPanel.localPosition);
+		Assert.True (Vector3.Distance (new Vector3 (100f, 0f, 0f), MapPanel.localPosition) < 0.01f);
 		FingerGestures.RaiseDrag (ContinuousGesturePhase.Updated, tFrom, tFrom + new Vector2 (900f, 300f), new Vector2 (800f, 300f));
 		FingerGestures.RaiseDrag (ContinuousGesturePhase.Ended, tFrom, tFrom + new Vector2 (900f, 300f), Vector2.zero);
 		// The 1366 x 768 map on a 1024 x 768 screen: x up to (1366 - 1024) / 2, no room in y.
-		Assert.Equal (new Vector3 (171f, 0f, 0f), MapPanel.localPosition);
+		Assert.True (Vector3.Distance (new Vector3 (171f, 0f, 0f), MapPanel.localPosition) < 0.01f);
 
 		FingerGestures.RaisePinch (ContinuousGesturePhase.Started, 0f);
 		FingerGestures.RaisePinch (ContinuousGesturePhase.Updated, 100f);
