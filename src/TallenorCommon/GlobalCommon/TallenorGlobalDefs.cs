@@ -27,17 +27,11 @@ namespace TallenorCommon.GlobalCommon
 				Debug.LogWarning ("TallenorGlobalDefs.AddChild: no prefab to add" + (parent != null ? " under '" + parent.name + "'" : string.Empty) + ".");
 				return null;
 			}
-			GameObject tChild = (GameObject)Object.Instantiate (prefab);
+			GameObject tChild = NGUITools.AddChild (parent, prefab);
 			if (name != null)
 				tChild.name = name;
-			if (parent != null) {
-				Transform tTrans = tChild.transform;
-				tTrans.SetParent (parent.transform, false);
-				tTrans.localPosition = Vector3.zero;
-				tTrans.localRotation = Quaternion.identity;
-				tTrans.localScale = Vector3.one;
-				SetLayer (tTrans, parent.layer);
-			}
+			if (parent != null)
+				SetLayer (tChild.transform, parent.layer);
 			return tChild;
 		}
 
