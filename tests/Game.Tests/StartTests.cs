@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class StartTests : GameTest
 {
@@ -15,9 +16,10 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
-	public void TheHomePopupTakesTheMapToTheKitchenThroughTheSceneLifecycle ()
+	public void TheHomePopupTakesTheMapToTheFreeKitchenThroughTheSceneLifecycleWithNoLockMask ()
 	{
 		SceneObjects.RegisterKitchen ();
+		SceneObjects.RegisterLockMask ();
 		StartGame ();
 		GameObject tMapUi = GameObject.Find ("Map Panel").transform.parent.gameObject;
 
@@ -29,6 +31,8 @@ public class StartTests : GameTest
 		Assert.True (Button (GameButtonId.Common_Scene_Feed).GetComponent<GameUISlectSceneButton> ().Select, "the kitchen's InitUI ran");
 		Assert.True (Logged ("[Analytics] Scene_Entry {From_Map_Click: Kitchen_unlocked"), "the kitchen's PlayStart ran");
 		Assert.Equal (GameSceneId.Map, Main.PreSceneID);
+		Run (1f);
+		Assert.Null (Object.FindObjectOfType<GameSceneLockMask> ());
 		AssertNoErrors ();
 	}
 }
