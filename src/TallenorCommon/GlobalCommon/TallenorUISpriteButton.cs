@@ -24,14 +24,9 @@ namespace TallenorCommon.GlobalCommon
 		protected override void Init ()
 		{
 			base.Init ();
+			target = FindTargetSprite (target);
 			if (target == null)
-				target = GetComponent<UISprite> ();
-			if (target == null)
-				target = GetComponentInChildren<UISprite> ();
-			if (target == null) {
-				Debug.LogWarning ("TallenorUISpriteButton '" + name + "': no UISprite to show the button.");
 				return;
-			}
 			if (contentData == null)
 				contentData = new TallenorUISpriteButtonData ();
 			if (string.IsNullOrEmpty (contentData.normalSprite))

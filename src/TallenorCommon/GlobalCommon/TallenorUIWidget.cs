@@ -37,6 +37,18 @@ namespace TallenorCommon.GlobalCommon
 		/// <summary>The widget that shows contentData; null when there is none.</summary>
 		protected abstract UIWidget TargetWidget { get; }
 
+		/// <summary>The sprite that shows the button: the one given, else one on this object or under it (warned when none).</summary>
+		protected UISprite FindTargetSprite (UISprite pTarget)
+		{
+			if (pTarget == null)
+				pTarget = GetComponent<UISprite> ();
+			if (pTarget == null)
+				pTarget = GetComponentInChildren<UISprite> ();
+			if (pTarget == null)
+				Debug.LogWarning (GetType ().Name + " '" + name + "': no UISprite to show the button.");
+			return pTarget;
+		}
+
 		#endregion
 
 		#region Properties
