@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The clinic (GameClinicSceneManager), a paid scene: bought through the store stand-in, entered from the map; its
-/// eight tools dragged onto the puppy, the cure list, the tap on the puppy and the ending.
+/// eight tools dragged onto the puppy, the bug hunt's taps and the splice game's drags, the cure list, the tap on the
+/// puppy and the ending.
 /// </summary>
 public class ClinicTests : GameTest
 {
@@ -120,22 +121,37 @@ public class ClinicTests : GameTest
 		return GameObject.Find ("magnigier_Bugs_parent");
 	}
 
-	/// <summary>The bugs still alive in the popup are killed (the popup's bugs, missing here, report each to the clinic).</summary>
+	/// <summary>The bugs still alive in the popup are tapped.</summary>
 	private static void KillBugs (GameObject pBugs)
 	{
 		foreach (Transform tBug in pBugs.transform)
 			if (tBug.GetComponent<Collider> ().enabled)
-				Clinic.MagnifierKillBugsProgress (tBug.gameObject);
+				UICamera.Tap (tBug.gameObject);
 		Run (2f);
 	}
 
-	/// <summary>The X-ray on the broken bone; the splice game (missing here) reports the bone set.</summary>
-	private static void SetTheBone ()
+	/// <summary>The X-ray on the broken bone, until the splice game has opened.</summary>
+	private static GameClinicSpliceBoneGame FindTheBreak ()
 	{
 		UseOn (GameItemId.Clinic_XrayMachine, ActiveOf ("Sprite_BreakBone_").name);
-		Run (1.2f);
-		Clinic.xRayCompleteCompleteNum = 3;
-		Clinic.XRayMessionCompleteEvent ();
+		Run (1.5f);
+		return UnityEngine.Object.FindObjectOfType<GameClinicSpliceBoneGame> ();
+	}
+
+	/// <summary>A bone piece of the splice game is dragged onto a place and let go.</summary>
+	private static void DropPiece (GameUIDragDropItem pPiece, Transform pPlace)
+	{
+		UICamera.Press (pPiece.gameObject, OnScreen (pPiece.transform.position));
+		UICamera.Drag (OnScreen (pPlace.position));
+		UICamera.Release (null);
+		Run (Frame);
+	}
+
+	/// <summary>The splice game's pieces are set on their places.</summary>
+	private static void SetTheBone (GameClinicSpliceBoneGame pGame)
+	{
+		for (int i = 0; i < pGame.bonePieces.Length; i++)
+			DropPiece (pGame.bonePieces [i], pGame.bonePlaces [i]);
 		Run (2f);
 	}
 
@@ -295,13 +311,15 @@ public class ClinicTests : GameTest
 		GameObject tBone = ActiveOf ("Sprite_BreakBone_");
 		GameObject tSpliceGame = GameObject.Find ("Anchor (Center)").transform.GetChild (0).gameObject;
 
-		UseOn (GameItemId.Clinic_XrayMachine, tBone.name);
-		Run (1.2f);
-		Assert.True (tSpliceGame.activeSelf, "the splice game opened");
-		Clinic.xRayCompleteCompleteNum = 3;
-		Clinic.XRayMessionCompleteEvent ();
-		Run (2f);
+		GameClinicSpliceBoneGame tGame = FindTheBreak ();
+		Assert.True (tGame.gameObject == tSpliceGame && tSpliceGame.activeSelf, "the splice game opened");
+		DropPiece (tGame.bonePieces [0], tGame.bonePlaces [0]);
+		ParticleSystem tParticle = GameObject.Find ("SpliceBoneParticle").GetComponentInChildren<ParticleSystem> ();
+		Assert.True (tParticle.isPlaying && tParticle.transform.position == tGame.bonePlaces [0].position, "the splice particle played there");
+		Assert.Equal (tGame.bonePlaces [0].position, tGame.bonePieces [0].transform.position);
+		SetTheBone (tGame);
 
+		Assert.Equal (3, Clinic.xRayCompleteCompleteNum);
 		Assert.False (tSpliceGame.activeSelf);
 		Assert.False (tBone.activeSelf);
 		Assert.Equal ("puppy_clinic_btn_xray", Item (GameItemId.Clinic_XrayMachine).SelfUISprite.spriteName);
@@ -367,7 +385,7 @@ public class ClinicTests : GameTest
 		SprayScars ();
 		Run (10f);
 		Assert.Equal ("80/100", StarLabel);
-		SetTheBone ();
+		SetTheBone (FindTheBreak ());
 		Tap (GameButtonId.Main_Start);
 		Run (12f);
 		Assert.Equal ("100/100", StarLabel);
@@ -443,7 +461,7 @@ public class ClinicTests : GameTest
 		Assert.False (CureList.IsCheckListShow);
 		GameObject tBugs = FindBugs ();
 		for (int i = 0; i < 2; i++)
-			Clinic.MagnifierKillBugsProgress (tBugs.transform.GetChild (i).gameObject);
+			UICamera.Tap (tBugs.transform.GetChild (i).gameObject);
 		EngineHost.PressKey (KeyCode.Escape);
 		Run (0.5f);
 		Assert.False (tBugs.activeSelf);
@@ -455,6 +473,34 @@ public class ClinicTests : GameTest
 		EngineHost.PressKey (KeyCode.Escape);
 
 		RunUntilSceneReady (GameSceneId.Map);
+		AssertNoErrors ();
+	}
+
+	[Fact]
+	public void ABonePieceLetGoOffItsPlaceGoesBackASetOneStaysAndBackKeepsThemForTheNextTry ()
+	{
+		EnterClinic ();
+		GameClinicSpliceBoneGame tGame = FindTheBreak ();
+		GameUIDragDropItem tPiece = tGame.bonePieces [0];
+		Vector3 tStart = tPiece.transform.localPosition;
+
+		DropPiece (tPiece, tGame.bonePlaces [1]);
+		Assert.Equal (tStart, tPiece.transform.localPosition);
+		Assert.Equal (0, Clinic.xRayCompleteCompleteNum);
+		DropPiece (tPiece, tGame.bonePlaces [0]);
+		DropPiece (tPiece, tGame.bonePlaces [1]);
+		Assert.Equal (tGame.bonePlaces [0].position, tPiece.transform.position);
+		DropPiece (tGame.bonePieces [1], tGame.bonePlaces [1]);
+		EngineHost.PressKey (KeyCode.Escape);
+		Run (0.5f);
+		Assert.False (tGame.gameObject.activeSelf);
+		Assert.False (Checked (GameItemId.Clinic_XrayMachine));
+		Assert.Same (tGame, FindTheBreak ());
+		Assert.Equal (tGame.bonePlaces [1].position, tGame.bonePieces [1].transform.position);
+		DropPiece (tGame.bonePieces [2], tGame.bonePlaces [2]);
+		Run (2f);
+
+		Assert.True (Checked (GameItemId.Clinic_XrayMachine), "the third piece sets the bone");
 		AssertNoErrors ();
 	}
 

@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// The clinic as the engine hands it out: its scene prefab with the UI (tool bar with the eight tools, the sick spots
 /// on the puppy, the plate, the bug popup, the X-ray and magnifier parts, the cure list, the particles), the level
-/// (the finish particle), the puppy doll, the star, gift and firework prefabs, the splice games and the puppy's
-/// body item (its "character_body_001" gives the skin tint). UI coordinates are world units; nothing with a collider
-/// sits near the origin, where the main camera looks at the puppy.
+/// (the finish particle), the puppy doll, the star, gift and firework prefabs, the splice games (bone pieces and their
+/// places) and the puppy's body item (its "character_body_001" gives the skin tint). UI coordinates are world units;
+/// nothing with a collider sits near the origin, where the main camera looks at the puppy.
 /// </summary>
 public static class ClinicObjects
 {
@@ -67,8 +67,11 @@ public static class ClinicObjects
 		MapObjects.Child (tUi, "CameraMagnifier");
 		MapObjects.Child (tUi, "Sprite_findBug").AddComponent<UISprite> ();
 		GameObject tBugs = MapObjects.Child (tUi, "magnigier_Bugs_parent");
-		for (int i = 0; i < 5; i++)
-			SceneObjects.Place (MapObjects.Child (tBugs, "Bug " + i), -200 + i * 100, 300).AddComponent<BoxCollider> ().size = new Vector3 (60, 60, 1);
+		for (int i = 0; i < 5; i++) {
+			GameObject tBug = SceneObjects.Place (MapObjects.Child (tBugs, "Bug " + i), -200 + i * 100, 300);
+			tBug.AddComponent<BoxCollider> ().size = new Vector3 (60, 60, 1);
+			tBug.AddComponent<GameClinicBugItem> ();
+		}
 		MapObjects.Child (MapObjects.Child (tUi, "Texture_Skin"), "Skin").AddComponent<UITexture> ();
 		CureList (tUi);
 		MapObjects.Child (tUi, "Panel_Center_gift");
@@ -84,7 +87,7 @@ public static class ClinicObjects
 		tClinic.mGetGiftPrefab = SceneObjects.Gift ("Clinic", GameButtonId.Feed_Gift);
 		tClinic.BubblePromptPrefab = SceneObjects.Prompt ("Clinic");
 		for (int i = 0; i < 3; i++)
-			MapObjects.Asset ("SpliceBonesParent_" + i);
+			SpliceGame (MapObjects.Asset ("SpliceBonesParent_" + i));
 
 		// The puppy's body item, with the body mesh whose texture's centre pixel tints the skin.
 		Texture2D tSkin = new Texture2D (2, 2);
@@ -111,6 +114,21 @@ public static class ClinicObjects
 			tItem.childEffectObj = MapObjects.Child (tTool, "Working");
 		if (pId == GameItemId.Clinic_DrugSpray)
 			MapObjects.Child (tTool, "Spray").AddComponent<ParticleSystem> ();
+	}
+
+	/// <summary>A splice game: three bone pieces on the left, their places on the right.</summary>
+	static void SpliceGame (GameObject pGame)
+	{
+		GameClinicSpliceBoneGame tGame = pGame.AddComponent<GameClinicSpliceBoneGame> ();
+		tGame.bonePieces = new GameUIDragDropItem[3];
+		tGame.bonePlaces = new Transform[3];
+		for (int i = 0; i < 3; i++) {
+			GameObject tPiece = SceneObjects.Place (MapObjects.Child (pGame, "Bone Piece " + i), -300, 150 - i * 150);
+			tPiece.AddComponent<BoxCollider> ().size = new Vector3 (100, 100, 1);
+			tGame.bonePieces [i] = tPiece.AddComponent<GameUIDragDropItem> ();
+			tGame.bonePlaces [i] = SceneObjects.Place (MapObjects.Child (pGame, "Bone Place " + i), 200, 150 - i * 150).transform;
+		}
+		SceneObjects.SetLayer (pGame.transform, LayerMask.NameToLayer ("UI"));
 	}
 
 	/// <summary>A sick spot (or the plate): its check type, a collider, and the sprite under it.</summary>
