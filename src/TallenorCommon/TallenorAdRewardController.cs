@@ -7,7 +7,8 @@ using TabTale.Plugins.PSDK;
 /// <summary>
 /// The game's door to the publisher SDK: analytics events (counted events, with or without parameters, and
 /// timed events) and rewarded videos. PlayRewardVideo is a coroutine body the caller runs with StartCoroutine.
-/// RefreshRvEvent is raised by the game wherever the rewarded-video state may have changed.
+/// RefreshRvEvent is raised by the game wherever the rewarded-video state may have changed, and when the SDK tells
+/// that a video has become ready.
 /// </summary>
 public class TallenorAdRewardController
 {
@@ -21,6 +22,14 @@ public class TallenorAdRewardController
 				sSharedController = new TallenorAdRewardController ();
 			return sSharedController;
 		}
+	}
+
+	private TallenorAdRewardController ()
+	{
+		PSDKMgr.Instance.GetRewardedAdsService ().onRewardedAdIsReady += delegate {
+			if (RefreshRvEvent != null)
+				RefreshRvEvent ();
+		};
 	}
 
 	#endregion

@@ -1,6 +1,6 @@
 // Stand-in for the publisher SDK (TabTale.Plugins.PSDK: ads and analytics service): a plain stand-in, not rebuilt.
 // The back key is not taken; analytics events are written as log lines; no rewarded video is ready unless a
-// test's own call (PsdkRewardedAds.MakeAdReadyForTest) makes one ready.
+// test's own call (PsdkRewardedAds.MakeAdReadyForTest) makes one ready, telling it as the SDK does when one loads.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -74,15 +74,21 @@ namespace TabTale.Plugins.PSDK
 		/// <summary>Raised when a shown video closes; true: the video was watched to the end.</summary>
 		public event Action<bool> onRewardedAdClosed;
 
+		/// <summary>Raised when a video has loaded and is ready to show.</summary>
+		public event Action onRewardedAdIsReady;
+
 		public bool IsAdReady ()
 		{
 			return mAdReady;
 		}
 
-		/// <summary>For tests only: the next IsAdReady answers true, until ShowAd uses it.</summary>
+		/// <summary>For tests only: a video loads (raising onRewardedAdIsReady); IsAdReady answers true until ShowAd uses it.</summary>
 		public void MakeAdReadyForTest ()
 		{
 			mAdReady = true;
+			Action tHandler = onRewardedAdIsReady;
+			if (tHandler != null)
+				tHandler ();
 		}
 
 		/// <summary>Shows a ready video (raising onRewardedAdClosed(true)); false, with nothing raised, if none is ready.</summary>

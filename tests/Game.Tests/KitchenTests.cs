@@ -169,7 +169,6 @@ public class KitchenTests : GameTest
 			if (Portions (tId) == 0) {
 				Assert.True (tData.isLock, tId + " has no portion and is locked");
 				PSDKMgr.Instance.GetRewardedAdsService ().MakeAdReadyForTest ();
-				TallenorAdRewardController.SharedController.RefreshRvEvent ();
 				Assert.True (tData.isGetFreeState, tId + " offers a video");
 				DragOntoBowl (tId);
 				Assert.Equal (1, Portions (tId));
