@@ -50,9 +50,12 @@ public class GameUIRaceFinishePopup : MonoBehaviour
 	public bool mIsAddGiftNum;
 
 	/// <summary>
-	/// A rewarded video is ready, so the replay can be offered.
+	/// A rewarded video is ready, so the replay can be offered (read as it is when Replay is tapped).
 	/// </summary>
-	public bool mIsCanReset;
+	public bool mIsCanReset
+	{
+		get { return TallenorAdRewardController.SharedController != null && TallenorAdRewardController.SharedController.IsRvAdsReady(); }
+	}
 
 	#endregion
 
@@ -72,7 +75,6 @@ public class GameUIRaceFinishePopup : MonoBehaviour
 	{
 		mGifeNum = Mathf.Max(0, pAddGiftNum);
 		mIsAddGiftNum = mGifeNum > 0;
-		mIsCanReset = TallenorAdRewardController.SharedController != null && TallenorAdRewardController.SharedController.IsRvAdsReady();
 
 		if (winTitleObj != null)
 		{
@@ -82,10 +84,7 @@ public class GameUIRaceFinishePopup : MonoBehaviour
 		{
 			loseTitleObj.SetActive(!pIsWin);
 		}
-		if (resetVideoFlagObj != null)
-		{
-			resetVideoFlagObj.SetActive(mIsCanReset);
-		}
+		RefreshResetVideoFlag();
 		SetLabel(unitBoneNumLabel, pUnitBoneNum);
 		SetLabel(boneNumLabel, 0);
 		SetLabel(giftNumLabel, 0);
@@ -138,6 +137,27 @@ public class GameUIRaceFinishePopup : MonoBehaviour
 		}
 		SetLabel(giftNumLabel, mGifeNum);
 		mCountRoutine = null;
+	}
+
+	private void OnEnable()
+	{
+		TallenorAdRewardController.SharedController.RefreshRvEvent += RefreshResetVideoFlag;
+	}
+
+	private void OnDisable()
+	{
+		TallenorAdRewardController.SharedController.RefreshRvEvent -= RefreshResetVideoFlag;
+	}
+
+	/// <summary>
+	/// The video badge follows whether a video is ready, when the popup opens and on each RefreshRvEvent.
+	/// </summary>
+	private void RefreshResetVideoFlag()
+	{
+		if (resetVideoFlagObj != null)
+		{
+			resetVideoFlagObj.SetActive(mIsCanReset);
+		}
 	}
 
 	private void PlayAudio(GameAudioClipType pType)

@@ -177,22 +177,25 @@ public class RaceTests : GameTest
 	}
 
 	[Fact]
-	public void TheFinishScreenReplaysAfterAWatchedVideoAndGoesToPainting ()
+	public void TheFinishScreenReplaysAfterAVideoReadySinceItOpenedIsWatchedAndGoesToPainting ()
 	{
 		RaceObjects.Register (() => RaceObjects.Obstacle (GameRaceObstacleId.Obstacle_Finished, 3f, 0f, 3f));
 		EnterRace ();
-		PSDKMgr.Instance.GetRewardedAdsService ().MakeAdReadyForTest ();
 		Assert.True (RunUntil (() => Find ("Popup - Obj - RaceFinish") != null));
+		GameObject tVideoFlag = Find ("Popup - Obj - RaceFinish").GetComponent<GameUIRaceFinishePopup> ().resetVideoFlagObj;
+		Assert.False (tVideoFlag.activeSelf);
+		Tap (GameButtonId.Race_Finish_Reset);
+		Run (1f);
+		Assert.True (Logged ("[Analytics] Video_Item_Not_Available_Clicked {Race: Race_Reset}"));
+		Assert.NotNull (Find ("Popup - Obj - RaceFinish"));
+		PSDKMgr.Instance.GetRewardedAdsService ().MakeAdReadyForTest ();
+		Assert.True (tVideoFlag.activeSelf, "the replay offers the video");
 		Tap (GameButtonId.Race_Finish_Reset);
 		Assert.True (RunUntil (() => Main.PreSceneID == GameSceneId.Race), "the race starts again");
 		RunUntilSceneReady (GameSceneId.Race);
 		Assert.True (Logged ("[Analytics] Video_Item_Available_Clicked {Race: Race_Reset}"));
 
 		Assert.True (RunUntil (() => Find ("Popup - Obj - RaceFinish") != null));
-		Tap (GameButtonId.Race_Finish_Reset);
-		Run (1f);
-		Assert.True (Logged ("[Analytics] Video_Item_Not_Available_Clicked {Race: Race_Reset}"));
-		Assert.NotNull (Find ("Popup - Obj - RaceFinish"));
 		Tap (GameButtonId.Map_PaintGame);
 		RunUntilSceneReady (GameSceneId.PaintGame);
 		Assert.True (Logged ("[Analytics] Race_Click_Painting {Click: Click}"));

@@ -28,6 +28,7 @@ public static class RaceObjects
 		tPopup.winTitleObj = MapObjects.Child (tFinish, "Win");
 		tPopup.loseTitleObj = MapObjects.Child (tFinish, "Lose");
 		tPopup.giftNumLabel = MapObjects.Child (tFinish, "Gifts").AddComponent<UILabel> ();
+		tPopup.resetVideoFlagObj = MapObjects.Child (tFinish, "Video");
 		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Race_Finish_OK, GameButtonId.Race_Finish_Close, GameButtonId.Race_Finish_Reset, GameButtonId.Map_PaintGame })
 			MapObjects.Button (tFinish, tId);
 
