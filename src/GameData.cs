@@ -187,7 +187,6 @@ public class GameData
 			}
 			PlayerPrefs.SetInt(KEY_SCENE_RELEASED + tSceneId.ToString(), pRelease ? 1 : 0);
 		}
-		SavePublicFields();
 	}
 
 	#endregion
@@ -312,7 +311,6 @@ public class GameData
 		int tCount = Math.Max(0, GetConsumeRemainingCount(pCategory) + pCount);
 		mConsumeRemainingCounts[pCategory] = tCount;
 		PlayerPrefs.SetInt(KEY_CONSUME_COUNT + pCategory.ToString(), tCount);
-		SavePublicFields();
 		return tCount;
 	}
 
@@ -365,7 +363,6 @@ public class GameData
 	{
 		mConsumeAllCountsReleased = true;
 		PlayerPrefs.SetInt(KEY_CONSUME_ALL_RELEASED, 1);
-		SavePublicFields();
 	}
 
 	public bool ConsumeParkToyLimitationIsReleased()
@@ -377,7 +374,6 @@ public class GameData
 	{
 		mConsumeParkToyReleased = true;
 		PlayerPrefs.SetInt(KEY_CONSUME_PARK_TOY_RELEASED, 1);
-		SavePublicFields();
 	}
 
 	/// <summary>
@@ -387,7 +383,6 @@ public class GameData
 	{
 		mConsumeTempReleased.Add(pCategory);
 		PlayerPrefs.SetInt(KEY_CONSUME_TEMP_RELEASED + pCategory.ToString(), 1);
-		SavePublicFields();
 	}
 
 	public void ClearTempReleaseConsume()
@@ -397,7 +392,6 @@ public class GameData
 		{
 			PlayerPrefs.SetInt(KEY_CONSUME_TEMP_RELEASED + tCategory.ToString(), 0);
 		}
-		SavePublicFields();
 	}
 
 	#endregion
@@ -419,7 +413,6 @@ public class GameData
 		if (mRvRewardItems.Add(pItemName))
 		{
 			SaveRvRewardItems();
-			SavePublicFields();
 		}
 	}
 
@@ -444,11 +437,21 @@ public class GameData
 
 	#region Feed
 
+	private int mFeedStarCountValue = 0;
+
 	/// <summary>
 	/// Stars of the kitchen bar (0-100), set by the kitchen when it is left and reset by the race.
-	/// Saved with every record write.
+	/// Saved when set.
 	/// </summary>
-	public int mFeedStarCount = 0;
+	public int mFeedStarCount
+	{
+		get { return mFeedStarCountValue; }
+		set
+		{
+			mFeedStarCountValue = value;
+			PlayerPrefs.SetInt(KEY_FEED_STAR_COUNT, value);
+		}
+	}
 
 	// Per food, three steps played together: the puppy, the container and the food itself. The
 	// arrays of one food have the same length; the puppy's step sets the step's length, so its
@@ -512,7 +515,6 @@ public class GameData
 	{
 		mGiftCount = Math.Max(0, mGiftCount + pCount);
 		PlayerPrefs.SetInt(KEY_GIFT_COUNT, mGiftCount);
-		SavePublicFields();
 	}
 
 	#endregion
@@ -605,7 +607,6 @@ public class GameData
 	{
 		mAllPuppiesUnlocked = true;
 		PlayerPrefs.SetInt(KEY_PUPPIES_UNLOCKED, 1);
-		SavePublicFields();
 	}
 
 	/// <summary>
@@ -627,7 +628,6 @@ public class GameData
 			}
 			mCurSelectPuppy = value;
 			PlayerPrefs.SetInt(KEY_CUR_SELECT_PUPPY, (int)value);
-			SavePublicFields();
 		}
 	}
 
@@ -705,10 +705,20 @@ public class GameData
 	private bool mIsFirstOpenGame = true;
 	private int mIsFristEnterRace = 1;
 
+	private bool mRateusShowedValue = false;
+
 	/// <summary>
-	/// Set when the rate-us popup was shown; saved with every record write.
+	/// Set when the rate-us popup was shown; saved when set.
 	/// </summary>
-	public bool mRateusShowed = false;
+	public bool mRateusShowed
+	{
+		get { return mRateusShowedValue; }
+		set
+		{
+			mRateusShowedValue = value;
+			PlayerPrefs.SetInt(KEY_RATEUS_SHOWED, value ? 1 : 0);
+		}
+	}
 
 	/// <summary>
 	/// The rate-us popup is offered once, from the third start of the game on.
@@ -722,7 +732,6 @@ public class GameData
 		{
 			mIsFirstOpenGame = value;
 			PlayerPrefs.SetInt(KEY_FIRST_OPEN_GAME, value ? 1 : 0);
-			SavePublicFields();
 		}
 	}
 
@@ -738,7 +747,6 @@ public class GameData
 	public void saveFristRace()
 	{
 		PlayerPrefs.SetInt(KEY_FIRST_ENTER_RACE, mIsFristEnterRace);
-		SavePublicFields();
 	}
 
 	public bool CanShowRetausPopup
@@ -781,14 +789,12 @@ public class GameData
 	{
 		mInvitationRemainingTimes = Mathf.Clamp(mInvitationRemainingTimes + pCount, 0, INVITATION_MAX_REMAINING_TIMES);
 		PlayerPrefs.SetInt(KEY_INVITATION_REMAINING_TIMES, mInvitationRemainingTimes);
-		SavePublicFields();
 	}
 
 	public void InvitationReleaseRemainingTimesLimitation()
 	{
 		mInvitationTimesReleased = true;
 		PlayerPrefs.SetInt(KEY_INVITATION_RELEASED, 1);
-		SavePublicFields();
 	}
 
 	/// <summary>
@@ -819,7 +825,6 @@ public class GameData
 	public void DailyRaceTicketSaveDate()
 	{
 		PlayerPrefs.SetString(KEY_DAILY_RACE_TICKET_DATE, DateTime.Today.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
-		SavePublicFields();
 	}
 
 	#endregion
@@ -839,8 +844,8 @@ public class GameData
 	}
 
 	/// <summary>
-	/// Seconds played in all starts. Read when the app closes or loses focus, so the total and the
-	/// public fields are saved here too.
+	/// Seconds played in all starts. Read when the app closes or loses focus, so the total is saved
+	/// here too.
 	/// </summary>
 	public int GameDuration
 	{
@@ -848,7 +853,6 @@ public class GameData
 		{
 			int tDuration = CurrentGameDuration;
 			PlayerPrefs.SetInt(KEY_GAME_DURATION, tDuration);
-			SavePublicFields();
 			return tDuration;
 		}
 	}
@@ -874,7 +878,6 @@ public class GameData
 	{
 		mAdsIsRemoved = true;
 		PlayerPrefs.SetInt(KEY_ADS_REMOVED, 1);
-		SavePublicFields();
 	}
 
 	#endregion
@@ -1084,27 +1087,17 @@ public class GameData
 			}
 		}
 
-		mFeedStarCount = Mathf.Clamp(PlayerPrefs.GetInt(KEY_FEED_STAR_COUNT, 0), 0, 100);
+		mFeedStarCountValue = Mathf.Clamp(PlayerPrefs.GetInt(KEY_FEED_STAR_COUNT, 0), 0, 100);
 		mGiftCount = Math.Max(0, PlayerPrefs.GetInt(KEY_GIFT_COUNT, 0));
 		mIsFirstOpenGame = PlayerPrefs.GetInt(KEY_FIRST_OPEN_GAME, 1) == 1;
 		mIsFristEnterRace = PlayerPrefs.GetInt(KEY_FIRST_ENTER_RACE, 1);
-		mRateusShowed = PlayerPrefs.GetInt(KEY_RATEUS_SHOWED, 0) == 1;
+		mRateusShowedValue = PlayerPrefs.GetInt(KEY_RATEUS_SHOWED, 0) == 1;
 
 		mInvitationRemainingTimes = Mathf.Clamp(PlayerPrefs.GetInt(KEY_INVITATION_REMAINING_TIMES, 0), 0, INVITATION_MAX_REMAINING_TIMES);
 		mInvitationTimesReleased = PlayerPrefs.GetInt(KEY_INVITATION_RELEASED, 0) == 1;
 
 		mSessionNumber = Math.Max(0, PlayerPrefs.GetInt(KEY_SESSION_NUMBER, 0));
 		mPreviousGameDuration = Math.Max(0, PlayerPrefs.GetInt(KEY_GAME_DURATION, 0));
-	}
-
-	/// <summary>
-	/// The fields the scenes set directly (feed stars, rate-us shown) have no setter, so they are
-	/// written along with every other change.
-	/// </summary>
-	private void SavePublicFields()
-	{
-		PlayerPrefs.SetInt(KEY_FEED_STAR_COUNT, mFeedStarCount);
-		PlayerPrefs.SetInt(KEY_RATEUS_SHOWED, mRateusShowed ? 1 : 0);
 	}
 
 	/// <summary>
@@ -1131,9 +1124,11 @@ public class GameData
 		PlayerPrefs.SetInt(KEY_CONSUME_PARK_TOY_RELEASED, mConsumeParkToyReleased ? 1 : 0);
 		SaveRvRewardItems();
 
+		PlayerPrefs.SetInt(KEY_FEED_STAR_COUNT, mFeedStarCountValue);
 		PlayerPrefs.SetInt(KEY_GIFT_COUNT, mGiftCount);
 		PlayerPrefs.SetInt(KEY_FIRST_OPEN_GAME, mIsFirstOpenGame ? 1 : 0);
 		PlayerPrefs.SetInt(KEY_FIRST_ENTER_RACE, mIsFristEnterRace);
+		PlayerPrefs.SetInt(KEY_RATEUS_SHOWED, mRateusShowedValue ? 1 : 0);
 
 		PlayerPrefs.SetInt(KEY_INVITATION_REMAINING_TIMES, mInvitationRemainingTimes);
 		PlayerPrefs.SetInt(KEY_INVITATION_RELEASED, mInvitationTimesReleased ? 1 : 0);
@@ -1141,7 +1136,6 @@ public class GameData
 		PlayerPrefs.SetInt(KEY_SESSION_NUMBER, mSessionNumber);
 		PlayerPrefs.SetInt(KEY_GAME_DURATION, CurrentGameDuration);
 
-		SavePublicFields();
 		PlayerPrefs.Save();
 	}
 

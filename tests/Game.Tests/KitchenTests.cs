@@ -307,7 +307,7 @@ public class KitchenTests : GameTest
 	}
 
 	[Fact]
-	public void TheKitchenKeepsItsBarWhenThePlayerComesBack ()
+	public void TheKitchenKeepsItsBarWhenThePlayerComesBackAndAfterARestart ()
 	{
 		EnterKitchen ();
 		DragOntoBowl (GameItemId.Feed_DogFood);
@@ -321,6 +321,11 @@ public class KitchenTests : GameTest
 		Run (0.1f);
 		Assert.Equal ("20/100", StarLabel);
 		Assert.Equal (0.2f, GameObject.FindWithTag ("Scene_StatusObj").GetComponent<UISlider> ().value, 3);
+
+		Restart ();
+		EnterKitchen ();
+		Run (0.1f);
+		Assert.Equal ("20/100", StarLabel);
 		AssertNoErrors ();
 	}
 

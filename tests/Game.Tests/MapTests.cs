@@ -133,7 +133,7 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
-	public void TheThirdSessionAsksToRateTheGame ()
+	public void TheThirdSessionAsksToRateTheGameOnce ()
 	{
 		PlayerPrefs.SetInt ("GameData_SessionNumber", 2);
 		StartGame ();
@@ -146,6 +146,12 @@ public class MapTests : GameTest
 		Run (1f);
 		Assert.Null (GameObject.Find ("common_retaus(Clone)"));
 		Assert.False (Main.MainScreenMask.ColliderEnabled);
+
+		Restart ();
+		StartGame ();
+		Run (0.5f);
+		Assert.Equal (4, GameData.SharedData.SessionNumber);
+		Assert.Null (GameObject.Find ("common_retaus(Clone)"));
 		AssertNoErrors ();
 	}
 

@@ -19,6 +19,20 @@ public abstract class GameTest : IDisposable
 	{
 		EngineHost.Reset ();
 		EngineHost.PersistentDataPath = mDataPath;
+		ClearStatics ();
+		NativeStoreKit.ResetForTest ();
+		Application.logMessageReceived += OnLog;
+	}
+
+	/// <summary>The game quit and is started again: a new world and the game's static state cleared, so the saved data is read again from its file.</summary>
+	protected static void Restart ()
+	{
+		EngineHost.Reset ();
+		ClearStatics ();
+	}
+
+	static void ClearStatics ()
+	{
 		SetStatic (typeof(GameData), "sSharedData", null);
 		SetStatic (typeof(TallenorDressAssetManager), "sSharedManager", null);
 		SetStatic (typeof(GameInvitationController), "HadShowInvitation", true);
@@ -30,8 +44,6 @@ public abstract class GameTest : IDisposable
 		SetStatic (typeof(TallenorAdRewardController), "sSharedController", null);
 		SetStatic (typeof(TabTale.Plugins.PSDK.PSDKMgr), "sInstance", null);
 		SetStatic (typeof(GameRaceObstacle), "onTriggerPuppy", null);
-		NativeStoreKit.ResetForTest ();
-		Application.logMessageReceived += OnLog;
 	}
 
 	public void Dispose ()
