@@ -80,7 +80,8 @@ public class GamePluginManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Asks the store for the infos of every product and waits for the answer.
+	/// Asks the store for the infos of every product and waits for the answer; each price it
+	/// carries goes to its product.
 	/// </summary>
 	public IEnumerator StoreKitUpdateProductInfos()
 	{
@@ -92,9 +93,11 @@ public class GamePluginManager : MonoBehaviour
 
 		bool tFinished = false;
 		bool tUpdated = false;
-		NativeStoreKit.RequestProductInfos(tBundleIds.ToArray(), (bool pSucceeded) =>
+		NativeStoreKit.ProductInfo[] tInfos = null;
+		NativeStoreKit.RequestProductInfos(tBundleIds.ToArray(), (bool pSucceeded, NativeStoreKit.ProductInfo[] pInfos) =>
 		{
 			tUpdated = pSucceeded;
+			tInfos = pInfos;
 			tFinished = true;
 		});
 
@@ -107,6 +110,16 @@ public class GamePluginManager : MonoBehaviour
 		if (!tUpdated)
 		{
 			Debug.LogWarning("[GamePluginManager] Store product infos were not updated.");
+			yield break;
+		}
+
+		foreach (NativeStoreKit.ProductInfo tInfo in tInfos)
+		{
+			TallenorStoreProductItemData tProduct = FindStoreProduct(tInfo.bundleId);
+			if (tProduct != null)
+			{
+				tProduct.SetPriceInfo(tInfo.price, tInfo.currencySymbol);
+			}
 		}
 	}
 

@@ -210,11 +210,14 @@ public class StoresTests : GameTest
 	#region Full store
 
 	[Fact]
-	public void TheMapsStoreButtonOpensTheFullStoreWithEveryProduct ()
+	public void TheMapsStoreButtonOpensTheFullStoreWithEveryProductAndItsPrice ()
 	{
+		NativeStoreKit.SetPriceForTest ("com.puppycare.removeads", "0.99", "$");
 		OpenMapStore ();
 		Assert.True (Logged ("[Analytics] Got_to_Store {Source: Map_Map_Store}"));
 		AssertStoreLayout ("Store Popup(Clone)");
+		Assert.Equal ("$0.99", Product (Id.RemoveAds).priceLabel.text);
+		Assert.Equal ("", Product (Id.Unlock_All).priceLabel.text);
 
 		TapIn ("Store Popup(Clone)", GameButtonId.Common_Close);
 		Run (1f);
