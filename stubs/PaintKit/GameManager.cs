@@ -1,6 +1,8 @@
 // Stand-in for the paint kit's GameManager (an outside asset that runs the PaintGame level): a small working
-// replacement written for this project from its callers. It keeps the tool the player chose and the UI shield,
-// and raises buttonClickEvent when the kit's home button is clicked.
+// replacement written for this project from its callers. It keeps the tool the player chose, the character chosen
+// in the characters dialog (it takes each SelectCharacterItemButton's selectCharacterEvent) and the UI shield, closes
+// the open characters dialog on Back, and raises buttonClickEvent when the kit's home button is clicked. Built here
+// before the game, it reaches the game's SelectCharacterItemButton and SelectCharacterDialog by their type names.
 using System;
 using UnityEngine;
 
@@ -17,6 +19,9 @@ public class GameManager : MonoBehaviour
 	/// <summary>Raised when the kit's home button is clicked.</summary>
 	public event Action buttonClickEvent;
 
+	/// <summary>The painting's character: its index in CharactersCanvas.allCharacterIcons, as chosen in the dialog.</summary>
+	public int characterIndex;
+
 	#endregion
 
 	private void Awake ()
@@ -27,6 +32,17 @@ public class GameManager : MonoBehaviour
 			tShield.transform.localScale = Vector3.zero;
 			uguiShieldTrans = tShield.transform;
 		}
+	}
+
+	private void Start ()
+	{
+		foreach (Component tItem in FindObjectsOfType (Type.GetType ("SelectCharacterItemButton, Game")))
+			tItem.GetType ().GetField ("selectCharacterEvent").SetValue (tItem, new Action<int> (OnSelectCharacter));
+	}
+
+	private void OnSelectCharacter (int pIndex)
+	{
+		characterIndex = pIndex;
 	}
 
 	/// <summary>The kit's home button calls this: buttonClickEvent is raised.</summary>
@@ -43,9 +59,13 @@ public class GameManager : MonoBehaviour
 		uiEvents.ClearSelection ();
 	}
 
-	/// <summary>The kit opens no panel of its own here, so it takes no back key.</summary>
+	/// <summary>Back with the characters dialog open hides it and is taken; otherwise the kit takes no back key.</summary>
 	public bool ProcessBackEvent ()
 	{
-		return false;
+		Component tDialog = (Component)FindObjectOfType (Type.GetType ("SelectCharacterDialog, Game"));
+		if (tDialog == null || !(bool)tDialog.GetType ().GetProperty ("visible").GetValue (tDialog))
+			return false;
+		tDialog.SendMessage ("Hide");
+		return true;
 	}
 }

@@ -118,9 +118,18 @@ public class PaintTests : GameTest
 	}
 
 	[Fact]
-	public void BackInThePhotoPreviewClosesOnlyThePreviewAndBackAgainLeavesForTheMap ()
+	public void BackClosesTheCharactersDialogThenThePhotoPreviewAndBackAgainLeavesForTheMap ()
 	{
 		EnterPainting ();
+		SelectCharacterDialog tDialog = Object.FindObjectOfType<SelectCharacterDialog> ();
+		tDialog.Show (); // the paint kit's characters button
+		Run (0.5f);
+		EngineHost.PressKey (KeyCode.Escape);
+		Run (0.5f);
+		Assert.False (tDialog.visible);
+		Assert.Equal (Vector3.zero, tDialog.scaleUIParent.transform.localScale);
+		Assert.True (Main.CurSceneId == GameSceneId.PaintGame && Main.mCurrSceneManager.IsPlaying);
+
 		TakePhoto ();
 
 		EngineHost.PressKey (KeyCode.Escape);
@@ -169,8 +178,7 @@ public class PaintTests : GameTest
 		SelectCharacterDialog tDialog = Object.FindObjectOfType<SelectCharacterDialog> ();
 		SelectCharacterItemButton tPuppy = Find<SelectCharacterItemButton> ("Puppy");
 		SelectCharacterItemButton tCat = Find<SelectCharacterItemButton> ("Cat");
-		int tChosen = -1;
-		tPuppy.selectCharacterEvent = tCat.selectCharacterEvent = i => tChosen = i;
+		GameManager tKit = Object.FindObjectOfType<GameManager> ();
 		Assert.Equal (Vector3.zero, tDialog.scaleUIParent.transform.localScale);
 		Assert.False (tPuppy.lockUI.activeSelf || tPuppy.getfreeUI.activeSelf);
 		Assert.True (tCat.getfreeUI.activeSelf && !tCat.lockUI.activeSelf);
@@ -181,18 +189,18 @@ public class PaintTests : GameTest
 		Assert.Equal (Vector3.one, tDialog.scaleUIParent.transform.localScale);
 		EngineHost.PointerClick (tCat.gameObject);
 		Run (0.1f);
-		Assert.Equal (-1, tChosen);
+		Assert.Equal (0, tKit.characterIndex);
 		Assert.True (tCat.isUnLocked && GameData.SharedData.HasRvRewardItem ("Cat"));
 		Assert.False (tCat.getfreeUI.activeSelf || tCat.lockUI.activeSelf);
 		Assert.True (Logged ("[Analytics] Video_Item_Available_Clicked {PaintGame: Cat}"));
 
 		EngineHost.PointerClick (tCat.gameObject);
-		Assert.Equal (1, tChosen);
+		Assert.Equal (1, tKit.characterIndex);
 		Run (0.5f);
 		Assert.False (tDialog.visible);
 		Assert.Equal (Vector3.zero, tDialog.scaleUIParent.transform.localScale);
 		EngineHost.PointerClick (tPuppy.gameObject);
-		Assert.Equal (0, tChosen);
+		Assert.Equal (0, tKit.characterIndex);
 		AssertNoErrors ();
 	}
 
