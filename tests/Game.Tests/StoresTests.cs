@@ -102,7 +102,7 @@ public class StoresTests : GameTest
 	#region Paywall
 
 	[Fact]
-	public void ALockedSceneShowsItsMaskAndTheMiniStoreOfItsProduct ()
+	public void ALockedSceneShowsItsMaskAndTheMiniStoreOfItsProductWhichTheMasksUnlockButtonOpensAgain ()
 	{
 		EnterLockedPark ();
 		Assert.True (Logged ("[Analytics] Scene_Entry {From_Map_Click: Park_locked"));
@@ -121,6 +121,11 @@ public class StoresTests : GameTest
 		Assert.False (ActiveIn ("Scene Lock Mask(Clone)", "Map_Home"));
 		Assert.Matches (@"^\d\d:\d\d:\d\d$", GameObject.Find ("Time").GetComponent<UILabel> ().text);
 		Assert.False (GameData.SharedData.IsSceneAllowEnter (GameSceneId.Park));
+		TapIn ("Scene Lock Mask(Clone)", GameButtonId.SceneLock_UnLock);
+		Run (1f);
+		Assert.True (Shown ("Mini Store Popup(Clone)") && !Shown ("Scene Lock Mask(Clone)"), "the mask's unlock button opens the mini store");
+		TapIn ("Mini Store Popup(Clone)", GameButtonId.Store_Close);
+		Run (1f);
 
 		TapIn ("Scene Lock Mask(Clone)", GameButtonId.Common_Map);
 		RunUntilSceneReady (GameSceneId.Map);

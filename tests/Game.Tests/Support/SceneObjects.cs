@@ -94,11 +94,11 @@ public static class SceneObjects
 		tStore.storeProductPurchaseObjectPrefab.AddComponent<GameStoreProductPurchase> ();
 	}
 
-	/// <summary>The lock mask of a locked scene (Resources "common_scene_lock_mask") with its map, home, store and countdown buttons.</summary>
+	/// <summary>The lock mask of a locked scene (Resources "common_scene_lock_mask") with its map, home, unlock (mini store) and countdown buttons.</summary>
 	public static void RegisterLockMask ()
 	{
 		GameObject tMask = MapObjects.Asset ("Scene Lock Mask");
-		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Common_Map, GameButtonId.Map_Home, GameButtonId.Common_Store, GameButtonId.SceneLock_LeftTime })
+		foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Common_Map, GameButtonId.Map_Home, GameButtonId.SceneLock_UnLock, GameButtonId.SceneLock_LeftTime })
 			MapObjects.Button (tMask, tId);
 		MapObjects.Child (tMask.transform.Find (GameButtonId.SceneLock_LeftTime.ToString ()).gameObject, "Time").AddComponent<UILabel> ();
 		MapObjects.Asset ("common_scene_lock_mask").AddComponent<GameSceneLockMask> ().lockMaskObjectPrefab = tMask;
