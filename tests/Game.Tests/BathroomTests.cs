@@ -273,6 +273,14 @@ public class BathroomTests : GameTest
 	}
 
 	[Fact]
+	public void TheHomeButtonOpensTheHomePopupWhichClosesOnTheBathroom ()
+	{
+		EnterBathroom ();
+		OpenAndCloseTheHomePopup (GameButtonId.Map_Bathroom);
+		AssertNoErrors ();
+	}
+
+	[Fact]
 	public void TheCheckListOpensAndClosesAndTheBackKeyClosesItBeforeLeaving ()
 	{
 		EnterBathroom ();

@@ -169,6 +169,15 @@ public class BedroomTests : GameTest
 	}
 
 	[Fact]
+	public void TheIdleBubblesTapShakesAnItemAndTheHomeButtonOpensTheHomePopup ()
+	{
+		EnterBedroom ();
+		TapTheIdleHint ();
+		OpenAndCloseTheHomePopup (GameButtonId.Map_Bedroom);
+		AssertNoErrors ();
+	}
+
+	[Fact]
 	public void ThePressOnTheLampTogglesTheLight ()
 	{
 		EnterBedroom ();

@@ -140,19 +140,10 @@ public class KitchenTests : GameTest
 	public void AfterEightIdleSecondsABubbleSuggestsAFoodAndATapShakesIt ()
 	{
 		EnterKitchen ();
-		Run (8.5f);
-		GamePrompt tPrompt = UnityEngine.Object.FindObjectOfType<GamePrompt> ();
-		GameUIDragDropItem tFood = tPrompt.mCurItem;
-		Assert.Equal (tFood.GetComponent<UISprite> ().spriteName, tPrompt.categorySprite.spriteName);
-		Tap (GameButtonId.Feed_Prompt);
-		Run (0.5f);
+		GameUIDragDropItem tFood = TapTheIdleHint ();
 
-		Assert.True (tPrompt == null, "the bubble went");
-		Assert.True (tFood.GetComponent<UITweener> ().enabled, "the food shakes");
 		bool tUpperPage = Array.IndexOf (new GameItemId[] { GameItemId.Feed_DogFood, GameItemId.Feed_Cake, GameItemId.Feed_Popsicle, GameItemId.Feed_IceCream }, tFood.mItemId) >= 0;
 		Assert.Equal (tUpperPage ? 768f : 0f, GameObject.Find ("UI - Obj - Foods").transform.localPosition.y, 1);
-		Run (1.5f);
-		Assert.False (tFood.GetComponent<UITweener> ().enabled, "the shake stopped after 1.8 s");
 		AssertNoErrors ();
 	}
 

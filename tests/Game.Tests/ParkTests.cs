@@ -122,6 +122,14 @@ public class ParkTests : GameTest
 	}
 
 	[Fact]
+	public void AfterEightIdleSecondsABubbleSuggestsAToyAndATapShakesIt ()
+	{
+		EnterPark ();
+		TapTheIdleHint ();
+		AssertNoErrors ();
+	}
+
+	[Fact]
 	public void TappingTheBalloonPopsIt ()
 	{
 		EnterPark ();

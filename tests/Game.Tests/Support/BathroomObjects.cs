@@ -4,7 +4,8 @@ using UnityEngine;
 /// The bathroom: its UI (room tabs, the five tools in their slots, the check list, the tool shield, the sponge's
 /// bubbles, the tip controller, the pooled finish particles, the star layer), the puppy that it clones, and its
 /// level (the leaves on their anchors, the water and finish particles, the floating bubble emitter). UI objects
-/// are laid out in pixels (the UI camera sees 1024 x 768 at one unit a pixel), away from the puppy at the origin.
+/// are laid out in pixels (the UI camera sees 1024 x 768 at one unit a pixel), away from the puppy at the origin. The
+/// room has its home popup.
 /// </summary>
 public static class BathroomObjects
 {
@@ -63,6 +64,7 @@ public static class BathroomObjects
 		tBathroom.mFireWorkPrefab = Particle ("FireWork");
 		tBathroom.mGetGiftPrefab = SceneObjects.Gift ("Bathroom");
 		tBathroom.BubblePromptPrefab = SceneObjects.Prompt ("Bathroom");
+		tBathroom.mHomePopupPrefabName = SceneObjects.HomePopup ("Popup - Obj - SelectScene");
 	}
 
 	/// <summary>The level: the leaf anchors with a leaf each (and its tip mark), the water and finish particles, the bubble emitter.</summary>

@@ -5,7 +5,8 @@ using UnityEngine;
 /// the dark mask, the tool shield, the tip, the five bedtime items each in a slot with its "CompleteParent" mark,
 /// the star layer, the gift panel), the props, the star and gift prefabs, and its level (the drop spots of the
 /// puppy, radio and clock, the lamp, the finish particles). An item is locked when its consumable has no count
-/// left: the locked ones count Cake (none at start), the others DogFood.
+/// left: the locked ones count Cake (none at start), the others DogFood. Each item carries its shake tween (the idle
+/// hint's tap plays it), and the room its home popup.
 /// </summary>
 public static class BedroomObjects
 {
@@ -39,6 +40,7 @@ public static class BedroomObjects
 			tItem.AddComponent<UISprite> ();
 			tItem.AddComponent<BoxCollider> ();
 			tItem.AddComponent<GameUIDragDropItem> ().mItemId = Items [i];
+			tItem.AddComponent<TweenRotation> ().enabled = false;
 			GameFeedButtonData tData = tItem.AddComponent<GameFeedButtonData> ();
 			tData.mConsumeID = System.Array.IndexOf (pLocked, Items [i]) >= 0 ? GameConsumeCategory.Cake : GameConsumeCategory.DogFood;
 			tData.mSpriteGetFree = Mark (tItem, "Free");
@@ -59,6 +61,7 @@ public static class BedroomObjects
 		tRoom.mFireWorkPrefab = MapObjects.Asset ("Firework");
 		tRoom.mGetGiftPrefab = SceneObjects.Gift ("Bedroom");
 		tRoom.BubblePromptPrefab = SceneObjects.Prompt ("Bedroom");
+		tRoom.mHomePopupPrefabName = SceneObjects.HomePopup ("Popup - Obj - SelectScene");
 	}
 
 	/// <summary>The level: the drop spots of the puppy, radio and clock, the lamp with its halo, the finish particles.</summary>

@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using TallenorCommon.DressOrganization;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Each test runs in a fresh world: the engine is reset, saved data lives in a new folder, the game's static state
@@ -134,6 +135,35 @@ public abstract class GameTest : IDisposable
 	protected static GameUIDragDropItem Item (GameItemId pId)
 	{
 		return Active<GameUIDragDropItem> (t => t.mItemId == pId, "item " + pId);
+	}
+
+	/// <summary>Idles until the room's hint bubble shows an item's picture and taps the bubble: it goes and the item shakes
+	/// for 1.8 s. Returns the item.</summary>
+	protected static GameUIDragDropItem TapTheIdleHint ()
+	{
+		Run (8.5f);
+		GamePrompt tPrompt = UnityEngine.Object.FindObjectOfType<GamePrompt> ();
+		GameUIDragDropItem tItem = tPrompt.mCurItem;
+		Assert.Equal (tItem.GetComponent<UISprite> ().spriteName, tPrompt.categorySprite.spriteName);
+		Tap (GameButtonId.Feed_Prompt);
+		Run (0.5f);
+		Assert.True (tPrompt == null, "the bubble went");
+		Assert.True (tItem.GetComponent<UITweener> ().enabled, "the item shakes");
+		Run (1.5f);
+		Assert.False (tItem.GetComponent<UITweener> ().enabled, "the shake stopped after 1.8 s");
+		return tItem;
+	}
+
+	/// <summary>The room's home button opens its home popup; the room's own button in it closes it and the room goes on.</summary>
+	protected static void OpenAndCloseTheHomePopup (GameButtonId pThisRoom)
+	{
+		Tap (GameButtonId.Map_Home);
+		Run (1f);
+		Assert.True (Shown ("Popup - Obj - SelectScene(Clone)"));
+		Tap (pThisRoom);
+		Run (1.2f);
+		Assert.False (Shown ("Popup - Obj - SelectScene(Clone)"));
+		Assert.True (Main.mCurrSceneManager.IsPlaying);
 	}
 
 	/// <summary>Where an object is on the screen, seen by the camera of its layer (the UI's or the main one).</summary>

@@ -58,13 +58,14 @@ public static class ParkObjects
 
 	#region Parts
 
-	/// <summary>A toy at its slot: sprite, collider, drag item, its consumable with the lock and free badges, the video unlock.</summary>
+	/// <summary>A toy at its slot: sprite, collider, drag item, shake tween, its consumable with the lock and free badges, the video unlock.</summary>
 	static void Toy (GameObject pSlot, GameItemId pId, GameConsumeCategory pConsume)
 	{
 		GameObject tToy = SceneObjects.Place (MapObjects.Child (pSlot, pId.ToString ()), 0, 0);
 		tToy.AddComponent<UISprite> ().spriteName = pId.ToString ();
 		tToy.AddComponent<BoxCollider> ().size = new Vector3 (80, 80, 1);
 		tToy.AddComponent<GameUIDragDropItem> ().mItemId = pId;
+		tToy.AddComponent<TweenRotation> ().enabled = false;
 		GameFeedButtonData tData = tToy.AddComponent<GameFeedButtonData> ();
 		tData.mConsumeID = pConsume;
 		tData.mSpriteLock = MapObjects.Child (tToy, "Lock").AddComponent<UISprite> ();
