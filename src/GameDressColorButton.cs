@@ -57,8 +57,8 @@ public class GameDressColorButton
             button.onWidgetClicked += OnSpriteButtonClicked;
             if (button.buttonId == GameButtonId.Dress_Color_Default)
             {
-                // The setter also marks this button as pressed, so the default colour shows as
-                // selected until a memory lookup picks another.
+                // The setter also marks this button as pressed and as the current selection, so the
+                // default colour shows as selected until a memory lookup or a click picks another.
                 defaultColorButton = button;
             }
         }
@@ -264,6 +264,7 @@ public class GameDressColorButton
         {
             mDefaultColorButton = value;
             mDefaultColorButton.Pressed = true;
+            mCurrSelectedColorButton = mDefaultColorButton;
         }
     }
 

@@ -36,19 +36,23 @@ public class GamePhotoGrid : MonoBehaviour {
 		
 		mLineRight.height = Screen.height*parentRoot.manualHeight/Screen.height;
 
-		// These lines only set a local copy of the position; the transforms themselves are never
-		// moved.
-		Vector3 temPos = mLineLeft.transform.position;
+		// The positions are in the same virtual units as the sizes above, so they are set as local
+		// positions: the lines sit at a sixth of the screen either side of the centre, in thirds.
+		Vector3 temPos = mLineLeft.transform.localPosition;
 		temPos.x = - (Screen.width*parentRoot.manualHeight/Screen.height)/6;
+		mLineLeft.transform.localPosition = temPos;
 		
-		temPos = mLineRight.transform.position;
+		temPos = mLineRight.transform.localPosition;
 		temPos.x = (Screen.width*parentRoot.manualHeight/Screen.height)/6;
+		mLineRight.transform.localPosition = temPos;
 		
-		temPos = mLineTop.transform.position;
+		temPos = mLineTop.transform.localPosition;
 		temPos.y = - (Screen.height*parentRoot.manualHeight/Screen.height)/6;
+		mLineTop.transform.localPosition = temPos;
 		
-		temPos = mLineBottom.transform.position;
+		temPos = mLineBottom.transform.localPosition;
 		temPos.y = (Screen.height*parentRoot.manualHeight/Screen.height)/6;
+		mLineBottom.transform.localPosition = temPos;
 
 	}
 	

@@ -20,10 +20,7 @@ public class GameSceneContentAutoEvade : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		if (evadedRootTrans == null)
-		{
-			EvadedRootTrans = transform;
-		}
+		EvadedRootTrans = evadedRootTrans != null ? evadedRootTrans : transform;
 	}
 	
 	/// <summary>

@@ -86,8 +86,9 @@ public class GameUIStatusValueButton : MonoBehaviour {
       float pathPosX = 0;
 
       // Bends the middle path point 0.2 units outward to the side the drop lands on, so the arc
-      // curves away from the centre.
-      if (mEndPathObj.transform.position.x < 100){
+      // curves away from the centre; the side is read from the local landing x (UI units), where
+      // 100 or more is the right side.
+      if (mEndPathObj.transform.localPosition.x < 100){
         pathPosX = (mEndPathObj.transform.position.x + transform.position.x) / 2 - 0.2f;
       } else {
         pathPosX = (mEndPathObj.transform.position.x + transform.position.x) / 2 + 0.2f;

@@ -73,9 +73,9 @@ public class GameUnlockItemController:MonoBehaviour
 			effectObj.transform.localRotation = Quaternion.identity;
 			effectObj.transform.localScale = Vector3.one;
 		}
-		// Destroy is deferred to frame end, so this lookup can still return the old effect that
-		// was just destroyed.
-		ParticleSystem unlockEffect = gameObject.GetComponentInChildren<ParticleSystem>();
+		// Looked up in the new effect itself: Destroy is deferred to frame end, so a lookup under this
+		// object could still return the old effect that was just destroyed.
+		ParticleSystem unlockEffect = effectObj != null ? effectObj.GetComponentInChildren<ParticleSystem>() : null;
 		if (unlockEffect == null) 
 		{
 			Debug.LogWarning("GameUnlockStyleItemController->DressShowUnlockEffect: unlock effect object not be set, will not show any effect.");
@@ -91,6 +91,11 @@ public class GameUnlockItemController:MonoBehaviour
 		
 		// The effect plays for a fixed 2 seconds, then it and its sound are stopped and removed.
 		yield return new WaitForSeconds(2.0f);
+		// A later reward may already have removed this effect for its own.
+		if (unlockEffect == null)
+		{
+			yield break;
+		}
 		
 		unlockEffect.Stop();
 		if(unlockEffect.GetComponent<AudioSource>()!=null)

@@ -11,6 +11,7 @@ class SceneImageBackground
 	private UITexture mUiBackground = null;
 	private LinkedListNode<CocoAssetRefData> mLinkedAssetDataNode = null;
 	private bool mIsCleaned = false;
+	private Coroutine mLoadCoroutine = null;
 	
 	private GamePhotoSceneBgController mPhotoBgController = null;
 	
@@ -23,15 +24,17 @@ class SceneImageBackground
 		mPhotoBgController = pPhotoBgController;
 		// Loading starts at construction and runs on the controller, so this object needs no
 		// MonoBehaviour of its own.
-		mPhotoBgController.StartCoroutine(LoadBackgroundTexture());
+		mLoadCoroutine = mPhotoBgController.StartCoroutine(LoadBackgroundTexture());
 	}
 	
 	public void CleanBackground()
 	{
 		// An empty texture means nothing was used yet, so there is nothing to release; this also
-		// keeps a second clean from releasing twice.
+		// keeps a second clean from releasing twice. A load still waiting for its download is
+		// marked cleaned too, so it never applies a texture that would not be released.
 		if (mUiBackground.mainTexture == null)
 		{
+			mIsCleaned = true;
 			return;
 		}
 		
@@ -93,10 +96,15 @@ class SceneImageBackground
 		
 		CleanBackground();
 		
+		// The previous load may still wait for its download; stopped so it never applies to the new node.
+		if (mLoadCoroutine != null)
+		{
+			mPhotoBgController.StopCoroutine(mLoadCoroutine);
+		}
 		// Cleared after CleanBackground so the new load is allowed to apply its texture.
 		mIsCleaned = false;
 		mLinkedAssetDataNode = pAssetDataNode;
-		mPhotoBgController.StartCoroutine(LoadBackgroundTexture());
+		mLoadCoroutine = mPhotoBgController.StartCoroutine(LoadBackgroundTexture());
 	}
 	
 	private IEnumerator LoadBackgroundTexture()
