@@ -286,14 +286,16 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
             StartCoroutine(mTipController.StartTipEffect());
             mTipController.StartFingerTip(pObj.transform.position);
         } else {
-            // While a feed is running the button stays hidden at zero scale, so release leaves its
-            // scale alone. A locked food whose drag start already ran the unlock flow (IsCanMove
-            // false) does not run it again.
+            // While a feed is running its button stays hidden at zero scale, so release leaves that
+            // button's scale alone; any other button goes back to one. A locked food whose drag start
+            // already ran the unlock flow (IsCanMove false) does not run it again.
             if (!mIsDrag) {
                 tGameUIDragDropItem.transform.localScale = Vector3.one;
                 if (tGameUIDragDropItem.IsCanMove) {
                     isButtonEnable(tGameUIDragDropItem);
                 }
+            } else if (tGameUIDragDropItem != mCurSelectItem || mPlayStatus != PlayStatus.PlayingAni) {
+                tGameUIDragDropItem.transform.localScale = Vector3.one;
             }
             mTipController.StopTipEffect();
         }

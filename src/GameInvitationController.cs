@@ -80,7 +80,10 @@ public class GameInvitationController : MonoBehaviour
 		else
 		{
 			if(mRemainingTimeLabel != null)
+			{
+				mRemainingTimeLabel.gameObject.SetActive(true);
 				mRemainingTimeLabel.gameObject.transform.FindChild("Sprite").gameObject.SetActive(true);
+			}
 
 			mIsShouldShowRemainingTime = true;
 		}
@@ -155,6 +158,7 @@ public class GameInvitationController : MonoBehaviour
 		}
 
 		this.PopupIsProcessing = true;
+		this.mPlayStatus = PlayStatus.StorePrepare;
 		// The popup counts as shown as soon as it opens, whether the player answers "Go" or
 		// "Later".
 		HadShowInvitation = true;
