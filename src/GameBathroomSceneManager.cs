@@ -985,7 +985,7 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
         if (pHandTrans != null)
         {
             pHandTrans.enabled = false;
-            pHandTrans.transform.Rotate(Vector3.zero);
+            pHandTrans.transform.localEulerAngles = Vector3.zero;
         }
         
         GameUIDragDropItem pDragItem = pObj.GetComponent<GameUIDragDropItem>();

@@ -884,7 +884,7 @@ public class GameBedroomSceneManager : GameStatusSceneManagerBase
 		if (pItemTween != null)
 		{
 			pItemTween.enabled = false;
-			pItemTween.transform.Rotate(Vector3.zero);
+			pItemTween.transform.localEulerAngles = Vector3.zero;
 		}
 
 		GameUIDragDropItem pItem = pObj.GetComponent<GameUIDragDropItem>();

@@ -222,6 +222,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
 
         mUICamera = mUiRootTrans.GetComponentInParent<Camera>();
         mClinicToolsParentObj = GameObject.Find("UI - Obj - Foods");
+        IsUpState = true;
         mClinicToolsShieldObj = GameObject.Find("ToolsShield");
         // The shield starts off, so the tools and the check-list button can be touched.
         SetToolsShieldStatus(false);
@@ -448,10 +449,10 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
     protected void OnItemPressed(GameObject pObj, bool pIsPress)
     {
         TweenRotation mRotation = pObj.GetComponent<TweenRotation>();
-        if (mRotation != null)
+        if (mRotation != null && mRotation.enabled)
         {
             mRotation.enabled = false;
-            mRotation.transform.Rotate(Vector3.zero);
+            mRotation.transform.localEulerAngles = Vector3.zero;
         }
         GameUIDragDropItem pDragDropItem = pObj.GetComponent<GameUIDragDropItem>();
         if (pIsPress)
@@ -505,7 +506,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
             case GameItemId.Clinic_DrugSpray:
                 // The spray points straight while it is spraying. On release it is tilted back to
                 // −35 degrees around z.
-                pItem.transform.localEulerAngles = Vector3.one;
+                pItem.transform.localEulerAngles = Vector3.zero;
                 pItem.SelfParticleSystem.Play();
                 PlayTargetEffectAudio(GameAudioClipType.Clinic_SprayWorkAudioClip, true, false);
                 break;

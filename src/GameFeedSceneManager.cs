@@ -261,7 +261,7 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
         TweenRotation tTweenRotation = pObj.GetComponent<TweenRotation>();
         if (tTweenRotation != null) {
             tTweenRotation.enabled = false;
-            tTweenRotation.transform.Rotate(Vector3.zero);
+            tTweenRotation.transform.localEulerAngles = Vector3.zero;
         }
 
         GameUIDragDropItem tGameUIDragDropItem = pObj.GetComponent<GameUIDragDropItem>();

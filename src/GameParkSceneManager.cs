@@ -289,8 +289,8 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
     private void OnDestroy() {
         
         Debug.LogWarning("XXX ");
-        // The invitation count is also decreased in PlayEnd, so a normal exit can lower it twice.
-        if (mData.InvitationRemainingTimes > 0) {
+        // PlayEnd uses the invitation on a normal exit; only a park destroyed while still playing uses it here.
+        if (IsPlaying && mData.InvitationRemainingTimes > 0) {
             mData.InvitationAddRemainingTimes(-1);
         }
     }
@@ -687,7 +687,7 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
         if (pTween != null)
         {
             pTween.enabled = false;
-            pTween.transform.Rotate(Vector3.zero);
+            pTween.transform.localEulerAngles = Vector3.zero;
         }
 
         GameUIDragDropItem pItem                    = pObj.GetComponent<GameUIDragDropItem>();
@@ -1737,12 +1737,12 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
     /// </summary>
     protected override float MoveToButton(GameUIDragDropItem pItem) {
         if (pItem.mItemId == GameItemId.Park_BigBall || pItem.mItemId == GameItemId.Park_PaperBox || pItem.mItemId == GameItemId.Park_FlyPlate || pItem.mItemId == GameItemId.Park_Kiss) {
-            if (IsUpState) {
+            if (!IsUpState) {
                 SlideToolBarArraw(true);
                 return 0.4f;
             }
         } else {
-            if (!IsUpState) {
+            if (IsUpState) {
                 SlideToolBarArraw(false);
                 return 0.4f;
             }

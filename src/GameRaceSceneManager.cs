@@ -1499,7 +1499,7 @@ public class GameRaceSceneManager : GameSceneManagerBase
 		}
 		else if (pDire == OperatDir.Right)
 		{
-			tPosX = 0.25f;
+			tPosX = 0.35f;
 			tAngelY = 90.0f;
 		}
 		mCurSpeed = 0f;

@@ -124,8 +124,12 @@ public class ParkTests : GameTest
 	[Fact]
 	public void AfterEightIdleSecondsABubbleSuggestsAToyAndATapShakesIt ()
 	{
+		Random.InitState (2);
 		EnterPark ();
-		TapTheIdleHint ();
+		GameUIDragDropItem tToy = TapTheIdleHint ();
+		// The box, kiss, plate and big ball sit on the page the bar shows slid up: the bar slides there.
+		Assert.Contains (tToy.mItemId, new[] { GameItemId.Park_PaperBox, GameItemId.Park_Kiss, GameItemId.Park_FlyPlate, GameItemId.Park_BigBall });
+		Assert.Equal (768f, GameObject.Find ("UI - Obj - Foods").transform.localPosition.y, 1);
 		AssertNoErrors ();
 	}
 
