@@ -172,7 +172,7 @@ public class GameMiniStoreManager : MonoBehaviour
         List<TallenorStoreProductItemData> list = GameData.SharedData.StoreProductDatas;
 
         // Stops scanning once both products are found. A product missing from the list leaves its
-        // data null, and the button bound to it would then throw on click or press.
+        // data null, and the button bound to it then ignores clicks and presses.
         for (int i = 0; i < list.Count; i++)
         {
             TallenorStoreProductItemData productData = list[i];
@@ -300,6 +300,8 @@ public class GameMiniStoreManager : MonoBehaviour
             return;
 
         GameUIStoreProductSpriteButton productButton = (GameUIStoreProductSpriteButton)pButton;
+        if (productButton.StoreProductData == null)
+            return;
 
         // Content the user already owns is not bought again. With the prompt enabled, the store
         // closes as a success after the alert; otherwise it closes right away.
@@ -361,7 +363,7 @@ public class GameMiniStoreManager : MonoBehaviour
         string bundleId_unlockAll = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.Unlock_All);
 
         GameUIStoreProductSpriteButton productButton = (GameUIStoreProductSpriteButton)pButton;
-        if (productButton.StoreProductData.BundleId == bundleId_unlockAll)
+        if (productButton.StoreProductData != null && productButton.StoreProductData.BundleId == bundleId_unlockAll)
         {
             TweenScale tweenScale = pButton.gameObject.GetComponent<TweenScale>();
             if (tweenScale != null)
@@ -410,11 +412,19 @@ public class GameMiniStoreManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The back key closes the store only while it is still showing.
+    /// The back key closes the store only while it is still showing; while a purchase runs it goes
+    /// to the purchase prompt, and the store stays open for the purchase result.
     /// </summary>
     public void ProcessBackEvent()
     {
-        if (mMiniStoreIsProcessing)
+        if (mPlayStatus == PlayStatus.StorePreview)
+        {
+            if (mGameStoreProductPurchase != null)
+            {
+                mGameStoreProductPurchase.ProcessBackEvent();
+            }
+        }
+        else if (mMiniStoreIsProcessing)
         {
             mFinishedState = FinishedState.Closed;
             mMiniStoreTransition.Disappear();

@@ -12,7 +12,8 @@ using UnityEngine;
 public class GameScreenshotCapture : MonoBehaviour
 {
 	/// <summary>
-	/// Receives true only when the player chose Save in the preview.
+	/// Receives true only when the player chose Save in the preview; false if the storage
+	/// permission was then refused.
 	/// </summary>
 	public delegate void OnScreenshotProcessFinished(bool bSaveNewPhoto);
 	public OnScreenshotProcessFinished onScreenshotProcessFinished;
@@ -47,6 +48,7 @@ public class GameScreenshotCapture : MonoBehaviour
 	}
 	
 	bool isProcessSave = false;
+	bool mIsWaitingPermission = false;
 	
 	void  Start ()
 	{
@@ -149,8 +151,9 @@ public class GameScreenshotCapture : MonoBehaviour
 		mPreviewPopup.Appear();
 		
 		// Both OnPreviewPopupDisappeared (close) and OnPopupDisappear (save tween finished) clear
-		// this flag to end the wait.
-		while (mPreviewPopupIsShowing)
+		// this flag to end the wait. A save that asked for storage permission also waits for the
+		// answer, so LateUpdate can still save the photo.
+		while (mPreviewPopupIsShowing || mIsWaitingPermission)
 		{
 			yield return new WaitForEndOfFrame();
 		}
@@ -311,6 +314,11 @@ public class GameScreenshotCapture : MonoBehaviour
 	
 	void OnButtonClicked(TallenorUIWidget<TallenorUISpriteButtonData> pItem)
 	{
+		// Once Save was chosen, taps during the shrink tween change nothing.
+		if(isProcessSave)
+		{
+			return;
+		}
 		isSavePhoto = false;
 		GameUISpriteIDButton btn = (GameUISpriteIDButton)pItem;
 		GameButtonId id = btn.buttonId;
@@ -350,15 +358,15 @@ public class GameScreenshotCapture : MonoBehaviour
 			return;
 		}
 		
-		// This branches on the isSavePhoto field, which OnButtonClicked sets, not on pSavePhoto.
-		if(isSavePhoto)
+		// Only the Save button saves; Back during the save shrink tween leaves the shrink to end it.
+		if(pSavePhoto)
 		{
 			// 保存
 			SavePhoto(mMainController.ScreenshotPath);
 			DisappearMove();
 
 		}
-		else
+		else if(!isProcessSave)
 		{
 			mPreviewPopup.Disappear();
 		}
@@ -425,6 +433,7 @@ public class GameScreenshotCapture : MonoBehaviour
 	private void RequestCameraPermissions()
 	{
 		Debug.Log("Dev->GameScreenshotCapture->RequestCameraPermissions->0");
+		mIsWaitingPermission = true;
         AndroidPermissionsWrapper.Instance.OnRequestPermissionsResultEvent += HandlePermissionRequest;
         Debug.Log("Dev->GameScreenshotCapture->RequestCameraPermissions->1");
         AndroidPermissionsWrapper.Instance.RequestPermissions(new string[]
@@ -451,6 +460,14 @@ public class GameScreenshotCapture : MonoBehaviour
 	            _savePhotoOnNextUpdate = true;
             }
         }
+        else
+        {
+            OnSaveFailed();
+        }
+        lock (this)
+        {
+            _permissionAnswered = true;
+        }
     }
     
     void LateUpdate()
@@ -461,6 +478,7 @@ public class GameScreenshotCapture : MonoBehaviour
 		{
 			savePhoto = _savePhotoOnNextUpdate;
 			_savePhotoOnNextUpdate = false;
+			mIsWaitingPermission = mIsWaitingPermission && !_permissionAnswered;
 		}
 		
 		if (savePhoto)
@@ -488,4 +506,5 @@ public class GameScreenshotCapture : MonoBehaviour
     }
 
     private bool _savePhotoOnNextUpdate = false;
+    private bool _permissionAnswered = false;
 }

@@ -10,7 +10,7 @@ public class GameUIStoreProductSpriteButton : TallenorUISpriteButton {
   
   /// <summary>
   /// Setting the product also applies its sprite and refreshes the price label; mProductData.UIData
-  /// must be a TallenorUISpriteButtonData.
+  /// must be a TallenorUISpriteButtonData. Setting null (a product not in the list) leaves the sprite and label as they are.
   /// </summary>
   public TallenorStoreProductItemData StoreProductData
   {
@@ -18,6 +18,8 @@ public class GameUIStoreProductSpriteButton : TallenorUISpriteButton {
     set
     {
       mProductData = value;
+      if (mProductData == null)
+        return;
       contentData = (TallenorUISpriteButtonData)mProductData.UIData;
       target.spriteName = contentData.normalSprite;
             UpdatePriceLabel();

@@ -1,5 +1,6 @@
 // Stand-in for the Android runtime-permission plugin (AndroidPermissionsWrapper): a plain stand-in, not rebuilt.
-// There is no device: a permission is granted once it has been requested, as if the user tapped "Allow".
+// There is no device: a permission is granted once it has been requested, as if the user tapped "Allow"; a test's own
+// call (AnswerLaterForTest, then AllowForTest) may have the user tap it later.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,6 +10,8 @@ public class AndroidPermissionsWrapper
 	private static AndroidPermissionsWrapper sInstance;
 
 	private readonly HashSet<string> mGranted = new HashSet<string> ();
+	private bool mAnswerLater;
+	private string[] mAsked;
 
 	public static AndroidPermissionsWrapper Instance {
 		get {
@@ -30,6 +33,11 @@ public class AndroidPermissionsWrapper
 	/// <summary>The user is taken to allow: every permission is granted and the result event is raised at once.</summary>
 	public void RequestPermissions (string[] permissions)
 	{
+		if (mAnswerLater) {
+			mAnswerLater = false;
+			mAsked = permissions;
+			return;
+		}
 		string[] tPermissions = permissions ?? new string[0];
 		bool[] tGranted = new bool[tPermissions.Length];
 		for (int i = 0; i < tPermissions.Length; i++) {
@@ -41,5 +49,18 @@ public class AndroidPermissionsWrapper
 		Action<string[], bool[]> tHandler = OnRequestPermissionsResultEvent;
 		if (tHandler != null)
 			tHandler (tPermissions, tGranted);
+	}
+
+	/// <summary>For tests only: nothing is granted yet, and the next request's prompt stays open until AllowForTest.</summary>
+	public static void AnswerLaterForTest ()
+	{
+		sInstance = new AndroidPermissionsWrapper ();
+		sInstance.mAnswerLater = true;
+	}
+
+	/// <summary>For tests only: the user taps "Allow" in the prompt that AnswerLaterForTest kept open.</summary>
+	public static void AllowForTest ()
+	{
+		Instance.RequestPermissions (Instance.mAsked);
 	}
 }

@@ -102,8 +102,17 @@ public class PaintTests : GameTest
 		Assert.Equal (1024, Find<UISprite> ("mShadowTop").width);
 		Assert.Equal (768, Find<UISprite> ("mLineLeft").height);
 		Assert.True (Main.ScreenPopupIsShowing && Main.MainScreenMask.ColliderEnabled);
+		bool tSaved = false;
+		Object.FindObjectOfType<GameScreenshotCapture> ().onScreenshotProcessFinished += s => tSaved = s;
+		AndroidPermissionsWrapper.AnswerLaterForTest (); // no storage permission yet: Save asks for it
 		Tap (GameButtonId.Photo_Save);
+		Run (0.1f);
+		Tap (GameButtonId.Photo_Save); // again while the preview shrinks
 		Assert.True (RunUntil (() => !Shown ("Photo Preview Popup(Clone)")));
+		Run (0.5f);
+		AndroidPermissionsWrapper.AllowForTest (); // the player allows once the preview has gone
+		Run (0.1f);
+		Assert.True (tSaved);
 		Assert.True (File.Exists (Path.Combine (Application.persistentDataPath, "PhotoAlbum", "screenshot.png")));
 		Assert.True (Logged ("[NativePhotoAlbum] SaveImage " + Main.ScreenshotPath + ": saved"));
 		Assert.False (Main.ScreenPopupIsShowing || Main.MainScreenMask.ColliderEnabled);

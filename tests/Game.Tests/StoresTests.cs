@@ -369,10 +369,12 @@ public class StoresTests : GameTest
 		UICamera.Tap (Cake);
 		Run (1f);
 		UICamera.Tap (SingleProduct);
+		EngineHost.PressKey (KeyCode.Escape); // back while the purchase is under way
 		Run (0.5f);
-		Assert.True (Shown ("Mini Store Popup(Clone)"));
+		Assert.True (Shown ("Mini Store Popup(Clone)"), "back does not close the store mid-purchase");
 		NativeStoreKit.SetPaidForTest (Bundle (Id.SceneLimitation_Food_Dresses));
 		UICamera.Tap (SingleProduct);
+		EngineHost.PressKey (KeyCode.Escape);
 		Run (1f);
 
 		Assert.False (Shown ("Mini Store Popup(Clone)"));
