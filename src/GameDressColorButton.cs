@@ -211,8 +211,7 @@ public class GameDressColorButton
         // For a button id that matches no case, "green" is still logged, but no colour changes.
         string colorType = "green";
 
-        GameButtonId button_id = pItem.ButtonId;
-        switch ((GameButtonId)button_id)
+        switch (pItem.ButtonId)
         {
             case GameButtonId.Dress_Color_Green:
                 colorType = "green";
