@@ -19,7 +19,7 @@ public class GameDialogController : UnityEngine.MonoBehaviour
 			mMainController = GameMainController.SharedController;
 		}
 		// onPress fires on both press and release. The handlers act only on release.
-		UIEventListener.Get(buttonOkObj).onPress = OnHomeButtonClick;
+		UIEventListener.Get(buttonOkObj).onPress = OnOkButtonClick;
 		UIEventListener.Get(buttonCancleObj).onPress = OnCloseButtonClick;
 
 		this.mData = GameData.SharedData;
@@ -39,7 +39,7 @@ public class GameDialogController : UnityEngine.MonoBehaviour
 		}
 	}
 
-	private void OnHomeButtonClick(UnityEngine.GameObject pObj, bool pIsDown)
+	private void OnOkButtonClick(UnityEngine.GameObject pObj, bool pIsDown)
 	{
 		if (!pIsDown)
 		{
