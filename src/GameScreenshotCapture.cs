@@ -379,15 +379,15 @@ public class GameScreenshotCapture : MonoBehaviour
 		OnPopupOutsideClicked(false);
 	}
 	
-	GameObject myScaleToZeroTween;
+	GameObject mScaleToZeroObj;
 	
 	void DisappearMove()
 	{
-		GameObject tr = GameObject.Find("DisappearTopRight");
-		Vector3 pp = tr.transform.TransformPoint(Vector3.zero);
+		GameObject disappearAnchor = GameObject.Find("DisappearTopRight");
+		Vector3 anchorPos = disappearAnchor.transform.TransformPoint(Vector3.zero);
 		GameObject topRight = new GameObject("topRight");
-		myScaleToZeroTween = topRight;
-		topRight.transform.position = pp;
+		mScaleToZeroObj = topRight;
+		topRight.transform.position = anchorPos;
 		mPreviewPopup.transform.parent = topRight.transform;
 		// The shared popup flag is released when the shrink starts, not when it finishes.
 		mMainController.ScreenPopupIsShowing = false;
@@ -404,7 +404,7 @@ public class GameScreenshotCapture : MonoBehaviour
 		isProcessSave = false;
 		mPreviewPopupIsShowing = false;
 		
-		UnityEngine.Object.Destroy(myScaleToZeroTween);
+		UnityEngine.Object.Destroy(mScaleToZeroObj);
 	}
 	
 	void OnSaveFailed()
