@@ -115,11 +115,11 @@ public class SelectCharacterItemButton : MonoBehaviour, IPointerClickHandler
         {
             isRvReady = TallenorAdRewardController.SharedController.IsRvAdsReady();
 
-            string pAvailabcapsKey = isRvReady ? "Video_Item_Available_Impression" : "Video_Item_Not_Available_Impression";
-            Dictionary<string, object> downloadparams = new Dictionary<string, object>();
-            downloadparams.Add(pAvailabcapsKey, selfName);
+            string pImpressionKey = isRvReady ? "Video_Item_Available_Impression" : "Video_Item_Not_Available_Impression";
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            parameters.Add(pImpressionKey, selfName);
 
-            TallenorAdRewardController.SharedController.ActivitiesNumberCount(rvFlurryEvent, downloadparams);
+            TallenorAdRewardController.SharedController.ActivitiesNumberCount(rvFlurryEvent, parameters);
 
             // getfreeUI and lockUI must be assigned, because there is no null check here.
             getfreeUI.SetActive(isRvReady);
@@ -140,11 +140,11 @@ public class SelectCharacterItemButton : MonoBehaviour, IPointerClickHandler
         if (!isUnLocked)
         {
             // This reports the readiness from the last InitLockStatus, not a fresh check.
-            string pAvailabcapsKey = isRvReady ? "Video_Item_Available_Clicked" : "Video_Item_Not_Available_Clicked";
-            Dictionary<string, object> downloadparams = new Dictionary<string, object>();
-            downloadparams.Add("PaintGame", selfName);
+            string pClickEventName = isRvReady ? "Video_Item_Available_Clicked" : "Video_Item_Not_Available_Clicked";
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            parameters.Add("PaintGame", selfName);
 
-            TallenorAdRewardController.SharedController.ActivitiesNumberCount(pAvailabcapsKey, downloadparams);
+            TallenorAdRewardController.SharedController.ActivitiesNumberCount(pClickEventName, parameters);
 
             if (isRvReady)
             {
