@@ -568,9 +568,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
     GameObject newObject = TallenorGlobalDefs.AddChild(pParent, null, pPrefab);
     mDynamicGenerateObjects.Add(newObject);
     
-    T comp = newObject.GetComponent<T>();
-    
-    return comp;
+    return newObject.GetComponent<T>();
   }
   
   /// <summary>
@@ -959,10 +957,10 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
 		
 		// The "Popup_Opened" event logged above is paired with this one, whose "Clicks" value is
 		// "Go" or "Close". The Dress scene gets a tip but no events.
-		string mButtonName = "Close";
+		string buttonName = "Close";
 		if (mGameMainController.ShouldGoNewScene)
 		{
-			mButtonName = "Go";
+			buttonName = "Go";
 			mGameMainController.ShowOrHideAppShelf(false);
           EnterGameSceneWithAnimation(pTargetSceneId);
 		}
@@ -971,27 +969,27 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
 		{
         	case GameSceneId.Feed:
 				Dictionary<string, object> raceToFeedEvent = new Dictionary<string, object>();
-				raceToFeedEvent.Add("Clicks", mButtonName);
+				raceToFeedEvent.Add("Clicks", buttonName);
 				TallenorAdRewardController.SharedController.ActivitiesNumberCount("Popup_RaceClick_to_Feeding", raceToFeedEvent);
 				break;
 			case GameSceneId.Clinic:
 				Dictionary<string, object> raceEndToDoctorEvent = new Dictionary<string, object>();
-				raceEndToDoctorEvent.Add("Clicks", mButtonName);
+				raceEndToDoctorEvent.Add("Clicks", buttonName);
 				TallenorAdRewardController.SharedController.ActivitiesNumberCount("Popup_RaceEnd_to_Doctor", raceEndToDoctorEvent);
 				break;
 			case GameSceneId.Bathroom:
 				Dictionary<string, object> raceEndToShowerEvent = new Dictionary<string, object>();
-				raceEndToShowerEvent.Add("Clicks", mButtonName);
+				raceEndToShowerEvent.Add("Clicks", buttonName);
 				TallenorAdRewardController.SharedController.ActivitiesNumberCount("Popup_RaceEnd_to_Shower", raceEndToShowerEvent);
 				break;
 			case GameSceneId.Bedroom:
 				Dictionary<string, object> raceEndToBedRoomEvent = new Dictionary<string, object>();
-				raceEndToBedRoomEvent.Add("Clicks", mButtonName);
+				raceEndToBedRoomEvent.Add("Clicks", buttonName);
 				TallenorAdRewardController.SharedController.ActivitiesNumberCount("Popup_RaceEnd_to_BedRoom", raceEndToBedRoomEvent);
 				break;
 			case GameSceneId.Race:
 				Dictionary<string, object> feedEndToRaceEvent = new Dictionary<string, object>();
-				feedEndToRaceEvent.Add("Clicks", mButtonName);
+				feedEndToRaceEvent.Add("Clicks", buttonName);
 				TallenorAdRewardController.SharedController.ActivitiesNumberCount("Popup_FeedingEnd_to_Race", feedEndToRaceEvent);
 				break;
 			case GameSceneId.Dress:
