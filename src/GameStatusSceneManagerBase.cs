@@ -158,7 +158,7 @@ public class GameStatusSceneManagerBase : GameSceneManagerBase
 		mStatusObj = GameObject.FindWithTag("Scene_StatusObj");
 		mStatusIcon = GameObject.FindWithTag("Scene_StatusIcon");
 		mStatusFG = GameObject.FindWithTag("Scene_StatusFG");
-		mCurStausLabel = GameObject.Find("Label-StarValue") as GameObject;
+		mCurStausLabel = GameObject.Find("Label-StarValue");
 		if(mGameMainController.CurSceneId != GameSceneId.Feed)
 		{
 			// Rooms other than Feed start empty. A zero value only refreshes the label and bar,
@@ -465,7 +465,7 @@ public class GameStatusSceneManagerBase : GameSceneManagerBase
 	protected IEnumerator ItemStatusSingleFinished(Vector3 pInitPos,Vector3 pEndPos,int starValue)
 	{
 
-		int isPointer = 0; 
+		int tSlotIndex = 0; 
 		GameObject go = (GameObject)GameObject.Instantiate(StatusItemObjName);
 		go.transform.parent = GameObject.FindWithTag("Scene_Feed_StatusValueObjs").transform;;
 		go.transform.localScale = Vector3.one;
@@ -474,13 +474,13 @@ public class GameStatusSceneManagerBase : GameSceneManagerBase
 		// Random.Range(0,5) gives 0 to 4, and the modulo keeps the index inside the array length.
 		if (mData.StatusValueObjsPos.Length - mStatusValueObjs.Count > 1) {
 			do {
-				isPointer = UnityEngine.Random.Range(0,5);
-			}  while (mStatusValueObjs.ContainsKey(mData.StatusValueObjsPos[isPointer % mData.StatusValueObjsPos.Length]));{
+				tSlotIndex = UnityEngine.Random.Range(0,5);
+			}  while (mStatusValueObjs.ContainsKey(mData.StatusValueObjsPos[tSlotIndex % mData.StatusValueObjsPos.Length]));{
 
 				GameUIStatusValueButton statusButton = go.GetComponent<GameUIStatusValueButton>();
-				Vector3 tStarPos = mData.StatusValueObjsPos[isPointer%mData.StatusValueObjsPos.Length] + new Vector3(UnityEngine.Random.Range(-30f,30f),0f,0f);
-				statusButton.init(pInitPos, mData.StatusValueObjsPos[isPointer%mData.StatusValueObjsPos.Length], tStarPos, pEndPos,starValue);
-				mStatusValueObjs.Add(mData.StatusValueObjsPos[isPointer % mData.StatusValueObjsPos.Length],statusButton);
+				Vector3 tStarPos = mData.StatusValueObjsPos[tSlotIndex%mData.StatusValueObjsPos.Length] + new Vector3(UnityEngine.Random.Range(-30f,30f),0f,0f);
+				statusButton.init(pInitPos, mData.StatusValueObjsPos[tSlotIndex%mData.StatusValueObjsPos.Length], tStarPos, pEndPos,starValue);
+				mStatusValueObjs.Add(mData.StatusValueObjsPos[tSlotIndex % mData.StatusValueObjsPos.Length],statusButton);
 
 				yield break;
 			}
@@ -508,38 +508,38 @@ public class GameStatusSceneManagerBase : GameSceneManagerBase
 		// With no free slot, a random star already on screen is replaced. It plays its finish
 		// animation and is marked IsRemoved, so its later AddStatusValue callback skips the key
 		// removal and the new star at the same position keeps its entry.
-		isPointer = UnityEngine.Random.Range(0,5);
-		mStatusValueObjs[mData.StatusValueObjsPos[isPointer]].showFinishAni(true);
-		mStatusValueObjs[mData.StatusValueObjsPos[isPointer]].IsRemoved = true;
-		mStatusValueObjs.Remove(mData.StatusValueObjsPos[isPointer]);
+		tSlotIndex = UnityEngine.Random.Range(0,5);
+		mStatusValueObjs[mData.StatusValueObjsPos[tSlotIndex]].showFinishAni(true);
+		mStatusValueObjs[mData.StatusValueObjsPos[tSlotIndex]].IsRemoved = true;
+		mStatusValueObjs.Remove(mData.StatusValueObjsPos[tSlotIndex]);
 
 		GameUIStatusValueButton statusButton1 = go.GetComponent<GameUIStatusValueButton>();
-		Vector3 tPos = mData.StatusValueObjsPos[isPointer%mData.StatusValueObjsPos.Length] + new Vector3(UnityEngine.Random.Range(-30f,30f),0f,0f);
-		statusButton1.init(pInitPos, mData.StatusValueObjsPos[isPointer%mData.StatusValueObjsPos.Length], tPos, pEndPos,starValue);
-		mStatusValueObjs.Add(mData.StatusValueObjsPos[isPointer % mData.StatusValueObjsPos.Length],statusButton1);
+		Vector3 tPos = mData.StatusValueObjsPos[tSlotIndex%mData.StatusValueObjsPos.Length] + new Vector3(UnityEngine.Random.Range(-30f,30f),0f,0f);
+		statusButton1.init(pInitPos, mData.StatusValueObjsPos[tSlotIndex%mData.StatusValueObjsPos.Length], tPos, pEndPos,starValue);
+		mStatusValueObjs.Add(mData.StatusValueObjsPos[tSlotIndex % mData.StatusValueObjsPos.Length],statusButton1);
 
 		yield return new WaitForEndOfFrame();
 	}
 
-	protected int RandomOneStarValue(int mAllValue)
+	protected int RandomOneStarValue(int pAllValue)
 	{
-		int mValue = mAllValue;
-		int mShowValue = 0;
-		if (mValue > 0){
+		int tRemainValue = pAllValue;
+		int tShowValue = 0;
+		if (tRemainValue > 0){
 			// The integer Range gives 4 to 7. If the remainder would go negative, the whole
 			// remainder is returned. With 10 left and a draw of 6 the result is 6; with 5 left and
 			// a draw of 7 the result is 5; with 0 or less the result is 0.
-			mShowValue = UnityEngine.Random.Range(4,8);
-			mValue -= mShowValue;
+			tShowValue = UnityEngine.Random.Range(4,8);
+			tRemainValue -= tShowValue;
 
-			if(mValue >= 0)
+			if(tRemainValue >= 0)
 			{
-				return mShowValue;
+				return tShowValue;
 			}
-			if(mValue <0)
+			if(tRemainValue <0)
 			{
-				mValue += mShowValue;
-				return mValue;
+				tRemainValue += tShowValue;
+				return tRemainValue;
 			}
 		}
 		return 0;
@@ -798,8 +798,7 @@ public class GameStatusSceneManagerBase : GameSceneManagerBase
 
 	protected virtual List<GameUIDragDropItem> GetGameUIDragDropItems()
 	{
-		List<GameUIDragDropItem> aList = new List<GameUIDragDropItem>( mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>());
-		return aList;
+		return new List<GameUIDragDropItem>( mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>());
 	}
 	
 	
