@@ -187,14 +187,14 @@ public class GameStoreSceneManager : GameSceneManagerBase
     private void InitStoreProductItems()
     {
         // 获取触发按钮
-        GameObject bigButton = null;
+        GameObject removeAdItemObj = null;
         GameUIStoreProductSpriteButton[] productButtons = mUiRootTrans.GetComponentsInChildren<GameUIStoreProductSpriteButton>();
         foreach (GameUIStoreProductSpriteButton itemButton in productButtons)
         {
             string buttonName = itemButton.name.ToLower();
             if (buttonName.Contains("removeads"))
             {
-                bigButton = itemButton.gameObject;
+                removeAdItemObj = itemButton.gameObject;
                 break;
             }
         }
@@ -228,39 +228,39 @@ public class GameStoreSceneManager : GameSceneManagerBase
         List<TallenorStoreProductItemData> pdatas = GameData.SharedData.StoreProductDatas;
 
         //各个按钮的ID				
-        string id0 = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.Unlock_All);
-        string id1 = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.RemoveAds);
-        string id2 = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Clinic);
-        string id3 = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Park);
-        string id4 = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Bath);
-        string id5 = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Photo);
-        string id6 = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Food_Dresses);
+        string productId_UnlockAll = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.Unlock_All);
+        string productId_RemoveAds = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.RemoveAds);
+        string productId_Clinic = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Clinic);
+        string productId_Park = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Park);
+        string productId_Bath = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Bath);
+        string productId_Photo = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Photo);
+        string productId_Food_Dresses = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Food_Dresses);
         // 新增小狗
-        string id7 = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.Unlock_Puppies);
+        string productId_Puppies = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.Unlock_Puppies);
 
         for (int i = 0; i < pdatas.Count; i++)
         {
             GameObject tempProductBtnObj = null;
             string BundleId = pdatas[i].BundleId;
-            if (BundleId == id1)
+            if (BundleId == productId_RemoveAds)
             {
-                tempProductBtnObj = bigButton;
+                tempProductBtnObj = removeAdItemObj;
             }
-            else if (BundleId == id0)
+            else if (BundleId == productId_UnlockAll)
             {
                 if (S_MidGrid != null)
                 {
                     tempProductBtnObj = TallenorGlobalDefs.AddChild(S_MidGrid.gameObject, uiDressStoreProductBigItemObjectPrefab);
                 }
             }
-            else if (BundleId == id2 || BundleId == id3 || BundleId == id4)
+            else if (BundleId == productId_Clinic || BundleId == productId_Park || BundleId == productId_Bath)
             {
                 if (S_UpGrid != null)
                 {
                     tempProductBtnObj = TallenorGlobalDefs.AddChild(S_UpGrid.gameObject, uiDressStoreProductSmallItemObjectPrefab);
                 }
             }
-            else if (BundleId == id5 || BundleId == id6 || BundleId == id7)
+            else if (BundleId == productId_Photo || BundleId == productId_Food_Dresses || BundleId == productId_Puppies)
             {
                 if (S_DownGrid != null)
                 {
@@ -271,7 +271,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
             if (tempProductBtnObj == null) continue;
 
             //去除广告付费点			
-            if (BundleId == id1)
+            if (BundleId == productId_RemoveAds)
             {
                 if (!mStoreDebugMode && (!GamePluginManager.ShareManager.StoreKitCanRestore))
                 {			
@@ -339,9 +339,9 @@ public class GameStoreSceneManager : GameSceneManagerBase
         GameUIStoreProductSpriteButton productButton = (GameUIStoreProductSpriteButton)pButton;
         if (productButton.StoreProductData.BundleId == All_Id)
         {
-            TweenScale component = pButton.GetComponent<TweenScale>();
-            if (component != null)
-                component.enabled = !pIsDown;
+            TweenScale tweenScale = pButton.GetComponent<TweenScale>();
+            if (tweenScale != null)
+                tweenScale.enabled = !pIsDown;
         }
     }
 
