@@ -65,8 +65,8 @@ public class GameUIStoreProductSpriteButton : TallenorUISpriteButton {
 	      if (!string.IsNullOrEmpty(itemObtainedTitle)) {
 	        priceLabel.gameObject.SetActive(false);
             titleLabelText = itemObtainedTitle;
-	        Vector3 p = priceLabel.transform.localPosition;
-	        titleLabel.transform.localPosition = new Vector3(8f, p.y, p.z);
+	        Vector3 priceLabelPos = priceLabel.transform.localPosition;
+	        titleLabel.transform.localPosition = new Vector3(8f, priceLabelPos.y, priceLabelPos.z);
           }
         }
         titleLabel.text = titleLabelText;
@@ -105,12 +105,12 @@ public class GameUIStoreProductSpriteButton : TallenorUISpriteButton {
       UILabel[] labels = GetComponentsInChildren<UILabel>();
       foreach (UILabel label in labels)
       {
-        string name = label.name.ToLower();
-        if (priceLabel == null && name.Contains("price"))
+        string labelName = label.name.ToLower();
+        if (priceLabel == null && labelName.Contains("price"))
         {
           priceLabel = label;
         }
-        else if (titleLabel == null && name.Contains("title"))
+        else if (titleLabel == null && labelName.Contains("title"))
         {
           titleLabel = label;
         }
