@@ -10,7 +10,7 @@ public class GameInvitationController : MonoBehaviour
 	private UILabel mRemainingTimeLabel;
 	private GameObject mInvitationParentObj;
 	private bool mIsShouldShowRemainingTime;
-	private float mTimeDuration;
+	private float mNextLabelRefreshTime;
 	private bool mIsStartCheck;
 	protected enum PlayStatus { None, StorePlay, StorePrepare };
 
@@ -89,10 +89,10 @@ public class GameInvitationController : MonoBehaviour
 		}
 		
 		// The label is rewritten at most once a second, not every frame.
-		if (mIsShouldShowRemainingTime && mTimeDuration < Time.time)
+		if (mIsShouldShowRemainingTime && mNextLabelRefreshTime < Time.time)
 		{
 			SetRemaingDateTimeData();
-			mTimeDuration = Time.time + 1.0f;
+			mNextLabelRefreshTime = Time.time + 1.0f;
 		}
 	}
 	
@@ -102,12 +102,12 @@ public class GameInvitationController : MonoBehaviour
 		// days, it always reads below 24h.
 		System.DateTime tomorrow = System.DateTime.Today.AddDays( 1 );
 		
-		System.TimeSpan t = tomorrow - System.DateTime.Now;
+		System.TimeSpan timeLeft = tomorrow - System.DateTime.Now;
 
 		mRemainingTimeLabel.text = string.Format("{0:D2}:{1:D2}:{2:D2}",
-		                                         t.Hours,
-		                                         t.Minutes,
-		                                         t.Seconds);
+		                                         timeLeft.Hours,
+		                                         timeLeft.Minutes,
+		                                         timeLeft.Seconds);
 	}
 	
 	private void StopRemaingTime()
