@@ -11,11 +11,11 @@ public class ConsumeItemData
 
 	public ConsumeShowType ShowType { get; private set; } // 显示类型
 
-    public ConsumeItemData(GameConsumeCategory pCategory, int pProfit, ConsumeShowType type = ConsumeShowType.HasShowCount, bool pAllowGetfree = true)
+    public ConsumeItemData(GameConsumeCategory pCategory, int pProfit, ConsumeShowType pShowType = ConsumeShowType.HasShowCount, bool pAllowGetfree = true)
     {
         Category = pCategory;
         Profit = pProfit;
-        ShowType = type;
+        ShowType = pShowType;
         AllowGetfree = pAllowGetfree;
     }
 }
