@@ -35,8 +35,7 @@ public class GameFeedButtonData : MonoBehaviour
 		// sprites.
 		if (mItemData.ShowType == ConsumeShowType.HasShowCount) 
 		{
-			int num = mData.GetConsumeRemainingCount(mConsumeID);
-			setNum(num);
+			setNum(mData.GetConsumeRemainingCount(mConsumeID));
 		}
 	}
 	
@@ -48,12 +47,12 @@ public class GameFeedButtonData : MonoBehaviour
 		if (mData.ConsumeCountLimitationIsReleased(mConsumeID)) {
 			return;
 		}
-		int num = mData.AddConsumeRemainingCount(mConsumeID, -1);
-		setNum(num);
+		int remainingCount = mData.AddConsumeRemainingCount(mConsumeID, -1);
+		setNum(remainingCount);
 
 		// The lock is rechecked only on reaching zero, because any positive count keeps the item
 		// unlocked.
-		if (num == 0) {
+		if (remainingCount == 0) {
 			UpdateLockFlag();
 		}
 
@@ -64,9 +63,7 @@ public class GameFeedButtonData : MonoBehaviour
 		if (mData.ConsumeCountLimitationIsReleased(mConsumeID)) {
 			return;
 		}
-		int num = mData.AddConsumeRemainingCount(mConsumeID, 1);
-		
-		setNum(num);
+		setNum(mData.AddConsumeRemainingCount(mConsumeID, 1));
 		UpdateLockFlag();
 	}
 
