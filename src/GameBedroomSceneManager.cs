@@ -153,14 +153,14 @@ public class GameBedroomSceneManager : GameStatusSceneManagerBase
 			yield return new WaitForEndOfFrame();
 		}
 
-		GameObject mBedroomPuppyCollision = GameObject.Find("Collision_Puppy_Obj");
-		mBedroomPuppyCollider = mBedroomPuppyCollision.GetComponent<Collider>();
+		GameObject tPuppyCollision = GameObject.Find("Collision_Puppy_Obj");
+		mBedroomPuppyCollider = tPuppyCollision.GetComponent<Collider>();
 
-		GameObject mBedroomRadioCollision = GameObject.Find("Collision_Radio_Obj");
-		mBedroomRadioCollider = mBedroomRadioCollision.GetComponent<Collider>();
+		GameObject tRadioCollision = GameObject.Find("Collision_Radio_Obj");
+		mBedroomRadioCollider = tRadioCollision.GetComponent<Collider>();
 
-		GameObject mBedroomClockCollision = GameObject.Find("Collision_Clock_Obj");
-		mBedroomClockCollider = mBedroomClockCollision.GetComponent<Collider>();
+		GameObject tClockCollision = GameObject.Find("Collision_Clock_Obj");
+		mBedroomClockCollider = tClockCollision.GetComponent<Collider>();
 
 		mFinishedParitlce = GameObject.Find("FinishedParticle").GetComponent<ParticleSystem>();
 
@@ -1113,7 +1113,7 @@ public class GameBedroomSceneManager : GameStatusSceneManagerBase
 		{
 			return;
 		}
-		Vector2 mMousePos = UICamera.currentTouch.pos;
+		Vector2 tMousePos = UICamera.currentTouch.pos;
 
 	}
 
@@ -1433,8 +1433,8 @@ public class GameBedroomSceneManager : GameStatusSceneManagerBase
 
 	private void UpdateButtonState()
 	{
-		GameUIDragDropItem[] mItems = mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>();
-		foreach (var tItem in mItems)
+		GameUIDragDropItem[] tItems = mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>();
+		foreach (var tItem in tItems)
 		{
 			GameFeedButtonData pFeedData = tItem.gameObject.GetComponent<GameFeedButtonData>();
 			pFeedData.updateStatus();
@@ -1493,9 +1493,9 @@ public class GameBedroomSceneManager : GameStatusSceneManagerBase
 	/// </summary>
 	protected override List<GameUIDragDropItem> GetGameUIDragDropItems()
 	{
-		GameUIDragDropItem[] mItems = mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>();
+		GameUIDragDropItem[] tItems = mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>();
 		List<GameUIDragDropItem> pListItems = new List<GameUIDragDropItem>();
-		foreach (var tItem in mItems)
+		foreach (var tItem in tItems)
 		{
 			if (!tItem.IsCompleted)
 			{
