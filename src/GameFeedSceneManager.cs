@@ -80,7 +80,7 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
 
     GameObject foodUIParent;
 
-    GameConsumeCategory tempType;
+    GameConsumeCategory mGiftCategory;
 
     #region Scene Manager
 
@@ -115,8 +115,8 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
             yield return new WaitForEndOfFrame();
         }
         StartCoroutine("OpenTip");
-        GameObject mFeedBowl = GameObject.Find("feed_bowl_001");
-        mFeedBowlCollider = mFeedBowl.GetComponent<Collider>();
+        GameObject tFeedBowl = GameObject.Find("feed_bowl_001");
+        mFeedBowlCollider = tFeedBowl.GetComponent<Collider>();
 
         // The animator added here is removed in CleanContent, so re-entering the scene does not
         // stack components.
@@ -459,7 +459,7 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
                 }
             case GameButtonId.Map_PaintGame: {
                     Dictionary<string, object> parm = new Dictionary<string, object>();
-                    parm.Add("Click",(object)"Click");
+                    parm.Add("Click","Click");
                     TallenorAdRewardController.SharedController.ActivitiesNumberCount("Kitchen_Click_Painting",parm);
                     GameData.SharedData.targetSceneIdToPainting = GameSceneId.Feed;
                     GameMainController.SharedController.WillSwitchNextScene(GameSceneId.PaintGame);
@@ -772,7 +772,7 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
             string tGiftText = (tGiftCount == int.MaxValue) || (tGiftCount > 99) ? "99+" : tGiftCount.ToString();
             mGiftCountLabel.text = tGiftText;
 
-            bool tHasGift = tGiftCount > 0 ? true : false;
+            bool tHasGift = tGiftCount > 0;
             UITweener tTweener = mGiftButtonObject.GetComponent<UITweener>();
             if (tHasGift) {
                 tTweener.enabled = true;
@@ -792,15 +792,15 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
         if (mData.GiftCount > 0) {
             GameObject tempGift = null;
             // If an earlier gift is still on screen, it is dismissed and its portions are handed
-            // to DelayAddGiftCount using the current tempType. That must happen before tempType is
-            // overwritten below.
+            // to DelayAddGiftCount using the current mGiftCategory. That must happen before
+            // mGiftCategory is overwritten below.
             if (mCurrentGift != null) {
                 if (mGiftTip != null && mGiftTip.activeSelf && isCanFingerTip) {
                     isCanFingerTip = false;
                     Destroy(mGiftTip);
                 }
                 StartCoroutine(mCurrentGift.transform.GetComponent<GameGiftEffect>().StartGiftDisappear());
-                StartCoroutine(DelayAddGiftCount(mCurrentGift, tempType));
+                StartCoroutine(DelayAddGiftCount(mCurrentGift, mGiftCategory));
                 yield return new WaitForEndOfFrame();
             }
 
@@ -822,56 +822,56 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
             switch (randomType) {
                 case 1: {
                     isInFirstPage = true;
-                    tempType = GameConsumeCategory.DogFood;
+                    mGiftCategory = GameConsumeCategory.DogFood;
                     name = "puppy_feed_btn_cookies";
                     mCurrentGift.GetComponent<GameGiftEffect>().UiCategoryButtonTrans = GameObject.Find("UI - Sprite Button (Id) - Feed - DogFood").transform;
                     break;
                 }
                 case 2: {
                     isInFirstPage = false;
-                    tempType = GameConsumeCategory.Milk;
+                    mGiftCategory = GameConsumeCategory.Milk;
                     name = "puppy_feed_btn_milk";
                     mCurrentGift.GetComponent<GameGiftEffect>().UiCategoryButtonTrans = GameObject.Find("UI - Sprite Button (Id) - Feed - Milk").transform;
                     break;
                 }
                 case 3: {
                     isInFirstPage = false;
-                    tempType = GameConsumeCategory.Egg;
+                    mGiftCategory = GameConsumeCategory.Egg;
                     name = "puppy_feed_btn_eggs";
                     mCurrentGift.GetComponent<GameGiftEffect>().UiCategoryButtonTrans = GameObject.Find("UI - Sprite Button (Id) - Feed - Egg").transform;
                     break;
                 }
                 case 4: {
                     isInFirstPage = false;
-                    tempType = GameConsumeCategory.Beef;
+                    mGiftCategory = GameConsumeCategory.Beef;
                     name = "puppy_feed_btn_steak";
                     mCurrentGift.GetComponent<GameGiftEffect>().UiCategoryButtonTrans = GameObject.Find("UI - Sprite Button (Id) - Feed - Beef").transform;
                     break;
                 }
                 case 5: {
                     isInFirstPage = false;
-                    tempType = GameConsumeCategory.Sausage;
+                    mGiftCategory = GameConsumeCategory.Sausage;
                     name = "puppy_feed_btn_sausage";
                     mCurrentGift.GetComponent<GameGiftEffect>().UiCategoryButtonTrans = GameObject.Find("UI - Sprite Button (Id) - Feed - Sausage").transform;
                     break;
                 }
                 case 6: {
                     isInFirstPage = true;
-                    tempType = GameConsumeCategory.Cake;
+                    mGiftCategory = GameConsumeCategory.Cake;
                     name = "cake";
                     mCurrentGift.GetComponent<GameGiftEffect>().UiCategoryButtonTrans = GameObject.Find("UI - Sprite Button (Id) - Feed - Cake").transform;
                     break;
                 }
                 case 7: {
                     isInFirstPage = true;
-                    tempType = GameConsumeCategory.Icecream;
+                    mGiftCategory = GameConsumeCategory.Icecream;
                     name = "icecream";
                     mCurrentGift.GetComponent<GameGiftEffect>().UiCategoryButtonTrans = GameObject.Find("UI - Sprite Button (Id) - Feed - IceCream").transform;
                     break;
                 }
                 case 8: {
                     isInFirstPage = true;
-                    tempType = GameConsumeCategory.Popsicle;
+                    mGiftCategory = GameConsumeCategory.Popsicle;
                     name = "popside";
                     mCurrentGift.GetComponent<GameGiftEffect>().UiCategoryButtonTrans = GameObject.Find("UI - Sprite Button (Id) - Feed - Popsicle").transform;
                     break;
@@ -912,7 +912,7 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
             }
 
             if (mCurrentGift != null) {
-                GameData.SharedData.AddConsumeRemainingCount(tempType, int.Parse(mCurrentGift.GetComponent<GameGiftEffect>().label.text.Trim(new char[] { 'X' })));//随机取一个礼物资源增加
+                GameData.SharedData.AddConsumeRemainingCount(mGiftCategory, int.Parse(mCurrentGift.GetComponent<GameGiftEffect>().label.text.Trim(new char[] { 'X' })));//随机取一个礼物资源增加
                 Destroy(mCurrentGift);
             }
             UpdateFeedButtonState();
@@ -1059,18 +1059,18 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
             GetComponent<AudioSource>().clip = null;
             return;
         }
-        AudioClip mAudioClip = (AudioClip)Resources.Load(pAudioName, typeof(AudioClip)) as AudioClip;
-        if (mAudioClip == null) {
+        AudioClip tAudioClip = Resources.Load(pAudioName, typeof(AudioClip)) as AudioClip;
+        if (tAudioClip == null) {
             return;
         }
         if (pIsLoop) {
-            if (GetComponent<AudioSource>().clip != mAudioClip) {
+            if (GetComponent<AudioSource>().clip != tAudioClip) {
                 GetComponent<AudioSource>().loop = true;
-                GetComponent<AudioSource>().clip = mAudioClip;
+                GetComponent<AudioSource>().clip = tAudioClip;
                 GetComponent<AudioSource>().Play();
             }
         } else {
-            NGUITools.PlaySound(mAudioClip);
+            NGUITools.PlaySound(tAudioClip);
         }
     }
     #endregion
@@ -1095,8 +1095,8 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
     /// </summary>
     private bool isButtonEnable(GameUIDragDropItem pItem) {
         GameFeedButtonData pFeedData = pItem.gameObject.GetComponent<GameFeedButtonData>();
-        bool result = pFeedData.isLock;
-        if (result) {
+        bool tIsLock = pFeedData.isLock;
+        if (tIsLock) {
             pItem.StopDraging();
             pItem.IsCanMove = false;
             if (pFeedData.isGetFreeState) {
@@ -1119,7 +1119,7 @@ public class GameFeedSceneManager : GameStatusSceneManagerBase {
                 GameMainController.ActivitiesNumberCount("Got_to_Store", "Source", mData.mSceneName[this.SceneId] + "_" + pItem.name);
             }
         }
-        return !result;
+        return !tIsLock;
     }
     #endregion
 
