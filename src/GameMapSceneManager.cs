@@ -609,11 +609,11 @@ public class GameMapSceneManager : GameSceneManagerBase {
 	}
 	
 	/// <summary>
-	/// Places the map already zoomed onto the button of the scene the player came from. With Action
-	/// false, InitUI only sets the start pose; with Action true, PlayStart animates back out to
+	/// Places the map already zoomed onto the button of the scene the player came from. With pAnimate
+	/// false, InitUI only sets the start pose; with pAnimate true, PlayStart animates back out to
 	/// scale 1.
 	/// </summary>
-	IEnumerator TransitionFromScene(bool Action = false) {
+	IEnumerator TransitionFromScene(bool pAnimate = false) {
 		
 		GameUISpriteIDButton pButton = null;
 		GameSceneId preSceneID = GameMainController.SharedController.PreSceneID;
@@ -671,7 +671,7 @@ public class GameMapSceneManager : GameSceneManagerBase {
 		{
 			targetTime = 1.2f;
 		}
-		if (Action)
+		if (pAnimate)
 		{
 			yield return StartCoroutine(SceneTransAnimation(targetPosition, targetScale, Vector3.one, Vector3.one, targetTime));
 		}
@@ -1213,7 +1213,7 @@ public class GameMapSceneManager : GameSceneManagerBase {
 		float screenHalfWidth = widthRemained/2f;
 		float screenHalfHeight = heightRemained/2f;
 		
-		UITexture backGround = ((UITexture)GameObject.Find("BackGround").GetComponent<UITexture>());
+		UITexture backGround = GameObject.Find("BackGround").GetComponent<UITexture>();
 
 		float texHalfWidth = backGround.width/2f;
 		float texHalfHeight = backGround.height/2f;
