@@ -65,8 +65,8 @@ public class GameGiftEffect : MonoBehaviour
             label.transform.localPosition = new Vector3(label.transform.localPosition.x, 0, label.transform.localPosition.z);
         }
         
-        GameUISpriteIDButton[] xButtons = GetComponentsInChildren<GameUISpriteIDButton>();
-        foreach (GameUISpriteIDButton button in xButtons)
+        GameUISpriteIDButton[] buttons = GetComponentsInChildren<GameUISpriteIDButton>();
+        foreach (GameUISpriteIDButton button in buttons)
         {
             button.onWidgetClicked += OnSpriteButtonClicked;
             button.onWidgetPressed += OnSpriteButtonPressed;
