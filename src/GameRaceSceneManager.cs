@@ -245,8 +245,8 @@ public class GameRaceSceneManager : GameSceneManagerBase
 		}
 
 		//设置主相机
-		mOldMainCameraPos = mMainCamera.transform.transform.position;
-		mMainCamera.transform.transform.position = mCurMainCameraPos;
+		mOldMainCameraPos = mMainCamera.transform.position;
+		mMainCamera.transform.position = mCurMainCameraPos;
 		mOldMainCameraAng = mMainCamera.transform.localEulerAngles;
 		mMainCamera.transform.localEulerAngles = mCurMainCameraAng;
 		//设置puppy
@@ -415,7 +415,7 @@ public class GameRaceSceneManager : GameSceneManagerBase
 		//还原主相机
 		if (mMainCamera != null)
 		{
-			mMainCamera.transform.transform.position = mOldMainCameraPos;
+			mMainCamera.transform.position = mOldMainCameraPos;
 			mMainCamera.transform.localEulerAngles = mOldMainCameraAng;
 		}
 		if (mCharacterRootTrans != null)
@@ -1044,7 +1044,7 @@ public class GameRaceSceneManager : GameSceneManagerBase
 		{
 			return true;
 		}		
-		switch ((pDragGesture as ContinuousGesture).Phase)
+		switch (pDragGesture.Phase)
 		{			
 		case ContinuousGesturePhase.Started:
 			break;
@@ -1053,17 +1053,17 @@ public class GameRaceSceneManager : GameSceneManagerBase
 			{
 				break;
 			}
-			float pS = pDragGesture.Position.x - pDragGesture.StartPosition.x;
-			float pK = pDragGesture.Position.y - pDragGesture.StartPosition.y;
+			float pDeltaX = pDragGesture.Position.x - pDragGesture.StartPosition.x;
+			float pDeltaY = pDragGesture.Position.y - pDragGesture.StartPosition.y;
 			//滑动距离
-			float pTemp = Mathf.Sqrt (Mathf.Pow (pS, 2) + Mathf.Pow (pK, 2));
+			float pDragLength = Mathf.Sqrt (Mathf.Pow (pDeltaX, 2) + Mathf.Pow (pDeltaY, 2));
 			// Each tutorial step accepts only its own gesture: a left swipe, a right swipe, then
 			// an upward swipe; releasing mIsLimitSpeed lets setSpeed accelerate again from zero.
 			if (mTutorial_01)
 			{				
-				float pNum_1 = Mathf.Abs(pS) - Mathf.Abs(pK);
+				float pHorizontalExcess = Mathf.Abs(pDeltaX) - Mathf.Abs(pDeltaY);
 				//向左边转
-				if (pTemp > 0 && pNum_1 > 0 && pS < 0)
+				if (pDragLength > 0 && pHorizontalExcess > 0 && pDeltaX < 0)
 				{
 					mLeftTipObj.SetActive(false);
 					mTutorial_01 = false;
@@ -1073,8 +1073,8 @@ public class GameRaceSceneManager : GameSceneManagerBase
 			}
 			else if (mTutorial_02)
 			{
-				float pNum =  Mathf.Abs(pS) - Mathf.Abs(pK);
-				if (pTemp > 0 && pNum > 0 && pS > 0)
+				float pHorizontalExcess =  Mathf.Abs(pDeltaX) - Mathf.Abs(pDeltaY);
+				if (pDragLength > 0 && pHorizontalExcess > 0 && pDeltaX > 0)
 				{
 					mRightTipObj.SetActive(false);
 					mTutorial_02 = false;
@@ -1084,8 +1084,8 @@ public class GameRaceSceneManager : GameSceneManagerBase
 			}
 			else if (mTutorial_03)
 			{
-				float pNum_2 = Mathf.Abs(pS) - Mathf.Abs(pK);
-				if (pTemp > 0 && pNum_2 < 0 && pK > 0)
+				float pHorizontalExcess = Mathf.Abs(pDeltaX) - Mathf.Abs(pDeltaY);
+				if (pDragLength > 0 && pHorizontalExcess < 0 && pDeltaY > 0)
 				{
 					mTopTipObj.SetActive(false);
 					mTutorial_03 = false;
@@ -1107,16 +1107,16 @@ public class GameRaceSceneManager : GameSceneManagerBase
 				}
 				// Any drag of nonzero length counts; mIsCanDarg then blocks further triggers until
 				// the gesture ends at Ended.
-				if (pTemp > 0)
+				if (pDragLength > 0)
 				{
 					//每次滑动只触发一次
 					mIsCanDarg = false;
-					float pNum = Mathf.Abs (pS) - Mathf.Abs (pK);
+					float pHorizontalExcess = Mathf.Abs (pDeltaX) - Mathf.Abs (pDeltaY);
 					// Mostly horizontal swipes change lanes; mostly vertical upward ones jump, and
 					// downward ones do nothing.
-					if (pNum > 0)
+					if (pHorizontalExcess > 0)
 					{
-						if (pS > 0)
+						if (pDeltaX > 0)
 						{
 							//取换道类型
 							switch (getChangeLineType (OperatDir.Right))
@@ -1149,7 +1149,7 @@ public class GameRaceSceneManager : GameSceneManagerBase
 								break;
 							}
 						} 
-					else if (pS < 0)
+					else if (pDeltaX < 0)
 						{
 							//取换道类型
 							switch (getChangeLineType (OperatDir.Left))
@@ -1181,7 +1181,7 @@ public class GameRaceSceneManager : GameSceneManagerBase
 						}
 					}
 					//否则为跳
-					else if (pK > 0)
+					else if (pDeltaY > 0)
 					{
 						StartCoroutine (Jump ());
 					}
