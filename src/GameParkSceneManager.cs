@@ -225,14 +225,14 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
             pButton.onWidgetPressed += OnSpriteButtonPressed;
         }
 
-        GameUIDragDropItem[] tempList                   = mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>();
+        GameUIDragDropItem[] pDragDropItems             = mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>();
 
-        foreach (GameUIDragDropItem temp in tempList)
+        foreach (GameUIDragDropItem pDragDropItem in pDragDropItems)
         {
-            temp.onDragDorpItemStart               += OnItemDragDropItemStart;
-            temp.onDragDorpItem                    += OnItemDragDorp;
-            temp.onDragDorpItemRelease            += OnItemDragDropRelease;
-            UIEventListener.Get(temp.gameObject).onPress = OnItemPressed;
+            pDragDropItem.onDragDorpItemStart               += OnItemDragDropItemStart;
+            pDragDropItem.onDragDorpItem                    += OnItemDragDorp;
+            pDragDropItem.onDragDorpItemRelease            += OnItemDragDropRelease;
+            UIEventListener.Get(pDragDropItem.gameObject).onPress = OnItemPressed;
         }
 
         mClinicToolsParentObj                = GameObject.Find("UI - Obj - Foods");
@@ -258,13 +258,13 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
             pButton.onWidgetPressed -= OnSpriteButtonPressed;
         }
 
-        GameUIDragDropItem[] tempList                   = mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>();
+        GameUIDragDropItem[] pDragDropItems             = mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>();
 
-        foreach (GameUIDragDropItem temp in tempList)
+        foreach (GameUIDragDropItem pDragDropItem in pDragDropItems)
         {
-            temp.onDragDorpItemStart               -= OnItemDragDropItemStart;
-            temp.onDragDorpItem                    -= OnItemDragDorp;
-            temp.onDragDorpItemRelease            -= OnItemDragDropRelease;
+            pDragDropItem.onDragDorpItemStart               -= OnItemDragDropItemStart;
+            pDragDropItem.onDragDorpItem                    -= OnItemDragDorp;
+            pDragDropItem.onDragDorpItemRelease            -= OnItemDragDropRelease;
         }
 
         base.CleanUI();
@@ -361,11 +361,11 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
         mPlayStatus = PlayStatus.None;
 
         // Any open store overlay is closed before leaving so it does not outlive the scene.
-        GameMiniStoreManager pTempInstance = FindObjectOfType<GameMiniStoreManager>();
+        GameMiniStoreManager pMiniStoreInstance = FindObjectOfType<GameMiniStoreManager>();
 
-        if (pTempInstance != null)
+        if (pMiniStoreInstance != null)
         {
-            pTempInstance.ProcessBackEvent();
+            pMiniStoreInstance.ProcessBackEvent();
         }
 
         GameStoreManager pStoreInstance = FindObjectOfType<GameStoreManager>();
@@ -408,8 +408,7 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
             GameParkToyItemType pTempToyType = pHit.transform.GetComponent<GameParkToyItemType>();
             if (pTempToyType != null)
             {
-                ParkToyItemType pType = pTempToyType.selfItemType;
-                switch (pType)
+                switch (pTempToyType.selfItemType)
                 {
                     case ParkToyItemType.Home_Bottle:
                         break;
@@ -595,11 +594,11 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
 
     private bool IsDragNearCharacter()
     {
-        Vector3 pTempRootWordPos    = mMainCamera.WorldToScreenPoint(mCharacterRootTrans.position);
+        Vector3 pRootScreenPos      = mMainCamera.WorldToScreenPoint(mCharacterRootTrans.position);
 
         // Only the horizontal screen distance is compared; a drop within 100 pixels either side of
         // the character counts as near, at any height.
-        if (Mathf.Abs(UICamera.currentTouch.pos.x - pTempRootWordPos.x) < 100f)
+        if (Mathf.Abs(UICamera.currentTouch.pos.x - pRootScreenPos.x) < 100f)
         {
             return true;
         }
@@ -810,8 +809,8 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
 
         // The dragged button lives in UI space, so its world position is projected through the UI
         // camera to screen space and then cast into the 3D scene with the main camera.
-        Vector3 pTempDropToWordPos              = mUICamera.WorldToScreenPoint(pItem.transform.position);
-        Ray pRay                                = mMainCamera.ScreenPointToRay(pTempDropToWordPos);
+        Vector3 pDropScreenPos                  = mUICamera.WorldToScreenPoint(pItem.transform.position);
+        Ray pRay                                = mMainCamera.ScreenPointToRay(pDropScreenPos);
         switch (pItem.mItemId)
         {
             case GameItemId.Park_Balloon:
@@ -1671,13 +1670,13 @@ public class GameParkSceneManager : GameStatusSceneManagerBase {
     /// </summary>
     private void UpdateButtonState()
     {
-        GameUIDragDropItem[] tempList                   = mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>();
+        GameUIDragDropItem[] pDragDropItems             = mUiRootTrans.GetComponentsInChildren<GameUIDragDropItem>();
 
-        foreach (GameUIDragDropItem temp in tempList)
+        foreach (GameUIDragDropItem pDragDropItem in pDragDropItems)
         {
-            GameFeedButtonData pTempData                = temp.gameObject.GetComponent<GameFeedButtonData>();
+            GameFeedButtonData pTempData                = pDragDropItem.gameObject.GetComponent<GameFeedButtonData>();
             pTempData.updateStatus();
-            temp.IsCanMove = true;
+            pDragDropItem.IsCanMove = true;
         }
     }
 
