@@ -68,7 +68,7 @@ public class GameDialogController : UnityEngine.MonoBehaviour
 	}
 
 
-	public void SetTargetDataBySceneId(string plabelText)
+	public void SetTargetData(string plabelText)
 	{
 		// CurSelectPuppy must be a valid index into SelectPuppyButtonNames.
 		this.targetPuppySprite.spriteName = this.mData.SelectPuppyButtonNames[this.mData.CurSelectPuppy];

@@ -347,7 +347,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			// The dialog starts (its Start takes the game data) before it is filled.
 			yield return null;
 			mDialogController = mTipDialog.GetComponentInChildren<GameDialogController> ();
-			mDialogController.SetTargetDataBySceneId (tipLabel);
+			mDialogController.SetTargetData (tipLabel);
 			IsTipShow = true;
 			ShowScreenMask (true);
 		} else {
