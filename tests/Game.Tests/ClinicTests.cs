@@ -522,7 +522,7 @@ public class ClinicTests : GameTest
 		AssertNoErrors ();
 	}
 
-	/// <summary>Issue 3: the clinic asks for no gesture type, so a tap gesture over the puppy does not reach its
+	/// <summary>The clinic asks for no gesture type, so a tap gesture over the puppy does not reach its
 	/// ProcessSceneTapAfterBase (whose first act is a log line) and the puppy does not react.</summary>
 	[Fact]
 	public void ATapGestureTheClinicDidNotAskForIsNotDispatchedToIt ()
