@@ -240,13 +240,13 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
         mMagnifierCameraTrans.gameObject.SetActive(false);
         mMagnifierPlateParentObj = GameObject.Find("magnigier_Bugs_parent");
 
-        Material mChracterMaterial = GameObject.Find("character_body_001").GetComponent<Renderer>().material;
-        Texture2D mChracterTexture = (Texture2D)mChracterMaterial.mainTexture;
+        Material pCharacterMaterial = GameObject.Find("character_body_001").GetComponent<Renderer>().material;
+        Texture2D pCharacterTexture = (Texture2D)pCharacterMaterial.mainTexture;
         // The skin tint is sampled from the centre pixel of the body texture. GetPixel needs that
         // texture to be readable.
-        Color mChracterBodyColor = mChracterTexture.GetPixel(mChracterTexture.width / 2, mChracterTexture.height / 2);
-        UITexture mSkinUITexture = GameObject.Find("Texture_Skin").GetComponentInChildren<UITexture>();
-        mSkinUITexture.color = mChracterBodyColor;
+        Color pCharacterBodyColor = pCharacterTexture.GetPixel(pCharacterTexture.width / 2, pCharacterTexture.height / 2);
+        UITexture pSkinUITexture = GameObject.Find("Texture_Skin").GetComponentInChildren<UITexture>();
+        pSkinUITexture.color = pCharacterBodyColor;
 
         mMagnifierPlateParentObj.SetActive(false);
         // Only one of the three magnifier check sprites is kept. The others are deactivated, so
@@ -448,11 +448,11 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
     bool IsDragNearCharacter() { return false; }
     protected void OnItemPressed(GameObject pObj, bool pIsPress)
     {
-        TweenRotation mRotation = pObj.GetComponent<TweenRotation>();
-        if (mRotation != null && mRotation.enabled)
+        TweenRotation pRotation = pObj.GetComponent<TweenRotation>();
+        if (pRotation != null && pRotation.enabled)
         {
-            mRotation.enabled = false;
-            mRotation.transform.localEulerAngles = Vector3.zero;
+            pRotation.enabled = false;
+            pRotation.transform.localEulerAngles = Vector3.zero;
         }
         GameUIDragDropItem pDragDropItem = pObj.GetComponent<GameUIDragDropItem>();
         if (pIsPress)
@@ -795,11 +795,11 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
     }
     GameObject InstantiateItemObj(GameObject pObj)
     {
-        GameObject mReturnObj = GameObject.Instantiate(pObj) as GameObject;
+        GameObject pReturnObj = GameObject.Instantiate(pObj) as GameObject;
         // The item is placed at the current touch position, converted to world space through the
         // main camera.
-        mReturnObj.transform.localPosition = TallenorGlobalDefs.GetWorldPos(mMainCamera, UICamera.currentTouch.pos, 0);
-        return mReturnObj;
+        pReturnObj.transform.localPosition = TallenorGlobalDefs.GetWorldPos(mMainCamera, UICamera.currentTouch.pos, 0);
+        return pReturnObj;
     }
 
     protected override bool ProcessButtonClick(IGameUIButtonIdentifier pButton)
@@ -935,11 +935,11 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
                 yield return new WaitForSeconds(0.2f);
                 // The thermometer fills to a random level between 0.75 and 1 at 0.35 per second.
                 // From empty, 0.75 takes about 2.1 seconds and 1.0 takes about 2.9 seconds.
-                float mTargetValue = Random.Range(0.75f, 1f);
-                while (pToolItem.SelfUISlider.value < mTargetValue)
+                float pTargetValue = Random.Range(0.75f, 1f);
+                while (pToolItem.SelfUISlider.value < pTargetValue)
                 {
                     pToolItem.SelfUISlider.value += Time.deltaTime * 0.35f;
-                    pToolItem.SelfUISlider.value = Mathf.Clamp(pToolItem.SelfUISlider.value, 0, mTargetValue);
+                    pToolItem.SelfUISlider.value = Mathf.Clamp(pToolItem.SelfUISlider.value, 0, pTargetValue);
                     yield return new WaitForEndOfFrame();
                 }
                 // The UI depth is dropped before the tool flies back, so it settles under the tool
@@ -1172,8 +1172,8 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
         mCharacterAnimPlayerController.PlayCharacterAnimsQueue(GameCharacterAnimType.Clinic_Happy_1, GameCharacterAnimType.Clinic_idle, true, AnimListPlayMode.RandomList);
         // Progress is the share of the eight tasks done so far. For example, 3 completed gives 3 /
         // 8 = 0.375 on the cure list.
-        float mProgressValue = (float)totalMessionCompleteNum / 8;
-        mClinicListData.SetCureProgressValue(mProgressValue);
+        float pProgressValue = (float)totalMessionCompleteNum / 8;
+        mClinicListData.SetCureProgressValue(pProgressValue);
         mClinicListData.ActiveCureStepFinishedObj(pItem);
         mCheckListButton.GetComponent<Animation>().Play();
         // IsCompleted takes the tool out of the list returned by GetGameUIDragDropItems.
@@ -1215,12 +1215,12 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
         // The magnifier sits in UI space. Its point is changed to screen space, and then a ray is
         // cast through the main camera, so the magnifier camera looks at the part of the 3D scene
         // under the lens.
-        Vector3 v1 = mUICamera.WorldToScreenPoint(targetPos);
-        Ray mRay = mMainCamera.ScreenPointToRay(v1);
-        mMagnifierCameraTrans.forward = mRay.direction;
+        Vector3 pScreenPos = mUICamera.WorldToScreenPoint(targetPos);
+        Ray pRay = mMainCamera.ScreenPointToRay(pScreenPos);
+        mMagnifierCameraTrans.forward = pRay.direction;
         // The camera is placed 1.3 world units along that ray, in front of the main camera.
-        v1 += new Vector3(0, 0, 1.3f);
-        mMagnifierCameraTrans.position = mMainCamera.ScreenToWorldPoint(v1);
+        pScreenPos += new Vector3(0, 0, 1.3f);
+        mMagnifierCameraTrans.position = mMainCamera.ScreenToWorldPoint(pScreenPos);
     }
     public void MagnifierKillBugsProgress(GameObject pObj)
     {
@@ -1376,13 +1376,13 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
     void ClearScarAndHurtProgress(GameUIDragDropItem pToolItem, GameClinicSickItemData pItemData)
     {
         pToolItem.SelfToolTipController.ShowOrStopTips(false);
-        float mCurAlpha = pItemData.selfChildUISprite.alpha;
-        mCurAlpha -= 0.8f * Time.deltaTime;
+        float pCurAlpha = pItemData.selfChildUISprite.alpha;
+        pCurAlpha -= 0.8f * Time.deltaTime;
         // The alpha floor of 0.19 lies just under the 0.2 finish test below, so the scar is sure
         // to cross it. At 0.8 per second, a scar at alpha 1 needs about one second of spraying (1
         // - 0.8 = 0.2, then clamped to 0.19).
-        mCurAlpha = Mathf.Clamp(mCurAlpha, 0.19f, 1);
-        pItemData.selfChildUISprite.alpha = mCurAlpha;
+        pCurAlpha = Mathf.Clamp(pCurAlpha, 0.19f, 1);
+        pItemData.selfChildUISprite.alpha = pCurAlpha;
         // The pain animation is throttled to start at most once every 0.833 seconds while the
         // spray keeps touching a scar.
         if (pPlaySprayAudiocDuration < Time.time)
@@ -1390,7 +1390,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
             mCharacterAnimPlayerController.PlayCharacterAnimsQueue(GameCharacterAnimType.Clinic_pain_1, GameCharacterAnimType.Clinic_idle, true, AnimListPlayMode.RandomList);
             pPlaySprayAudiocDuration = Time.time + 0.833f;
         }
-        if (mCurAlpha < 0.2f)
+        if (pCurAlpha < 0.2f)
         {
             pItemData.gameObject.SetActive(false);
             sprayCompleteNum++;
@@ -1539,9 +1539,9 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
         {
             return;
         }
-        string mPathString = mData.GameSceneAudioClipData(pTargetType);
+        string pPathString = mData.GameSceneAudioClipData(pTargetType);
         // If a clip type has no path, no sound is played.
-        if (mPathString == string.Empty)
+        if (pPathString == string.Empty)
         {
             return;
         }
@@ -1556,7 +1556,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
             GetComponent<AudioSource>().clip = null;
             return;
         }
-        AudioClip targetClip = Resources.Load(mPathString, typeof(AudioClip)) as AudioClip;
+        AudioClip targetClip = Resources.Load(pPathString, typeof(AudioClip)) as AudioClip;
         if (targetClip == null)
         {
             return;
@@ -1643,99 +1643,99 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
     }
     int GetStarCount(GameItemId pItemId)
     {
-        int mCount = 0;
+        int itemCount = 0;
         switch (pItemId)
         {
             case GameItemId.Clinic_Clips:
                 // Each tool has its own star pool, set from the public values (for example, 14 for
                 // clips). Every nonzero draw is taken off that pool, so the total given for a tool
                 // can never be more than its starting value.
-                mCount = RandomOneStarValue(ClipsValue);
-                if (mCount > 0)
+                itemCount = RandomOneStarValue(ClipsValue);
+                if (itemCount > 0)
                 {
-                    ClipsValue = ClipsValue - mCount;
-                    return mCount;
+                    ClipsValue = ClipsValue - itemCount;
+                    return itemCount;
                 }
                 else
                 {
-                    return mCount;
+                    return itemCount;
                 }
             case GameItemId.Clinic_DrugSpray:
-                mCount = RandomOneStarValue(DrugSprayValue);
-                if (mCount > 0)
+                itemCount = RandomOneStarValue(DrugSprayValue);
+                if (itemCount > 0)
                 {
-                    DrugSprayValue = DrugSprayValue - mCount;
-                    return mCount;
+                    DrugSprayValue = DrugSprayValue - itemCount;
+                    return itemCount;
                 }
                 else
                 {
-                    return mCount;
+                    return itemCount;
                 }
             case GameItemId.Clinic_Heartbeat:
-                mCount = RandomOneStarValue(HeartbeatValue);
-                if (mCount > 0)
+                itemCount = RandomOneStarValue(HeartbeatValue);
+                if (itemCount > 0)
                 {
-                    HeartbeatValue = HeartbeatValue - mCount;
-                    return mCount;
+                    HeartbeatValue = HeartbeatValue - itemCount;
+                    return itemCount;
                 }
                 else
                 {
-                    return mCount;
+                    return itemCount;
                 }
             case GameItemId.Clinic_Magnifier:
-                mCount = RandomOneStarValue(MagnifierValue);
-                if (mCount > 0)
+                itemCount = RandomOneStarValue(MagnifierValue);
+                if (itemCount > 0)
                 {
-                    MagnifierValue = MagnifierValue - mCount;
-                    return mCount;
+                    MagnifierValue = MagnifierValue - itemCount;
+                    return itemCount;
                 }
                 else
                 {
-                    return mCount;
+                    return itemCount;
                 }
             case GameItemId.Clinic_Medication:
-                mCount = RandomOneStarValue(MedicationVaule);
-                if (mCount > 0)
+                itemCount = RandomOneStarValue(MedicationVaule);
+                if (itemCount > 0)
                 {
-                    MedicationVaule = MedicationVaule - mCount;
-                    return mCount;
+                    MedicationVaule = MedicationVaule - itemCount;
+                    return itemCount;
                 }
                 else
                 {
-                    return mCount;
+                    return itemCount;
                 }
             case GameItemId.Clinic_Syringes:
-                mCount = RandomOneStarValue(SyringesValue);
-                if (mCount > 0)
+                itemCount = RandomOneStarValue(SyringesValue);
+                if (itemCount > 0)
                 {
-                    SyringesValue = SyringesValue - mCount;
-                    return mCount;
+                    SyringesValue = SyringesValue - itemCount;
+                    return itemCount;
                 }
                 else
                 {
-                    return mCount;
+                    return itemCount;
                 }
             case GameItemId.Clinic_Thermometer:
-                mCount = RandomOneStarValue(ThermometerValue);
-                if (mCount > 0)
+                itemCount = RandomOneStarValue(ThermometerValue);
+                if (itemCount > 0)
                 {
-                    ThermometerValue = ThermometerValue - mCount;
-                    return mCount;
+                    ThermometerValue = ThermometerValue - itemCount;
+                    return itemCount;
                 }
                 else
                 {
-                    return mCount;
+                    return itemCount;
                 }
             case GameItemId.Clinic_XrayMachine:
-                mCount = RandomOneStarValue(XrayMachineVaule);
-                if (mCount > 0)
+                itemCount = RandomOneStarValue(XrayMachineVaule);
+                if (itemCount > 0)
                 {
-                    XrayMachineVaule = XrayMachineVaule - mCount;
-                    return mCount;
+                    XrayMachineVaule = XrayMachineVaule - itemCount;
+                    return itemCount;
                 }
                 else
                 {
-                    return mCount;
+                    return itemCount;
                 }
             default:
                 return 0;
