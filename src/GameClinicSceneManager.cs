@@ -188,8 +188,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
         mClinicToolsParentObj = null;
         // The atlas texture is unloaded by hand so the clinic art does not stay in memory after
         // the scene.
-        Texture _texture = mClinicAtlas.texture;
-        Resources.UnloadAsset(_texture);
+        Resources.UnloadAsset(mClinicAtlas.texture);
         mClinicAtlas = null;
         base.CleanContent();
     }
@@ -731,7 +730,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
                 {
                     // The pop-in tween is played only when the sprite was actually swapped, that
                     // is, when the stethoscope was dragged in its working form.
-                    bool isTween = pItem.SelfUISprite.spriteName != "puppy_clinic_btn_stethoscope" ? true : false;
+                    bool isTween = pItem.SelfUISprite.spriteName != "puppy_clinic_btn_stethoscope";
                     pItem.SelfUISprite.spriteName = "puppy_clinic_btn_stethoscope";
                     pItem.childEffectObj.SetActive(false);
                     pItem.transform.localPosition = Vector3.zero;
@@ -808,7 +807,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
         {
             return false;
         }
-        bool rFlag = true;
+        bool pResult = true;
         switch (pButton.ButtonId)
         {
             case GameButtonId.Common_Effect:
@@ -840,15 +839,15 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
                 PlayEnd();
                 break;
             default:
-                rFlag = false;
+                pResult = false;
                 break;
 
         }
-        if (!rFlag)
+        if (!pResult)
         {
-            rFlag = base.ProcessButtonClick(pButton);
+            pResult = base.ProcessButtonClick(pButton);
         }
-        return rFlag;
+        return pResult;
     }
     /// <summary>
     /// UI touch is allowed only in the Play state, so animations and the ending block input.
@@ -916,8 +915,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
     }
     Vector3 GetUIToScreenPos(Camera pCamera, Vector3 pPos)
     {
-        Vector3 v1 = pCamera.WorldToScreenPoint(pPos);
-        return v1;
+        return pCamera.WorldToScreenPoint(pPos);
     }
     IEnumerator StartToolEventProcess(GameUIDragDropItem pToolItem, GameClinicSickItemData pItemData)
     {
