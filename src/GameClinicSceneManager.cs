@@ -545,7 +545,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
         }
 
         // Status 2 means this tool's task is finished or running. Dragging it again does nothing.
-        if (pItem.SelfMessionStatus == 2)
+        if (pItem.SelfMessionStatus == GameMessionStatus.LockedUsed)
         {
             return;
         }
@@ -571,7 +571,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
                         // frames are ignored until the task clears it.
                         pIsProgressing = true;
                         pItem.IsCollision = true;
-                        pItem.SelfMessionStatus = 2;
+                        pItem.SelfMessionStatus = GameMessionStatus.LockedUsed;
                         StartCoroutine(StartToolEventProcess(pItem, pData));
                     }
                 }
@@ -586,7 +586,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
                     {
                         pIsProgressing = true;
                         pItem.IsCollision = true;
-                        pItem.SelfMessionStatus = 2;
+                        pItem.SelfMessionStatus = GameMessionStatus.LockedUsed;
                         StartCoroutine(StartToolEventProcess(pItem, pData));
                     }
                 }
@@ -601,7 +601,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
                     {
                         pIsProgressing = true;
                         pItem.IsCollision = true;
-                        pItem.SelfMessionStatus = 2;
+                        pItem.SelfMessionStatus = GameMessionStatus.LockedUsed;
                         StartCoroutine(StartToolEventProcess(pItem, pData));
                     }
                 }
@@ -616,7 +616,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
                     {
                         pIsProgressing = true;
                         pItem.IsCollision = true;
-                        pItem.SelfMessionStatus = 2;
+                        pItem.SelfMessionStatus = GameMessionStatus.LockedUsed;
                         StartCoroutine(StartToolEventProcess(pItem, pData));
                     }
                 }
@@ -645,7 +645,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
                     {
                         if (pData != null && pData.selfItemType == PlayCheckItemType.Clinic_PlateCheck)
                         {
-                            pItem.SelfMessionStatus = 2;
+                            pItem.SelfMessionStatus = GameMessionStatus.LockedUsed;
                             StartCoroutine(StartToolEventProcess(pItem, pData));
                         }
                     }
@@ -677,7 +677,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
                         pIsProgressing = true;
                         pItem.IsCollision = true;
                         mMagnifierCheckData = pData;
-                        pItem.SelfMessionStatus = 2;
+                        pItem.SelfMessionStatus = GameMessionStatus.LockedUsed;
                         StartCoroutine(MagnifierCheckProgress(pItem, pData));
                     }
                 }
@@ -695,7 +695,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
                         pIsProgressing = true;
                         pItem.IsCollision = true;
                         mXRayCheckData = pData;
-                        pItem.SelfMessionStatus = 2;
+                        pItem.SelfMessionStatus = GameMessionStatus.LockedUsed;
                         StartCoroutine(XRayCheckProgress(pItem, pData));
                     }
                 }
@@ -726,7 +726,7 @@ public class GameClinicSceneManager : GameStatusSceneManagerBase
         switch (pItem.mItemId)
         {
             case GameItemId.Clinic_Heartbeat:
-                if (pItem.SelfMessionStatus == 0 || pItem.SelfMessionStatus == 2)
+                if (pItem.SelfMessionStatus == 0 || pItem.SelfMessionStatus == GameMessionStatus.LockedUsed)
                 {
                     // The pop-in tween is played only when the sprite was actually swapped, that
                     // is, when the stethoscope was dragged in its working form.
