@@ -1331,9 +1331,9 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
         pLeafTrans.parent = null;
         pLeafTrans.GetComponent<BoxCollider>().enabled = false;
         
-        Rigidbody pRigidbody = ((GameObject) pLeafTrans.gameObject).AddComponent<Rigidbody>();
+        Rigidbody pRigidbody = pLeafTrans.gameObject.AddComponent<Rigidbody>();
         
-        pRigidbody.AddForce((Vector3)pLeafTrans.forward * 0.8f, ForceMode.Impulse);
+        pRigidbody.AddForce(pLeafTrans.forward * 0.8f, ForceMode.Impulse);
         
         Destroy(pLeafTrans.gameObject, 1f);
     }
@@ -1551,8 +1551,7 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
 
 	private Vector3 GetUIToScreenPos(Camera pCamera, Vector3 pPos)
 	{
-		Vector3 pTempVector = pCamera.WorldToScreenPoint(pPos);
-		return pTempVector;
+		return pCamera.WorldToScreenPoint(pPos);
 	}
 	
 	private GameObject GetMainCameraScreenRay(Vector3 pScreenPos)
