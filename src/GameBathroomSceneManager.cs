@@ -981,11 +981,11 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
     protected void OnItemPressed(GameObject pObj, bool pIsPress)
     {
         
-        TweenRotation pHandTrans = pObj.GetComponent<TweenRotation>();
-        if (pHandTrans != null)
+        TweenRotation pRotation = pObj.GetComponent<TweenRotation>();
+        if (pRotation != null)
         {
-            pHandTrans.enabled = false;
-            pHandTrans.transform.localEulerAngles = Vector3.zero;
+            pRotation.enabled = false;
+            pRotation.transform.localEulerAngles = Vector3.zero;
         }
         
         GameUIDragDropItem pDragItem = pObj.GetComponent<GameUIDragDropItem>();
@@ -1052,11 +1052,11 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
     /// <summary>
     /// The checklist fill is the finished count out of five; for example, 3 finished gives 0.6.
     /// </summary>
-    public void GetToolCompleteMessage(GameUIDragDropItem pToolType)
+    public void GetToolCompleteMessage(GameUIDragDropItem pToolItem)
     {
         mCheckListObj.GetComponent<Animation>().Play();
         
-        mBathroomCheckListData.ActiveCureStepFinishedObj(pToolType);
+        mBathroomCheckListData.ActiveCureStepFinishedObj(pToolItem);
         
         float pCureProgressValue = (showerAllToolCompleteNum / 5f);
         mBathroomCheckListData.SetCureProgressValue(pCureProgressValue);
@@ -1066,9 +1066,9 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
     /// Applies one hit from a tool to the body. mOperatDuration spaces the progress steps, so
     /// progress depends on time spent on the body, not on frame rate.
     /// </summary>
-    public void GetBathToolHitDataMessage(GameUIDragDropItem pTargetType , Vector3 pNormalVec, Vector3 pHitPos)
+    public void GetBathToolHitDataMessage(GameUIDragDropItem pToolItem , Vector3 pNormalVec, Vector3 pHitPos)
     {
-        switch (pTargetType.mItemId)
+        switch (pToolItem.mItemId)
         {
         case GameItemId.Bathroom_Sponge:
             mShampooParticle.transform.position = pHitPos;
@@ -1102,7 +1102,7 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
                 {
                     if (!SpongeCompleteStatus)
                     {
-                        StartCoroutine(ResetButtons(pTargetType.transform));
+                        StartCoroutine(ResetButtons(pToolItem.transform));
                         SpongeCompleteStatus = true;
                     }
                 }
@@ -1138,10 +1138,10 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
                 
                 // Each step adds 0.1 to the wet layer's alpha, so about ten steps (about 2.7 s)
                 // make it fully wet.
-                Color pTempTowelColor = mWaterMaterial.color;
-                pTempTowelColor.a += 0.1f;
-                pTempTowelColor.a =  Mathf.Clamp(pTempTowelColor.a, 0, 1);
-                mWaterMaterial.color = pTempTowelColor;
+                Color pTempWaterColor = mWaterMaterial.color;
+                pTempWaterColor.a += 0.1f;
+                pTempWaterColor.a =  Mathf.Clamp(pTempWaterColor.a, 0, 1);
+                mWaterMaterial.color = pTempWaterColor;
                 // Pops the remaining bubbles once none of the tracked small ones counts as open.
                 if (OpenBubbleCount() == 0)
                 {
@@ -1172,7 +1172,7 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
                     // after ten 0.1 steps.
                     if (!ShowersCompleteStatus && ShowersProgressValue == 1)
                     {
-                        StartCoroutine(ResetButtons(pTargetType.transform));
+                        StartCoroutine(ResetButtons(pToolItem.transform));
                         ShowersCompleteStatus = true;
                         DestoryAllBubble();
                     }
@@ -1191,7 +1191,7 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
 				{
 					if (!PerfumeCompleteStatus)
 					{
-						StartCoroutine(ResetButtons(pTargetType.transform));
+						StartCoroutine(ResetButtons(pToolItem.transform));
 						PerfumeCompleteStatus = true;
 					}
 				}
@@ -1222,7 +1222,7 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
 			{
 				if (!TowelCompleteStatus)
 				{
-					StartCoroutine(ResetButtons(pTargetType.transform));
+					StartCoroutine(ResetButtons(pToolItem.transform));
 					TowelCompleteStatus = true;
 				}
 			}
@@ -1393,7 +1393,7 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
     /// with StopCoroutine("PlayNextAnimation"). It waits until the current clip stops, then
     /// switches to the given one.
     /// </summary>
-    private IEnumerator PlayNextAnimation(TallenorRoleIdleAnimData mAnimation)
+    private IEnumerator PlayNextAnimation(TallenorRoleIdleAnimData pAnimData)
     {
         mCharacterAnimPlayerController.StopLoopAnimAndAudio();
         
@@ -1408,14 +1408,14 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
             yield break;
         }
         
-        mCurAnimName = mAnimation.AnimName;
+        mCurAnimName = pAnimData.AnimName;
         if (mCurAnimName == "Standby")
         {
             mCharacterAnimPlayerController.PlayCharacterAnimLoop(GameCharacterAnimType.Common_Idle);
         }
         else
         {
-            pTempAni.CrossFade(mAnimation.AnimName, 0.1f);
+            pTempAni.CrossFade(pAnimData.AnimName, 0.1f);
         }
     }
     #endregion
@@ -1478,8 +1478,8 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
 		{
 			return;
 		}
-		string _ObjectType = mData.GameSceneAudioClipData(pTargetType);
-		if (_ObjectType == string.Empty)
+		string pClipPath = mData.GameSceneAudioClipData(pTargetType);
+		if (pClipPath == string.Empty)
 		{
 			return;
 		}
@@ -1494,22 +1494,22 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
 		}
 
 
-		AudioClip _AudioCli = Resources.Load(_ObjectType, typeof(AudioClip)) as AudioClip;
-		if (_AudioCli == null)
+		AudioClip pAudioClip = Resources.Load(pClipPath, typeof(AudioClip)) as AudioClip;
+		if (pAudioClip == null)
 		{
 			return;
 		}
 		if (pIsLoop)
 		{
-			if (GetComponent<AudioSource>().clip != _AudioCli)
+			if (GetComponent<AudioSource>().clip != pAudioClip)
 			{
 				GetComponent<AudioSource>().loop = true;
-				GetComponent<AudioSource>().clip = _AudioCli;
+				GetComponent<AudioSource>().clip = pAudioClip;
 				GetComponent<AudioSource>().Play();
 			}
 			return;
 		}
-		NGUITools.PlaySound(_AudioCli);
+		NGUITools.PlaySound(pAudioClip);
 	}
 	#endregion
     
@@ -1622,12 +1622,12 @@ public class GameBathroomSceneManager : GameStatusSceneManagerBase
         RaycastHit pHit;
         if (Physics.Raycast(pRay, out pHit))
         {
-            GameObjectLookAtMainCamera pShaderObj = pHit.transform.GetComponent<GameObjectLookAtMainCamera>();
+            GameObjectLookAtMainCamera pBubble = pHit.transform.GetComponent<GameObjectLookAtMainCamera>();
             
-            if (pShaderObj != null)
+            if (pBubble != null)
             {
                 PlayTargetEffectAudio(GameAudioClipType.Shower_TapBubbleAudio);
-                pShaderObj.GetTapMessage();
+                pBubble.GetTapMessage();
             }
             
             if (pHit.transform.name == "character_body_001")
