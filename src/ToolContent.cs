@@ -184,10 +184,10 @@ public class ToolContent : MonoBehaviour
         {
             // The click event reports the readiness found by the last initLockState, not a fresh
             // check.
-            string pAvailabcapsKey = mIsRvReady ? "Video_Item_Available_Clicked" : "Video_Item_Not_Available_Clicked";
-            Dictionary<string, object> downloadparams = new Dictionary<string, object>();
-            downloadparams.Add("PaintGame", rvName);
-            TallenorAdRewardController.SharedController.ActivitiesNumberCount(pAvailabcapsKey, downloadparams);
+            string pClickEventName = mIsRvReady ? "Video_Item_Available_Clicked" : "Video_Item_Not_Available_Clicked";
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            parameters.Add("PaintGame", rvName);
+            TallenorAdRewardController.SharedController.ActivitiesNumberCount(pClickEventName, parameters);
 
             if (mIsRvReady)
             {
@@ -255,11 +255,11 @@ public class ToolContent : MonoBehaviour
         {
             mIsRvReady = TallenorAdRewardController.SharedController.IsRvAdsReady();
 
-            string pAvailabcapsKey = mIsRvReady ? "Video_Item_Available_Impression" : "Video_Item_Not_Available_Impression";
-            Dictionary<string, object> downloadparams = new Dictionary<string, object>();
-            downloadparams.Add(pAvailabcapsKey, rvName);
+            string pImpressionKey = mIsRvReady ? "Video_Item_Available_Impression" : "Video_Item_Not_Available_Impression";
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            parameters.Add(pImpressionKey, rvName);
 
-            TallenorAdRewardController.SharedController.ActivitiesNumberCount(rvFlurryEvent, downloadparams);
+            TallenorAdRewardController.SharedController.ActivitiesNumberCount(rvFlurryEvent, parameters);
 
             // When a video is ready the free badge shows; otherwise the lock shows.
             SetActive(getFreeImage, mIsRvReady);
