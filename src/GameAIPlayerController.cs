@@ -23,7 +23,7 @@ public class GameAIPlayerController : MonoBehaviour
 	[SerializeField] private float mMaxRunSpeed = 4.3f;
 	[SerializeField] private float mSpeedChangeInterval = 2.5f;
 	[SerializeField] private float mAcceleration = 2f;
-	[SerializeField] private float mTrackLength = 174f;
+	[SerializeField] private float mTrackLength = GameRaceSceneManager.TrackLengh;
 	[SerializeField] private float mRunOutLength = 4f;
 	[SerializeField] private float mFallOverTime = 1.5f;
 
@@ -33,9 +33,6 @@ public class GameAIPlayerController : MonoBehaviour
 	/// The player's puppy touched this AI.
 	/// </summary>
 	public event Action<GameAIPlayerController> onTriggerPuppy;
-
-	// The run clip's speed is the running speed over this one.
-	private const float cNormalRunSpeed = 3f;
 
 	private GameAnimPlayerController mAnimPlayer;
 	private bool mIsRacing;
@@ -154,7 +151,7 @@ public class GameAIPlayerController : MonoBehaviour
 		float tTarget = (mIsFallenOver || mIsRunningOut) ? 0f : mTargetSpeed;
 		mCurSpeed = Mathf.MoveTowards(mCurSpeed, tTarget, mAcceleration * tDeltaTime);
 		transform.localPosition += new Vector3(0f, 0f, mCurSpeed * tDeltaTime);
-		SetRunClipSpeed(mCurSpeed / cNormalRunSpeed);
+		SetRunClipSpeed(mCurSpeed / GameRaceSceneManager.Normal_Speed);
 
 		if (!mIsRunningOut && transform.localPosition.z >= mTrackLength + mRunOutLength)
 		{
