@@ -10,7 +10,7 @@ public class GameInvitationController : MonoBehaviour
 	private UILabel mRemainingTimeLabel;
 	private GameObject mInvitationParentObj;
 	private bool mIsShouldShowRemainingTime;
-	private float mNextLabelRefreshTime;
+	private float mTimeDuration;
 	private bool mIsStartCheck;
 	protected enum PlayStatus { None, StorePlay, StorePrepare };
 
@@ -89,10 +89,10 @@ public class GameInvitationController : MonoBehaviour
 		}
 		
 		// The label is rewritten at most once a second, not every frame.
-		if (mIsShouldShowRemainingTime && mNextLabelRefreshTime < Time.time)
+		if (mIsShouldShowRemainingTime && mTimeDuration < Time.time)
 		{
 			SetRemaingDateTimeData();
-			mNextLabelRefreshTime = Time.time + 1.0f;
+			mTimeDuration = Time.time + 1.0f;
 		}
 	}
 	
