@@ -102,8 +102,8 @@ public class GameStatusSceneManagerBase : GameSceneManagerBase
 		base.InitContent();
 		
 		// The camera position and angles are saved here and restored in CleanContent.
-		mOldMainCameraPos = mMainCamera.transform.transform.position;
-		mMainCamera.transform.transform.position = mCurMainCameraPos;
+		mOldMainCameraPos = mMainCamera.transform.position;
+		mMainCamera.transform.position = mCurMainCameraPos;
 
 		mOldMainCameraAng = mMainCamera.transform.localEulerAngles;
 		mMainCamera.transform.localEulerAngles = mCurMainCameraAng;
@@ -130,7 +130,7 @@ public class GameStatusSceneManagerBase : GameSceneManagerBase
 	protected override void CleanContent()
 	{
 		
-		mMainCamera.transform.transform.position = mOldMainCameraPos;
+		mMainCamera.transform.position = mOldMainCameraPos;
 		mMainCamera.transform.localEulerAngles = mOldMainCameraAng;
 	
 		if (mCharacterRootTrans != null){	
@@ -467,7 +467,7 @@ public class GameStatusSceneManagerBase : GameSceneManagerBase
 
 		int tSlotIndex = 0; 
 		GameObject go = (GameObject)GameObject.Instantiate(StatusItemObjName);
-		go.transform.parent = GameObject.FindWithTag("Scene_Feed_StatusValueObjs").transform;;
+		go.transform.parent = GameObject.FindWithTag("Scene_Feed_StatusValueObjs").transform;
 		go.transform.localScale = Vector3.one;
 
 		// With more than one slot free, random indices are drawn until a free one turns up.

@@ -94,7 +94,7 @@ public class GameStoreManager:MonoBehaviour
 		// The entry scene is read once and reset to Non, so a later store opening that does not
 		// set it shows Back instead of Map.
 		GameSceneId enterFrom = GameMainController.SharedController.EnterStoreFromScene;
-		bool showMap = (enterFrom == GameSceneId.Main) ? true : false;
+		bool showMap = enterFrom == GameSceneId.Main;
 		GameMainController.SharedController.EnterStoreFromScene = GameSceneId.Non;
 
 		mDressStoreUIAtlas = TallenorPlatformSpecialSettings.LoadResourceMatchDevice<UIAtlas>(uiDressStoreUIAtlasResourceName);

@@ -46,7 +46,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 
         //为了显示DressStore界面隐藏首页装扮按钮等
         GameSceneId OldSceneId = GameMainController.SharedController.EnterStoreFromScene;
-        bool IsPreMain = OldSceneId == GameSceneId.Main?true:false;
+        bool IsPreMain = OldSceneId == GameSceneId.Main;
         GameMainController.SharedController.EnterStoreFromScene = GameSceneId.Non;
          
         mDressStoreUIAtlas = TallenorPlatformSpecialSettings.LoadResourceMatchDevice<UIAtlas>(uiDressStoreUIAtlasResourceName);
